@@ -1,0 +1,10 @@
+/*
+ * Concrete serializable save type; all its fields come from BaseSaveData.
+ */
+using UnityEngine;
+
+[System.Serializable]
+public class SaveData : BaseSaveData
+{
+
+}
