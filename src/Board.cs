@@ -127,8 +127,8 @@ public class Board : MonoBehaviour
 		}
 		TokenList.Clear();
 		Statistics.TimePlaying = 0;
-		MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == DifficultySettings.Casual?2:2);
-		MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == DifficultySettings.Casual ? 2 : 2);
+		MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual?2:2);
+		MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? 2 : 2);
 	}
 
 	/// <summary>
@@ -191,7 +191,7 @@ public class Board : MonoBehaviour
 			{
                 // The hint appears after 10 s without a hint in casual game mode and after 16 s in
                 // other modes; in the editor, H forces one.
-                if (HintTickCount > ((Main.main.Player.SaveData.GameMode == GameMode.gmCasual) ? 10 : 16) || (Application.isEditor && Input.GetKeyDown(KeyCode.H)))
+                if (HintTickCount > ((Main.main.Player.SaveData.GameMode == GameMode.gmRelaxed) ? 10 : 16) || (Application.isEditor && Input.GetKeyDown(KeyCode.H)))
 				{
 					ShowHint();
 					HintTickCount = 0;
@@ -307,14 +307,14 @@ public class Board : MonoBehaviour
 				// stops at 14 skulls.
 				if (MovementsToGrowSkull <= 0 && ParadoTickCount>=0.2f && SkullList.Count < TotalTokensLivres * 0.7f)
 				{
-					MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == DifficultySettings.Casual?2:2);
+					MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual?2:2);
 					CresceSkull(); 
 				}
 				// Unlike skulls, thorns have no cap; CresceThorn sets the counter back to 0 when
 				// no thorn could grow, so it retries on the next step.
 				if (MovementsToGrowThorn <= 0 && ParadoTickCount >= 0.2f)
 				{
-					MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == DifficultySettings.Casual ? 2 : 2);
+					MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? 2 : 2);
 					CresceThorn();
 				}
 				// Drops a selection whose token can no longer be focused, for example after it was

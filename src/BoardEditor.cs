@@ -911,7 +911,7 @@ public class BoardEditor : MonoBehaviour
         }
 
         SaveOk();
-        Main.main.Player.SaveData.Difficulty = Board.board.Info.Expert ? Difficulty.Expert : Difficulty.Normal;
+        Main.main.Player.SaveData.Difficulty = Board.board.Info.Expert ? Difficulty.Expert : Difficulty.Casual;
         SceneManager.LoadScene("level");
     }
 

@@ -51,19 +51,19 @@ public class BoardStatistics
 
                 if (Input.GetKeyDown(KeyCode.X))
                 {
-                    Board.board.TokenEmFoco.SpawnAoMorrer = "PowerUp03A";
+                    Board.board.TokenEmFoco.SpawnAoMorrer = "OnboardPowerUp02a";
                     Board.board.TokenEmFoco.Mata(1f, true);
                 }
 
                 if (Input.GetKeyDown(KeyCode.C))
                 {
-                    Board.board.TokenEmFoco.SpawnAoMorrer = "PowerUp03B";
+                    Board.board.TokenEmFoco.SpawnAoMorrer = "OnboardPowerUp02b";
                     Board.board.TokenEmFoco.Mata(1f, true);
                 }
 
                 if (Input.GetKeyDown(KeyCode.V))
                 {
-                    Board.board.TokenEmFoco.SpawnAoMorrer = "PowerUp04";
+                    Board.board.TokenEmFoco.SpawnAoMorrer = "OnboardPowerUp03";
                     Board.board.TokenEmFoco.Mata(1f, true);
                 }
             }

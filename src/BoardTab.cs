@@ -433,13 +433,13 @@ public class BoardTab : MonoBehaviour {
 
 		// A plain piece gets its saved kind through TrocaTipo. A non-None PresoPattern instead
 		// spawns a plain piece and applies the pattern, without TrocaTipo.
-		if (_save.TipoToken == TipoToken.Token && _save.PresoPattern == PresoPattern.None)
+		if (_save.TipoToken == TipoToken.Token && _save.PresoPattern == TabObstacle.None)
 		{
 			this.SpawnToken(false, TipoToken.Token);
 			this.Token.TrocaTipo( _save.Token );
 		}
 
-		if (_save.PresoPattern != PresoPattern.None)
+		if (_save.PresoPattern != TabObstacle.None)
 		{
 			this.SpawnToken(false, TipoToken.Token);
 			this.Token.PresoPattern = _save.PresoPattern;

@@ -49,7 +49,7 @@ public class BombParticle : MonoBehaviour {
 		if ( this.Token ) {
 			// A plain piece with no PresoPattern dies outright. Any other piece dies only when it
 			// has an Anexasdoem and that cell's QuebraSeTiverAlgo returns false.
-			if (this.Token.Info.TipoToken == TipoToken.Token && this.Token.PresoPattern == PresoPattern.None) {
+			if (this.Token.Info.TipoToken == TipoToken.Token && this.Token.PresoPattern == TabObstacle.None) {
 				this.Token.Mata(1.0f, true);
 			} else if (this.Token.Anexasdoem != null && !this.Token.Anexasdoem.QuebraSeTiverAlgo()) {
 				this.Token.Mata(1.0f, true);

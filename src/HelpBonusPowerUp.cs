@@ -29,9 +29,9 @@ public class HelpBonusPowerUp : MonoBehaviour
     {
         foreach (Token t in Board.board.TokenList)
         {
-            // Depends on the enum order: every token type from powerup_fire_by_swap onward counts
+            // Depends on the enum order: every token type from BombHorizLeft onward counts
             // as a power-up.
-            if (t.Info.TipoToken >= Token.TipoTokenEnum.powerup_fire_by_swap)
+            if (t.Info.TipoToken >= TipoToken.BombHorizLeft)
             {
                 t.gameObject.layer = LayerMask.NameToLayer("UIGlobal");
                 foreach (Transform child in t.transform.GetComponentsInChildren<Transform>())
@@ -52,7 +52,7 @@ public class HelpBonusPowerUp : MonoBehaviour
     {
         foreach (Token t in Board.board.TokenList)
         {
-            if (t.Info.TipoToken >= Token.TipoTokenEnum.powerup_fire_by_swap)
+            if (t.Info.TipoToken >= TipoToken.BombHorizLeft)
             {
                 t.gameObject.layer = LayerMask.NameToLayer("Board");
                 foreach (Transform child in t.transform.GetComponentsInChildren<Transform>())

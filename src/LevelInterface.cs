@@ -143,7 +143,7 @@ public class LevelInterface : MonoBehaviour
                     && !Main.main.Player.SaveData.Help.Contains("Bonus_PoweUp"))
                 {
                     Main.main.Player.SaveData.Help.Add("Bonus_PoweUp");
-                    Dialogs.ShowDialog((Main.main.Player.SaveData.Difficulty == GameDifficulity.gdCasual ? formHelpBonusPowerUpCasual : formHelpBonusPowerUpExpert));
+                    Dialogs.ShowDialog((Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? formHelpBonusPowerUpCasual : formHelpBonusPowerUpExpert));
                 }
             }
         }

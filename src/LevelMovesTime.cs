@@ -1,7 +1,7 @@
 /*
  * Shows the remaining moves or time for the current level, recomputed every frame. The title text
  * and visibility follow the game mode and are refreshed when Update sees the mode change; in
- * gmLostInSpace both labels are hidden.
+ * gmRelaxed both labels are hidden.
  */
 using I2.Loc;
 using TMPro;
@@ -38,7 +38,7 @@ public class LevelMovesTime : MonoBehaviour
     {
         labelMovesTimeTitle.text = LocalizationManager.GetTranslation(Main.main.Player.SaveData.GameMode == GameMode.gmTimed ? "timelevel" : "moveslevel");
         LastGameMode = Main.main.Player.SaveData.GameMode;
-        labelMovesTimeTitle.gameObject.SetActive(Main.main.Player.SaveData.GameMode != GameMode.gmLostInSpace);
-        labelMovesTimeValue.gameObject.SetActive(Main.main.Player.SaveData.GameMode != GameMode.gmLostInSpace);
+        labelMovesTimeTitle.gameObject.SetActive(Main.main.Player.SaveData.GameMode != GameMode.gmRelaxed);
+        labelMovesTimeValue.gameObject.SetActive(Main.main.Player.SaveData.GameMode != GameMode.gmRelaxed);
     }
 }

@@ -220,9 +220,9 @@ public class LevelScore : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 
             if (MovementsLeft <= 0)
             {
-                // In gmZen, reaching exactly zero moves left keeps the last star; only going below
+                // In gmRelaxed, reaching exactly zero moves left keeps the last star; only going below
                 // zero drops it. Every other mode drops it at zero.
-                if(Main.main.Player.SaveData.GameMode != GameMode.gmZen || MovementsLeft < 0)
+                if(Main.main.Player.SaveData.GameMode != GameMode.gmRelaxed || MovementsLeft < 0)
                 {
                     if (!DerrubouStar1)
                     {

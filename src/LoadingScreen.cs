@@ -86,7 +86,7 @@ public class LoadingScreen : MonoBehaviour
         LevelToLoad = _Level;
 
         Main.main.SetBlockedUITickCount(100);
-        Dialog.Dialogs.Modals.Clear();
+        Dialogs.Modals.Clear();
         LoadingScreen.LevelToLoad = _Level;
         Main.main.FadeInBlack(() => {  SceneManager.LoadSceneAsync("loading"); });
     }

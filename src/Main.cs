@@ -93,7 +93,7 @@ public class Main : MainBase
         {
             // Without a save file the JSON comes from PlayerPrefs, and the empty default there
             // means no previous game.
-            jsonText = PlayerPrefs.GetString("GardenSave", "");
+            jsonText = PlayerPrefs.GetString("SaveGame", "");
         }
 
 
@@ -137,36 +137,36 @@ public class Main : MainBase
         Debug.Log("Starting Form Options...");
         // Each dialog is created from its prefab, parented to Canvas and hidden until a caller
         // shows it; only the options dialog is also recentred.
-        main.formOptions = Instantiate(Resources.Load("Prefabs/formOptions")).GetComponent<Dialog>();
+        main.formOptions = Instantiate(Resources.Load<GameObject>("Prefabs/formOptions")).GetComponent<Dialog>();
         main.formOptions.transform.SetParent(Canvas.transform);
         main.formOptions.transform.localPosition = Vector3.zero;
         main.formOptions.gameObject.SetActive(false);
 
         Debug.Log("Starting Form Quit Game...");
-        main.formQuitGame = Instantiate(Resources.Load("Prefabs/formQuitGame")).GetComponent<Dialog>();
+        main.formQuitGame = Instantiate(Resources.Load<GameObject>("Prefabs/formQuitGame")).GetComponent<Dialog>();
         main.formQuitGame.transform.SetParent(Canvas.transform);
         main.formQuitGame.gameObject.SetActive(false);
 
        
 
         Debug.Log("Starting FormGameMode...");
-        main.formGameMode = Instantiate(Resources.Load("Prefabs/formGameMode")).GetComponent<Dialog>();
+        main.formGameMode = Instantiate(Resources.Load<GameObject>("Prefabs/formGameMode")).GetComponent<Dialog>();
         main.formGameMode.transform.SetParent(Canvas.transform);
         main.formGameMode.gameObject.SetActive(false);
 
         Debug.Log("Starting formDifficulty...");
-        main.formDifficulty = Instantiate(Resources.Load("Prefabs/formDifficulty")).GetComponent<Dialog>();
+        main.formDifficulty = Instantiate(Resources.Load<GameObject>("Prefabs/formDifficulty")).GetComponent<Dialog>();
         main.formDifficulty.transform.SetParent(Canvas.transform);
         main.formDifficulty.gameObject.SetActive(false);
 
         Debug.Log("Starting Form Extras");
-        main.formExtras = Instantiate(Resources.Load("Prefabs/formExtras")).GetComponent<Dialog>();
+        main.formExtras = Instantiate(Resources.Load<GameObject>("Prefabs/formExtras")).GetComponent<Dialog>();
         main.formExtras.transform.SetParent(Canvas.transform);
         main.formExtras.gameObject.SetActive(false);
 
 
         Debug.Log("Starting Game Cursor...");
-        main.GameCursor = Instantiate(Resources.Load("Prefabs/Cursor")).GetComponent<GameCursor>();
+        main.GameCursor = Instantiate(Resources.Load<GameObject>("Prefabs/Cursor")).GetComponent<GameCursor>();
         main.GameCursor.transform.SetParent(CanvasFront.transform);
         main.GameCursor.transform.position = Vector3.zero;
         // Applies whatever CustomCursor holds right now, so Load must run first for the player's
@@ -233,7 +233,7 @@ public class Main : MainBase
         if (main.formTutorial == null)
         {
             Debug.Log("Starting Form Tutorial");
-            main.formTutorial = Instantiate(Resources.Load("Prefabs/formTutorial")).GetComponent<Dialog>();
+            main.formTutorial = Instantiate(Resources.Load<GameObject>("Prefabs/formTutorial")).GetComponent<Dialog>();
             main.formTutorial.transform.SetParent(Canvas.transform);
             main.formTutorial.gameObject.SetActive(false);
         }

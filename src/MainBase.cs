@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using DarkTonic.MasterAudio;
-using Dialogs;
 using DG.Tweening;
 using I2.Loc;
 using TMPro;
@@ -140,29 +139,29 @@ public class MainBase : MonoBehaviour
         // player update is skipped.
         Player?.Update();
 
-        // Escape triggers the top modal (the last in Dialogs.Dialogs.Modals) only if its
+        // Escape triggers the top modal (the last in Dialogs.Modals) only if its
         // EscapeButton exists, is interactable and has at least one inspector-assigned listener;
         // listeners added only from code do not count. In every other case the press is left in
         // ReturnEscapeEvent.EscapePressed for other code to read.
         if (Input.GetKeyDown(KeyCode.Escape))
-            if ((Dialogs.Dialogs.Modals.Count > 0) &&
-                (Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].EscapeButton != null) &&
-                Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].EscapeButton.interactable &&
-                (Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].EscapeButton.onClick
+            if ((Dialogs.Modals.Count > 0) &&
+                (Dialogs.Modals[Dialogs.Modals.Count - 1].EscapeButton != null) &&
+                Dialogs.Modals[Dialogs.Modals.Count - 1].EscapeButton.interactable &&
+                (Dialogs.Modals[Dialogs.Modals.Count - 1].EscapeButton.onClick
                    .GetPersistentEventCount() > 0))
-                Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].EscapeButton.onClick.Invoke();
+                Dialogs.Modals[Dialogs.Modals.Count - 1].EscapeButton.onClick.Invoke();
             else
                 ReturnEscapeEvent.EscapePressed = true;
 
         // Same rule as Escape, applied to the top modal's OkButton, with
         // ReturnEscapeEvent.OkPressed as the fallback.
         if (Input.GetKeyDown(KeyCode.Return))
-            if ((Dialogs.Dialogs.Modals.Count > 0) &&
-                (Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].OkButton != null) &&
-                Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].OkButton.interactable &&
-                (Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].OkButton.onClick.GetPersistentEventCount() >
+            if ((Dialogs.Modals.Count > 0) &&
+                (Dialogs.Modals[Dialogs.Modals.Count - 1].OkButton != null) &&
+                Dialogs.Modals[Dialogs.Modals.Count - 1].OkButton.interactable &&
+                (Dialogs.Modals[Dialogs.Modals.Count - 1].OkButton.onClick.GetPersistentEventCount() >
                  0))
-                Dialogs.Dialogs.Modals[Dialogs.Dialogs.Modals.Count - 1].OkButton.onClick.Invoke();
+                Dialogs.Modals[Dialogs.Modals.Count - 1].OkButton.onClick.Invoke();
             else
                 ReturnEscapeEvent.OkPressed = true;
 

@@ -6,7 +6,6 @@
  * step.
  */
 using DarkTonic.MasterAudio;
-using Dialog;
 using DG.Tweening;
 using I2.Loc;
 using TMPro;
@@ -17,7 +16,7 @@ public class MainMenu : MonoBehaviour
 {
     public static MainMenu instance;
     public TextMeshProUGUI edWelcome;
-    public Dialog.Dialog formCreatePlayer;
+    public Dialog formCreatePlayer;
     public formError formError;
     public RectTransform formPlayers;
     public RectTransform framePlay;

@@ -108,7 +108,7 @@ public class MapDialogs : MonoBehaviour
     void ShowRightChar(int Char)
     {
         if (RightDialog != null)
-            Destroy(RightDialog);
+            Destroy(RightDialog.gameObject);
 
         // Any earlier right character is destroyed first, so only one exists at a time.
         RightDialog = Instantiate(Resources.Load<MapDialog>("DialogChar" + Char));
@@ -245,7 +245,7 @@ public class MapDialogs : MonoBehaviour
     public void OnDisable()
     {
        // Clears the right character so the next Show builds a fresh one.
-       Destroy(RightDialog);
+       Destroy(RightDialog?.gameObject);
        RightDialog = null;
     }
 

@@ -3,7 +3,6 @@
  * images, and places the panel and an arrow near that power-up. The arrow fades in late, and the
  * panel opens as a dialog. Close removes it from the modal list and hides it after a short tween.
  */
-using Dialog;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,14 +53,14 @@ public class PowerUpUnlocked : MonoBehaviour
         Arrow.color = new Color(1,1,1,0);
         DOTween.ToAlpha(() => Arrow.color, x => Arrow.color = x, 1, 0.5f).SetDelay(2.5f);
 
-        Dialogs.ShowDialog(gameObject.GetComponent<Dialog.Dialog>(), 2);
+        Dialogs.ShowDialog(gameObject.GetComponent<Dialog>(), 2);
     }
 
     
     public void Close()
     {
 
-        Dialogs.Modals.Remove(gameObject.GetComponent<Dialog.Dialog>());
+        Dialogs.Modals.Remove(gameObject.GetComponent<Dialog>());
         DOTween.ToAlpha(() => Arrow.color, x => Arrow.color = x, 1, 0.1f).OnComplete(() =>
          {
              gameObject.SetActive(false);

@@ -7,7 +7,6 @@
  * PowerUp it stores.
  */
 using DarkTonic.MasterAudio;
-using Dialog;
 using DigitalRuby.ThunderAndLightning;
 using DG.Tweening;
 using I2.Loc;

@@ -50,9 +50,9 @@ public class PublisherSplash : MonoBehaviour
 			Splash3File = Application.streamingAssetsPath + "/splash3.jpg";
 		}
 
-		StartCoroutine(LoadSplash(Splash1File, Splash1, true));
-		StartCoroutine(LoadSplash(Splash2File, Splash2));
-		StartCoroutine(LoadSplash(Splash3File, Splash3));
+		StartCoroutine(LoadSplash(Splash1File, Splash1, sprite => Splash1 = sprite, true));
+		StartCoroutine(LoadSplash(Splash2File, Splash2, sprite => Splash2 = sprite));
+		StartCoroutine(LoadSplash(Splash3File, Splash3, sprite => Splash3 = sprite));
 		
 		Black.gameObject.SetActive(true);
 		Black.DOFade(0f, .5f);
@@ -62,7 +62,7 @@ public class PublisherSplash : MonoBehaviour
 		StartCoroutine(LoadSplash());
 	}
 
-	IEnumerator LoadSplash(string splashFileName, Sprite spriteSplash, bool updateSplashSprites = false)
+	IEnumerator LoadSplash(string splashFileName, Sprite spriteSplash, System.Action<Sprite> setSplash, bool updateSplashSprites = false)
 	{
 		// An empty path leaves the sprite as it was set in the inspector.
 		if(splashFileName == "")
@@ -91,6 +91,8 @@ public class PublisherSplash : MonoBehaviour
 				spriteSplash = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(.5f, .5f), 1);
 			}
 		}
+
+		setSplash(spriteSplash);
 
 		// Only the first image is pushed to the displayed Image here; ShowSplash2 and ShowSplash3
 		// display the later ones.

@@ -253,13 +253,13 @@ public class Token : MonoBehaviour {
       return;
     List<BoardTab> BoardTabs = new List<BoardTab>();
 
-    // OnboardPowerUp01 hits the four diagonal neighbours (eight on Advanced, adding the ±2
+    // OnboardPowerUp01 hits the four diagonal neighbours (eight on Expert, adding the ±2
     // diagonals). OnboardPowerUp03 hits up to three tabs in each orthogonal direction. 02a sweeps
     // columns 1 to TotalColunas of its row, and 02b sweeps rows 0 to TotalLinhas-1 of its column,
     // so both sweeps include this piece's own tab.
     switch (Info.TipoToken) {
       case TipoToken.OnboardPowerUp01:
-        if (Main.main.Player.SaveData.Difficulty == Difficulty.Advanced) {
+        if (Main.main.Player.SaveData.Difficulty == Difficulty.Expert) {
           BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha - 2));
           BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha - 2));
         }
@@ -267,7 +267,7 @@ public class Token : MonoBehaviour {
         BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha - 1));
         BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha + 1));
         BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha + 1));
-        if (Main.main.Player.SaveData.Difficulty == Difficulty.Advanced) {
+        if (Main.main.Player.SaveData.Difficulty == Difficulty.Expert) {
           BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha + 2));
           BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha + 2));
         }
@@ -1301,9 +1301,9 @@ public class Token : MonoBehaviour {
 
     CombinandoCom.Clear();
 
-    // A special piece is made from 4 pieces on Advanced or 5 or more otherwise. Sets that already
+    // A special piece is made from 4 pieces on Expert or 5 or more otherwise. Sets that already
     // hold a special piece or an obstructed piece take the normal kill path, so obstacles break.
-    if ((Main.main.Player.SaveData.Difficulty == Difficulty.Advanced && TokensAMatar.Count == 4) || TokensAMatar.Count >= 5) {
+    if ((Main.main.Player.SaveData.Difficulty == Difficulty.Expert && TokensAMatar.Count == 4) || TokensAMatar.Count >= 5) {
       if (!TemPowerUp(TokensAMatar) && !TemPreso(TokensAMatar)) {
 
         // DEVE CRIAR POWERUP

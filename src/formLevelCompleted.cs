@@ -50,7 +50,7 @@ public class formLevelCompleted : MonoBehaviour
         Star1.gameObject.SetActive(false);
         Star2.gameObject.SetActive(false);
         Star3.gameObject.SetActive(false);
-        StartCoroutine("DoTheMagic", 0.5f); //start sequence
+        StartCoroutine("DoTheMagic"); //start sequence
         instance = this;
         // The title's format placeholder receives the current level number from save data.
         labelTitle.SetText(I2.Loc.LocalizationManager.GetTranslation("levelcompleted"), Main.main.Player.SaveData.Level);

@@ -10,7 +10,7 @@ public class formMenu : MonoBehaviour
         
     }
 
-    void Options()
+    public void Options()
     {
         Dialogs.ShowDialog(Main.main.formOptions, 0);
     }

@@ -62,7 +62,7 @@ public class formTutorial : MonoBehaviour
     private void OnDisable()
     {
         // Without this, every enable would add another endless tween to the same arrow.
-        DOTween.Kill(ArrowTwenner);
+        ArrowTwenner.Kill();
     }
 
     public void OkBack()

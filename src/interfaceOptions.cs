@@ -134,12 +134,12 @@ public class interfaceOptions : MonoBehaviour
 
     public void Ok()
     {
-        Main.main.Save();
         Dialogs.CloseDialog(GetComponent<Dialog>());
 
 
         Main.main.Player.SaveData.ShowHelp = cbShowHelp.isOn;
         Main.main.Player.SaveData.MatchHint = cbMatchHint.isOn;
+        Main.main.Save();
 
         // The level reloads only when the mode changed and the active scene is named "level". The
         // UI is blocked, and after a one-second DOTween delay any modals are closed before the
@@ -170,7 +170,7 @@ public class interfaceOptions : MonoBehaviour
 
     /// <summary>
     /// These are three separate checks, so a mode other than these three leaves the label text as
-    /// it was. Any difficulty other than dfCasual shows "expert".
+    /// it was. Any difficulty other than Casual shows "expert".
     /// </summary>
     void UpdateGameMode()
     {
@@ -189,14 +189,14 @@ public class interfaceOptions : MonoBehaviour
             labelGameMode.text = LocalizationManager.GetTranslation("timed");
         }
 
-        labelDifficulty.text = LocalizationManager.GetTranslation((Main.main.Player.SaveData.Difficulty == Difficulty.dfCasual) ? "casual" : "expert");
+        labelDifficulty.text = LocalizationManager.GetTranslation((Main.main.Player.SaveData.Difficulty == Difficulty.Casual) ? "casual" : "expert");
     }
 
     public void UpdateFlagSprite()
     {
         // The flag button's parent is shown only when the configured language is Auto and there is
         // no external translation.
-        btFlag.transform.parent.gameObject.SetActive(Main.main.Config.GameLanguage == GameLanguage.Auto 
+        btFlag.transform.parent.gameObject.SetActive(Main.main.Config.GameLanguage == GameLanguage.AutoDetect 
             && !Main.main.Config.ExternalTranslation);
 
         // With the flag hidden, Ok and Cancel are moved to x = -95 and x = 95. They are moved only

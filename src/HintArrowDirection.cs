@@ -1,0 +1,10 @@
+/*
+ * Where the hint arrow points.
+ */
+public enum HintArrowDirection
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

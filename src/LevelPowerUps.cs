@@ -1,0 +1,13 @@
+/*
+ * The power-ups of the level's power-up bar.
+ */
+public enum LevelPowerUps
+{
+    Dagger,
+    Shears,
+    Hammer,
+    Whirlwind,
+    Dreamcatcher,
+    BlackHole,
+    Bomb
+}

@@ -1,0 +1,10 @@
+/*
+ * What a player label shows.
+ */
+public enum PlayerLabelInfo
+{
+    Level,
+    LevelFormatted,
+    Score,
+    Gold
+}

@@ -1,0 +1,10 @@
+/*
+ * Where a rocket flies.
+ */
+public enum RockectDirection
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

@@ -1,0 +1,9 @@
+/*
+ * How a dialog appears and leaves.
+ */
+public enum ShowDialogEffect
+{
+    Fade,
+    CanvasGroup,
+    Move
+}
