@@ -142,12 +142,23 @@ namespace UnityEngine
                 MonoBehaviour[] batch = pendingStart.ToArray();
                 pendingStart.Clear();
                 foreach (MonoBehaviour b in batch)
-                    if (b.onCalled && !b.started && !b.destroyed)
+                    if (b.onCalled && !b.started && !b.destroyed && !Doomed(b))
                     {
                         b.started = true;
                         Messages.Send(b, "Start", null);
                     }
             }
+        }
+
+        /* Destroyed before its Start (as a second singleton in its Awake): Start never comes. */
+        static bool Doomed(MonoBehaviour b)
+        {
+            foreach (var p in pendingDestroy)
+                if (Time.Reached(p.Value))
+                    for (Transform t = b.transform; t != null; t = t.parent)
+                        if (p.Key == (Object)b || p.Key == (Object)t.gameObject)
+                            return true;
+            return false;
         }
 
         internal static void RunCoroutines(Type phase)
