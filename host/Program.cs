@@ -30,8 +30,9 @@ public static class FirstScene
         var mainObject = new GameObject("Main");
         mainObject.SetActive(false);
         Main main = mainObject.AddComponent<Main>();
-        main.Canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
-        main.CanvasFront = new GameObject("CanvasFront", typeof(RectTransform)).AddComponent<Canvas>();
+        // The canvases sit under Main, so they are kept with it across scene loads.
+        main.Canvas = Child("Canvas", mainObject.transform).AddComponent<Canvas>();
+        main.CanvasFront = Child("CanvasFront", mainObject.transform).AddComponent<Canvas>();
         main.BlackFront = Child("BlackFront", main.CanvasFront.transform).AddComponent<Image>();
         main.BlackFront.gameObject.AddComponent<CanvasGroup>();
         main.BlockUI = (RectTransform)Child("BlockUI", main.CanvasFront.transform).transform;
