@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static bool runInBackground { get; set; }
 
-        public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
-
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         /* Computed at each call, so a test that moves HOME or XDG_CONFIG_HOME moves it too. */
@@ -80,14 +78,6 @@ namespace UnityEngine
                 if (b.onCalled && !b.destroyed)
                     Messages.Send(b, "OnApplicationQuit", null);
             FrameLoop.Running = false;
-        }
-
-        /* Stand-in only: the window gains or loses focus; sends OnApplicationFocus(focus). */
-        public static void SetFocus(bool focus)
-        {
-            foreach (MonoBehaviour b in World.behaviours.ToArray())
-                if (b.onCalled && !b.destroyed)
-                    Messages.Send(b, "OnApplicationFocus", focus);
         }
 
         internal static void Reset()

@@ -314,8 +314,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
 
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-
         public static int frameCount { get; private set; }
 
         internal static void Advance(float frameTime)

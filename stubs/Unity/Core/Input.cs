@@ -13,7 +13,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> tapped = new HashSet<KeyCode>();
         private static Vector3 lastMousePosition;
 
         // ---- Stand-in setters ----
@@ -26,23 +25,6 @@ namespace UnityEngine
                 down.Add(key);
             else if (!pressed && held.Remove(key))
                 up.Add(key);
-        }
-
-        /* A key pressed for the next frame only: down and held during it, up on the one after. */
-        public static void PressKey(KeyCode key)
-        {
-            SetKey(key, true);
-            tapped.Add(key);
-        }
-
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            SetKey(KeyCode.Mouse0 + button, pressed);
-        }
-
-        public static void SetTouchCount(int count)
-        {
-            touchCount = count;
         }
 
         public static Vector3 mousePosition { get; set; }
@@ -58,13 +40,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-
         public static bool GetKeyDown(string name) { return down.Contains(ToKeyCode(name)); }
 
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-
-        public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 
         public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 
@@ -98,10 +76,6 @@ namespace UnityEngine
         {
             down.Clear();
             up.Clear();
-            foreach (KeyCode k in tapped)
-                if (held.Remove(k))
-                    up.Add(k);
-            tapped.Clear();
             inputString = "";
             lastMousePosition = mousePosition;
         }
@@ -111,7 +85,6 @@ namespace UnityEngine
             held.Clear();
             down.Clear();
             up.Clear();
-            tapped.Clear();
             mousePosition = lastMousePosition = Vector3.zero;
             inputString = "";
             touchCount = 0;

@@ -28,7 +28,6 @@ namespace UnityEngine
             set { m_LocalPosition = parentValue == null ? value : value - parentValue.position; }
         }
 
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 
         public Quaternion rotation
         {
@@ -132,11 +131,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         /* A child by name, or a path of names separated by '/'; inactive children count. */

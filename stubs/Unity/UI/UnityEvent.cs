@@ -36,11 +36,6 @@ namespace UnityEngine.Events
             return persistentCalls == null ? 0 : persistentCalls.Count;
         }
 
-        public void RemoveAllListeners()
-        {
-            calls = null;
-        }
-
         // Stand-in only: records a listener as the inspector would. The delegate must be an
         // instance method of a UnityEngine.Object (a component or a GameObject).
         protected void AddPersistent(Delegate call)
