@@ -2,8 +2,6 @@
  * Stand-in for UnityEngine.UI.Selectable, Button, Toggle, ToggleGroup, Slider and ScrollRect:
  * controls that keep their state and raise their events; nothing is drawn.
  * - Select makes the control the EventSystem's selected object.
- * - A click (OnPointerClick, as the event system would send it) on an active, interactable
- *   Button invokes onClick; on a Toggle it flips isOn.
  * - Setting Toggle.isOn or Slider.value raises onValueChanged only when the value changes.
  *   A toggle in an active ToggleGroup switches the group's other toggles off when it turns on,
  *   and stays on when it would leave the group with none on while allowSwitchOff is false.
@@ -32,14 +30,9 @@ namespace UnityEngine.UI
             if (system != null)
                 system.SetSelectedGameObject(gameObject);
         }
-
-        internal bool Clickable
-        {
-            get { return interactableValue && isActiveAndEnabled; }
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -53,15 +46,9 @@ namespace UnityEngine.UI
             get { return onClickValue; }
             set { onClickValue = value; }
         }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (Clickable)
-                onClickValue.Invoke();
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -110,12 +97,6 @@ namespace UnityEngine.UI
             if (value && InActiveGroup)
                 groupValue.SwitchOffAllBut(this);
             onValueChanged.Invoke(value);
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (Clickable)
-                isOn = !isOn;
         }
 
         protected virtual void OnEnable()
