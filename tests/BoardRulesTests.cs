@@ -67,8 +67,8 @@ public class BoardRulesTests : LevelTest
         foreach (BoardTab tab in scene.Board.Tabs)
             if (tab.TemToken())
                 pieces[(tab.Coluna, tab.Linha)] = tab.Token;
-        LevelScene.Press(powerUp);
-        LevelScene.Press(powerUp);
+        Press(powerUp);
+        Press(powerUp);
         Settle(scene, 3f);
 
         Assert.False(scene.Pool.IsSpawned(powerUp.transform));
@@ -146,7 +146,7 @@ public class BoardRulesTests : LevelTest
 
         Assert.Equal(1, board.Tabs[2, 4].GoldTile);
         Round(scene, "2,3 2,4 2,5");
-        Assert.Equal(new[] { "2_2_4" }, scene.Player.GoldCollected);
+        Assert.Equal(new[] { "2_2_4" }, scene.Player().GoldCollected);
         Assert.Equal(1, board.Objectives.GoldTile.QtdeCompleted);
         Assert.Equal(0, board.Tabs[2, 4].GoldTile);
         Assert.False(board.Tabs[2, 4].SpriteTokenGold.gameObject.activeSelf);
@@ -190,8 +190,8 @@ public class BoardRulesTests : LevelTest
         Board board = scene.Board;
         // Play time, which the shuffle waits for, counts from the first move.
         OneMoveBoard(scene);
-        LevelScene.Press(scene.TokenAt(3, 6));
-        LevelScene.Press(scene.TokenAt(3, 5));
+        Press(scene.TokenAt(3, 6));
+        Press(scene.TokenAt(3, 5));
         FrameLoop.RunFor(0.3f);
         Settle(scene, 2f, 5);
         Assert.Equal(1, board.Statistics.Movements);
@@ -223,7 +223,7 @@ public class BoardRulesTests : LevelTest
     /// <summary>Starts the level and lets it fill and settle 1 s into play.</summary>
     private static LevelScene Play(int level, Difficulty difficulty = Difficulty.Casual, bool spawn = false)
     {
-        LevelScene scene = LevelScene.Load(level, difficulty);
+        LevelScene scene = Load(level, difficulty);
         // Painted from the start, while the intro holds the pieces, so no run forms as it fills.
         for (int i = 0; i < 600 && !scene.Interface.Playing; i++)
         {
@@ -291,8 +291,8 @@ public class BoardRulesTests : LevelTest
         Paint(scene);
         Mark(scene, run + " " + from);
         (int x, int y) a = Cells(from)[0], b = Cells(to)[0];
-        LevelScene.Press(scene.TokenAt(a.x, a.y));
-        LevelScene.Press(scene.TokenAt(b.x, b.y));
+        Press(scene.TokenAt(a.x, a.y));
+        Press(scene.TokenAt(b.x, b.y));
         FrameLoop.RunFor(0.3f);
         Settle(scene, 2f);
     }

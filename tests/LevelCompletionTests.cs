@@ -17,7 +17,7 @@ public class LevelCompletionTests : LevelTest
     public void MeetingTheObjectivesCompletesRatesCountsUpAndContinueMovesOnToTheMap()
     {
         LoadingScreen.LevelToLoad = "";
-        LevelScene scene = LevelScene.Load(1);
+        LevelScene scene = Load(1);
         Board board = scene.Board;
         scene.WaitForPlay();
         FrameLoop.RunFor(0.5f);
@@ -35,7 +35,7 @@ public class LevelCompletionTests : LevelTest
         Assert.Equal(2, board.Statistics.MovementsOnLevelCompleted);
         Assert.Equal(18, board.Statistics.MovementsLeftOnLevelCompleted);
         Assert.Equal(3, board.Statistics.Stars);
-        Assert.Equal(3, scene.Player.LevelInfo(1).Stars);
+        Assert.Equal(3, scene.Player().LevelInfo(1).Stars);
         Assert.Equal("0", results.labelScore.text);
 
         // The score counts up over about a second once the stars are in (2 / Turbo s).
@@ -53,12 +53,12 @@ public class LevelCompletionTests : LevelTest
         Assert.Equal(0f, results.Objectives[2].transform.localScale.x);
 
         results.btContinue.GetComponent<Button>().onClick.Invoke();
-        PlayerSaveData player = scene.Player;
+        PlayerSaveData player = scene.Player();
         Assert.True(player.LevelInfo(1).Completed);
         Assert.Equal(2, player.Level);
         Assert.Equal(2, player.UnlockedLevel);
         Assert.Equal(0, player.RunesFound);
-        var saved = JsonUtility.FromJson<SaveData>(File.ReadAllText(Path.Combine(scene.Main.SaveFolder, "save.sav")));
+        var saved = JsonUtility.FromJson<SaveData>(File.ReadAllText(Path.Combine(Main.main.SaveFolder, "save.sav")));
         Assert.Equal(2, saved.playerList[saved.ActivePlayerIndex].SaveData.Level);
         Assert.Equal(3, saved.playerList[saved.ActivePlayerIndex].SaveData.LevelInfo(1).Stars);
         FrameLoop.RunFor(1.2f);
@@ -70,7 +70,7 @@ public class LevelCompletionTests : LevelTest
     [Fact]
     public void StarsFollowTheThresholdsByMovesInChallengeAndBySecondsInTimed()
     {
-        LevelScene scene = LevelScene.Load(1);
+        LevelScene scene = Load(1);
         scene.WaitForPlay();
         scene.Board.Skip();
         GameObject form = scene.Interface.formLevelCompleted.gameObject;
@@ -86,7 +86,7 @@ public class LevelCompletionTests : LevelTest
                      (GameMode.gmTimed, 97, 1), (GameMode.gmTimed, 120, 1), (GameMode.gmTimed, 121, 0)
                  })
         {
-            scene.Player.GameMode = mode;
+            scene.Player().GameMode = mode;
             // The other figure always earns three stars, so only the mode's own one rates.
             stats.MovementsOnLevelCompleted = mode == GameMode.gmChallenge ? value : 0;
             stats.TimeOnLevelCompleted = mode == GameMode.gmTimed ? value : 0;
@@ -100,7 +100,7 @@ public class LevelCompletionTests : LevelTest
     [Fact]
     public void RunesHoldCompletionThenTimedResultsShowTheTimeAndContinueAddsTheRunes()
     {
-        LevelScene scene = LevelScene.Load(2, Difficulty.Casual, GameMode.gmTimed);
+        LevelScene scene = Load(2, Difficulty.Casual, GameMode.gmTimed);
         Board board = scene.Board;
         scene.WaitForPlay();
 
@@ -124,17 +124,17 @@ public class LevelCompletionTests : LevelTest
         Assert.False(results.lbRemainingMovements.transform.parent.gameObject.activeSelf);
 
         results.btContinue.GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(1, scene.Player.RunesFound);
-        Assert.Equal(2, scene.Player.LevelInfo(2).Stars);
-        Assert.True(scene.Player.LevelInfo(2).Completed);
+        Assert.Equal(1, scene.Player().RunesFound);
+        Assert.Equal(2, scene.Player().LevelInfo(2).Stars);
+        Assert.True(scene.Player().LevelInfo(2).Completed);
         AssertClean();
     }
 
     [Fact]
     public void AWorseReplayKeepsTheStarsAddsNoRunesAndLeavesUnlockedLevels()
     {
-        LevelScene scene = LevelScene.Load(2);
-        PlayerSaveData player = scene.Player;
+        LevelScene scene = Load(2);
+        PlayerSaveData player = scene.Player();
         player.LevelInfo(2).Completed = true;
         player.LevelInfo(2).Stars = 3;
         player.UnlockedLevel = 5;
@@ -159,7 +159,7 @@ public class LevelCompletionTests : LevelTest
     [Fact]
     public void InChallengeTheLastMoveOpensTheOutOfMovesDialog()
     {
-        LevelScene scene = LevelScene.Load(1);
+        LevelScene scene = Load(1);
         Board board = scene.Board;
         scene.WaitForPlay();
 
@@ -181,7 +181,7 @@ public class LevelCompletionTests : LevelTest
     [Fact]
     public void InTimedTheClockRunsFromTheFirstMoveAndRunningOutOpensTheTimeOverDialog()
     {
-        LevelScene scene = LevelScene.Load(1, Difficulty.Casual, GameMode.gmTimed);
+        LevelScene scene = Load(1, Difficulty.Casual, GameMode.gmTimed);
         Board board = scene.Board;
         scene.WaitForPlay();
         FrameLoop.RunFor(2f);
@@ -221,8 +221,8 @@ public class LevelCompletionTests : LevelTest
             scene.TokenAt(c, 1).TrocaTipo(top[c - 1]);
             scene.TokenAt(c, 2).TrocaTipo(below[c - 1]);
         }
-        LevelScene.Press(scene.TokenAt(3, 1));
-        LevelScene.Press(scene.TokenAt(3, 2));
+        Press(scene.TokenAt(3, 1));
+        Press(scene.TokenAt(3, 2));
     }
 
     /// <summary>Runs frames until the condition holds, failing after the given seconds.</summary>

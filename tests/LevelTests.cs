@@ -12,7 +12,7 @@ public class LevelTests : LevelTest
     [Fact]
     public void StartLoadsLevelOneFillsTheBoardAndPlaysAfterTheIntro()
     {
-        LevelScene scene = LevelScene.Load(1);
+        LevelScene scene = Load(1);
         Board board = scene.Board;
 
         Assert.Equal(1, board.Info.Level);
@@ -38,17 +38,17 @@ public class LevelTests : LevelTest
         Assert.Equal(new[] { board.Objectives.Token1, board.Objectives.Token2 },
                      scene.Objectives.Objectives.Select(o => o.Objective));
         Assert.Equal(2, scene.Objectives.ObjectivesPanel.transform.childCount);
-        Assert.True(scene.Player.LevelInfo(1).Played);
+        Assert.True(scene.Player().LevelInfo(1).Played);
 
         // The intro holds input for 3.5 s: a press before then selects nothing.
         Assert.Equal(BoardStatus.bsPlaying, board.Status);
         FrameLoop.RunFor(3.4f);
-        LevelScene.Press(scene.TokenAt(2, 2));
+        Press(scene.TokenAt(2, 2));
         Assert.Null(board.TokenSelecionado);
         Assert.False(scene.Interface.Playing);
         FrameLoop.RunFor(0.2f);
         Assert.True(scene.Interface.Playing);
-        LevelScene.Press(scene.TokenAt(2, 2));
+        Press(scene.TokenAt(2, 2));
         Assert.Same(scene.TokenAt(2, 2), board.TokenSelecionado);
         AssertClean();
     }
@@ -56,7 +56,7 @@ public class LevelTests : LevelTest
     [Fact]
     public void ExpertLoadsTheExpertFileWithItsObstaclesGoldAndRune()
     {
-        LevelScene scene = LevelScene.Load(2, Difficulty.Expert);
+        LevelScene scene = Load(2, Difficulty.Expert);
         Board board = scene.Board;
 
         Assert.True(board.Info.Expert);
@@ -85,7 +85,7 @@ public class LevelTests : LevelTest
     [Fact]
     public void SwapThatMakesARunScoresCountsAMoveAndRefills_OneThatDoesNotGoesBack()
     {
-        LevelScene scene = LevelScene.Load(1);
+        LevelScene scene = Load(1);
         Board board = scene.Board;
         scene.WaitForPlay();
         FrameLoop.RunFor(0.5f);
@@ -99,8 +99,8 @@ public class LevelTests : LevelTest
         Assert.Empty(Runs(board));
 
         Token left = scene.TokenAt(5, 1), right = scene.TokenAt(6, 1);
-        LevelScene.Press(left);
-        LevelScene.Press(right);
+        Press(left);
+        Press(right);
         FrameLoop.RunFor(0.6f);
         Assert.Same(left, scene.TokenAt(5, 1));
         Assert.Same(right, scene.TokenAt(6, 1));
@@ -109,8 +109,8 @@ public class LevelTests : LevelTest
         Assert.Equal(0, board.Statistics.Score);
 
         Token[] run = { scene.TokenAt(1, 5), scene.TokenAt(2, 5), scene.TokenAt(3, 6) };
-        LevelScene.Press(run[2]);
-        LevelScene.Press(scene.TokenAt(3, 5));
+        Press(run[2]);
+        Press(scene.TokenAt(3, 5));
         FrameLoop.RunFor(0.25f);
         Assert.Equal(30, board.Statistics.Score);
         Assert.Equal(1, board.Statistics.Movements);

@@ -1,22 +1,17 @@
 /*
- * The level scene as the engine would load it, for the tests. Load starts Main through the
- * host's first scene, gives it a player on the wanted level, difficulty and game mode, and loads
- * the "level" scene, whose objects are built here blank, with the components and inspector fields
- * the code reads: the Board with its cameras and sprite lists (placeholder sprites named as the
- * code asks), Level, the interface with its dialogs, the objectives panel, the star bar and the
- * moves label, and the "BoardItems" pool with every prefab the board spawns. Level.Start runs in
- * the frame of the load, as in Unity. LevelTest is the base of the level tests: it fails a test on
- * any error, exception or warning in the log, since the loop logs them and goes on.
+ * The "level" scene as the engine would load it: its objects built blank, with the components and
+ * inspector fields the code reads: the Board with its cameras and sprite lists (placeholder
+ * sprites named as the code asks), Level, the interface with its dialogs, the objectives panel,
+ * the star bar and the moves label, and the "BoardItems" pool with every prefab the board spawns.
+ * Current is the scene last built.
  */
-using System;
 using System.Collections.Generic;
 using PathologicalGames;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Xunit;
+using static Scenes;
 
 public sealed class LevelScene
 {
@@ -35,7 +30,8 @@ public sealed class LevelScene
     /// <summary>The backgrounds the shipped levels name (Info.Background).</summary>
     public static readonly int[] Backgrounds = { 1, 2 };
 
-    public Main Main { get; private set; }
+    public static LevelScene Current { get; private set; }
+
     public Board Board { get; private set; }
     public Level Level { get; private set; }
     public LevelInterface Interface { get; private set; }
@@ -44,65 +40,16 @@ public sealed class LevelScene
     public LevelMovesTime MovesTime { get; private set; }
     public SpawnPool Pool { get; private set; }
 
-    public PlayerSaveData Player
-    {
-        get { return Main.Player.SaveData; }
-    }
-
-    /// <summary>
-    /// Starts the game, enters the level as the map would (the player's Level, Difficulty and
-    /// GameMode set), and runs the frame that loads the scene and runs Level.Start. Help steps
-    /// are off (the player's ShowHelp), so no tutorial opens over the board. The seed makes the
-    /// random pieces the same on every run.
-    /// </summary>
-    public static LevelScene Load(int level = 1, Difficulty difficulty = Difficulty.Casual,
-                                  GameMode mode = GameMode.gmChallenge, int seed = 1)
-    {
-        UnityEngine.Random.InitState(seed);
-        var scene = new LevelScene { Main = FirstScene.Build() };
-        FrameLoop.Frame();
-
-        var player = new Player("Tester");
-        player.SaveData.Level = level;
-        player.SaveData.Difficulty = difficulty;
-        player.SaveData.GameMode = mode;
-        player.SaveData.ShowHelp = false;
-        scene.Main.SaveData.playerList.Add(player);
-        scene.Main.SaveData.ActivePlayerIndex = scene.Main.SaveData.playerList.Count - 1;
-
-        Action<Scene, LoadSceneMode> build = null;
-        build = (s, m) =>
-        {
-            SceneManager.sceneLoaded -= build;
-            scene.Build();
-        };
-        SceneManager.sceneLoaded += build;
-        SceneManager.LoadScene("level");
-        FrameLoop.Frame();
-        return scene;
-    }
-
-    public Token TokenAt(int col, int row)
-    {
-        return Board.Tabs[col, row].Token;
-    }
-
-    /// <summary>The mouse press on a piece (the engine finds it under the pointer).</summary>
-    public static void Press(Component target)
-    {
-        target.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
-    }
-
-    /// <summary>Runs frames until the intro is over and the interface plays (3.5 s in).</summary>
-    public void WaitForPlay()
-    {
-        for (int i = 0; i < 600 && !Interface.Playing; i++)
-            FrameLoop.Frame();
-    }
-
     // ---- The scene ----
 
-    private void Build()
+    /// <summary>Builds the scene's objects as the engine loads "level"; Level.Start runs in the frame of the load.</summary>
+    public static void Build()
+    {
+        Current = new LevelScene();
+        Current.BuildScene();
+    }
+
+    private void BuildScene()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
         BuildPool();
@@ -160,14 +107,6 @@ public sealed class LevelScene
         li.formNoMovesLeft = Form("formNoMovesLeft", t);
         li.formTimeOver = Form("formTimeOver", t);
         return li;
-    }
-
-    /// <summary>A dialog as the level's canvas holds it: hidden until Dialogs.ShowDialog.</summary>
-    private static Dialog Form(string name, Transform parent)
-    {
-        GameObject go = Child(name, parent, true);
-        go.SetActive(false);
-        return go.AddComponent<Dialog>();
     }
 
     private static Dialog BuildLevelCompleted(Transform parent)
@@ -361,84 +300,9 @@ public sealed class LevelScene
         return score;
     }
 
-    // ---- Building blocks ----
-
     /// <summary>A prefab asset for the pool (not in the scene, no messages).</summary>
     private static Transform Prefab(string name)
     {
         return Resources.Prefab("BoardItems/" + name).transform;
-    }
-
-    /// <summary>A scene root, built inactive so that its fields are set before it wakes.</summary>
-    private static GameObject Root(string name, bool ui = false)
-    {
-        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    /// <summary>A child, parented before it gets components (so an asset's child stays asset).</summary>
-    private static GameObject Child(string name, Transform parent, bool ui = false)
-    {
-        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        go.transform.SetParent(parent);
-        return go;
-    }
-
-    private static TextMeshProUGUI Label(string name, Transform parent)
-    {
-        return Child(name, parent, true).AddComponent<TextMeshProUGUI>();
-    }
-
-    /// <summary>A world text, with the renderer Unity's TextMeshPro brings along.</summary>
-    private static TextMeshPro WorldLabel(string name, Transform parent)
-    {
-        GameObject go = Child(name, parent);
-        go.AddComponent<Renderer>();
-        return go.AddComponent<TextMeshPro>();
-    }
-
-    /// <summary>Blank placeholder sprites with the names the code asks for (the art is missing).</summary>
-    private static List<Sprite> Sprites(params string[] names)
-    {
-        var list = new List<Sprite>();
-        foreach (string n in names)
-        {
-            Sprite s = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f), 100);
-            s.name = n;
-            list.Add(s);
-        }
-        return list;
-    }
-}
-
-/// <summary>
-/// Base of the level tests: every error, exception or warning the game logs (the loop logs a
-/// thrown exception and goes on) is kept in Problems and fails the test through AssertClean.
-/// </summary>
-public abstract class LevelTest : GameTest, IDisposable
-{
-    protected readonly List<string> Problems = new List<string>();
-
-    protected LevelTest()
-    {
-        Application.logMessageReceived += Watch;
-    }
-
-    private void Watch(string condition, string stackTrace, LogType type)
-    {
-        if (type != LogType.Log)
-            Problems.Add(type + ": " + condition + "\n" + stackTrace);
-    }
-
-    protected void AssertClean()
-    {
-        Assert.Empty(Problems);
-    }
-
-    public new void Dispose()
-    {
-        Application.logMessageReceived -= Watch;
-        base.Dispose();
     }
 }
