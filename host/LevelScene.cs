@@ -73,7 +73,7 @@ public sealed class LevelScene
 
         GameObject level = Root("Level");
         Level = level.AddComponent<Level>();
-        Level.btBackToEditor = Child("btBackToEditor", ui.transform, true);
+        Level.btBackToEditor = Button("btBackToEditor", ui.transform, Level.BackToEditor).gameObject;
         formLevelCompleted completed = Interface.formLevelCompleted.GetComponent<formLevelCompleted>();
         completed.btContinue.AddComponent<Button>().onClick.AddPersistentListener(Level.BackToEditor);
 
@@ -196,7 +196,7 @@ public sealed class LevelScene
     /// Every prefab the level's path spawns from the pool, by name, each built blank with what
     /// the code takes from it (the plain effects carry nothing the code reads).
     /// </summary>
-    private void BuildPool()
+    internal void BuildPool()
     {
         Pool = PoolManager.Pools.Create("BoardItems");
         Pool.AddPrefab(TabPrefab());

@@ -20,6 +20,7 @@ public static class Scenes
         { "loading", LoadingScene.Build },
         { "mainmenu", MainMenuScene.Build },
         { "level", LevelScene.Build },
+        { "editor", EditorScene.Build },
     };
 
     static bool listening;

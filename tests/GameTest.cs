@@ -21,6 +21,11 @@ public abstract class GameTest : IDisposable
     {
         FrameLoop.Reset();
         Dialogs.Modals.Clear();
+        // The editor's statics outlive its scene.
+        BoardEditor.Running = false;
+        BoardEditor.instance = null;
+        EditorRunes.instance = null;
+        BoardTab.TabFocused = null;
         Home = Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
         keepLog = (text, stack, type) => Log.Add(type + ": " + text);
