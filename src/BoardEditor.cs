@@ -560,8 +560,7 @@ public class BoardEditor : MonoBehaviour
 
                                 break;
                             // These tools only remove the token and keep the tab's gold and
-                            // visibility. The power-up tools have no case here, so right-click
-                            // does nothing with them.
+                            // visibility.
                             case EditorOperation.Metal:
                             case EditorOperation.Rock:
                             case EditorOperation.Ice:
@@ -570,6 +569,10 @@ public class BoardEditor : MonoBehaviour
                             case EditorOperation.Thorn2:
                             case EditorOperation.Grass:
                             case EditorOperation.Token:
+                            case EditorOperation.OnboardPowerUp1:
+                            case EditorOperation.OnboardPowerUp2a:
+                            case EditorOperation.OnboardPowerUp2b:
+                            case EditorOperation.OnboardPowerUp3:
                                 if (LastTabEdited.Token)
                                 {
                                     LastTabEdited.Token.Despawn();
