@@ -44,6 +44,15 @@ public class EditorTests : GameTest
         scene.Interface.Find(button).GetComponent<Button>().onClick.Invoke();
     }
 
+    /// <summary>Save As: the level's button in the save dialog's Casual or Expert list.</summary>
+    static void SaveAs(EditorScene scene, int level, bool expert = false)
+    {
+        Click(scene, "btSaveAs");
+        FrameLoop.Frame();
+        scene.Editor.formSave.transform.Find((expert ? "ButtonsExpert/" : "Buttons/") + level).GetComponent<Button>().onClick.Invoke();
+        FrameLoop.RunFor(1);
+    }
+
     [Fact]
     public void TheMainMenuOpensTheEditorOnANewBoard()
     {
@@ -149,5 +158,215 @@ public class EditorTests : GameTest
         Press(edge, 0);
         Assert.False(edge.Visible);
         Assert.Null(edge.Token);
+    }
+
+    /// <summary>Clicks a button with a modifier key held.</summary>
+    static void Click(EditorScene scene, string button, KeyCode held)
+    {
+        Input.SetKey(held, true);
+        Click(scene, button);
+        Input.SetKey(held, false);
+    }
+
+    /// <summary>A key typed in a frame, with the text it types.</summary>
+    static void Type(KeyCode key, string text = "")
+    {
+        Input.SetKey(key, true);
+        Input.inputString = text;
+        FrameLoop.Frame();
+        Input.SetKey(key, false);
+        FrameLoop.Frame();
+    }
+
+    [Fact]
+    public void LimitsStepByOneTenOrAHundredAndStopAtZero()
+    {
+        EditorScene scene = Open();
+        BoardInfo info = scene.Board.Info;
+
+        Click(scene, "btMoreMovimentsLimit");
+        Click(scene, "btMoreMovimentsLimit", KeyCode.LeftShift);
+        Click(scene, "btMoreMovimentsLimit", KeyCode.LeftAlt);
+        Assert.Equal(211, info.MovementsLimit);
+        Click(scene, "btLessMoviments", KeyCode.LeftShift);
+        Assert.Equal(201, info.MovementsLimit);
+        Click(scene, "btLessMoviments", KeyCode.LeftAlt);
+        Click(scene, "btLessMoviments", KeyCode.LeftAlt);
+        Click(scene, "btLessMoviments", KeyCode.LeftAlt);
+        Assert.Equal(0, info.MovementsLimit);
+
+        Click(scene, "btMoreTime", KeyCode.LeftShift);
+        Assert.Equal(130, info.TimeLimit);
+        Click(scene, "btLessTime", KeyCode.LeftAlt);
+        Click(scene, "btLessTime");
+        Assert.Equal(29, info.TimeLimit);
+        Click(scene, "btLessTime", KeyCode.LeftAlt);
+        Assert.Equal(0, info.TimeLimit);
+
+        Click(scene, "btEditTime");
+        Type(KeyCode.Alpha4, "4");
+        Type(KeyCode.Alpha5, "5");
+        Type(KeyCode.Return);
+        Assert.Equal(45, info.TimeLimit);
+        Assert.False(scene.Editor.EditingTime);
+        FrameLoop.RunFor(0.05f);
+        Assert.Equal("45", scene.Editor.labelTimeLimitValue.text);
+
+        Click(scene, "btMoreLevelGold", KeyCode.LeftShift);
+        Assert.Equal(260, info.LevelGold);
+        Click(scene, "btLessLevelGold", KeyCode.LeftAlt);
+        Click(scene, "btLessLevelGold", KeyCode.LeftAlt);
+        Click(scene, "btLessLevelGold", KeyCode.LeftAlt);
+        Assert.Equal(0, info.LevelGold);
+
+        Click(scene, "btPriorBackground");
+        Assert.Equal(12, info.Background);
+        Click(scene, "btNextBackground");
+        Click(scene, "btNextBackground");
+        Assert.Equal(2, info.Background);
+        Assert.Equal("bk2", scene.Board.CurrentBackground.name.Replace("(Clone)", ""));
+        Assert.Equal(1, scene.Board.CameraBackground.transform.childCount);
+    }
+
+    [Fact]
+    public void StarsFollowTheLimitsUntilOneIsSetByHand()
+    {
+        EditorScene scene = Open();
+        BoardInfo info = scene.Board.Info;
+
+        Click(scene, "btMoreMovimentsLimit", KeyCode.LeftShift);
+        FrameLoop.RunFor(0.05f);
+        Assert.Equal(new[] { 110, 88, 77 }, new[] { info.Star1Moves, info.Star2Moves, info.Star3Moves });
+        Assert.Equal(new[] { 120, 96, 72 }, new[] { info.Star1Time, info.Star2Time, info.Star3Time });
+        Assert.Equal("77", scene.Editor.label3Star.text);
+
+        Click(scene, "btPlus1Star", KeyCode.LeftShift);
+        Click(scene, "btMinus2StarTime", KeyCode.LeftShift);
+        Click(scene, "btMoreMovimentsLimit");
+        Click(scene, "btMoreTime");
+        FrameLoop.RunFor(0.05f);
+        Assert.Equal(new[] { 120, 88, 77 }, new[] { info.Star1Moves, info.Star2Moves, info.Star3Moves });
+        Assert.Equal(new[] { 120, 86, 72 }, new[] { info.Star1Time, info.Star2Time, info.Star3Time });
+        Assert.False(scene.Editor.cbAutoCalculate.isOn);
+        Assert.False(scene.Editor.cbAutoCalculateTime.isOn);
+
+        scene.Editor.cbAutoCalculate.isOn = true;
+        FrameLoop.RunFor(0.05f);
+        Assert.Equal(new[] { 111, 88, 77 }, new[] { info.Star1Moves, info.Star2Moves, info.Star3Moves });
+        Assert.False(info.AutoCalculateScoreTime);
+    }
+
+    [Fact]
+    public void NewMakesABlankUnsavedBoard()
+    {
+        EditorScene scene = Open();
+        SaveAs(scene, 5);
+        BoardTab tab = scene.Board.Tabs[2, 2];
+        Click(scene, "btToken");
+        FrameLoop.Frame();
+        Press(tab, 0);
+
+        Click(scene, "btEditorNew");
+        FrameLoop.Frame();
+
+        Assert.Equal(-1, scene.Board.Info.Level);
+        Assert.Equal(-1, Main.main.Player.SaveData.Level);
+        Assert.Equal("New", scene.Editor.labelLevelName.text);
+        Assert.Equal(12, scene.Board.Tabs.GetLength(0));
+        Assert.Equal(12, scene.Board.Tabs.GetLength(1));
+        Assert.Null(scene.Board.Tabs[2, 2].Token);
+        Assert.False(scene.Editor.btSave.activeSelf);
+    }
+
+    [Fact]
+    public void TheTokenTogglesSetTheAvailableTokensAndTheTokenObjectives()
+    {
+        EditorScene scene = Open();
+        BoardInfo info = scene.Board.Info;
+        Assert.Equal(new[] { "token1", "token2", "token3", "token4", "token5" }, info.AvailableTokens);
+
+        Click(scene, "AvailableTokens/token6");
+        Click(scene, "AvailableTokens/token1");
+        FrameLoop.Frame();
+        Assert.Equal(new[] { "token2", "token3", "token4", "token5", "token6" }, info.AvailableTokens);
+        Assert.Equal("Available Tokens (5)", scene.Editor.labelAvailableTokens.text);
+        Assert.Equal("token2", scene.Board.Objectives.Token1.spriteId);
+        Assert.Equal("token6", scene.Board.Objectives.Token5.spriteId);
+        Assert.Equal("token6", scene.Editor.LevelTokens.Token5.sprite.name);
+        Assert.False(scene.Editor.LevelTokens.Token6.gameObject.activeSelf);
+
+        Click(scene, "btShuffleTokens");
+        Assert.Equal(5, info.AvailableTokens.Count);
+        Assert.Equal(5, new System.Collections.Generic.HashSet<string>(info.AvailableTokens).Count);
+        foreach (Toggle toggle in scene.Editor.AvailableTokens.GetComponentsInChildren<Toggle>())
+            Assert.Equal(info.AvailableTokens.Contains(toggle.name), toggle.isOn);
+        Assert.Equal(info.AvailableTokens[0], scene.Board.Objectives.Token1.spriteId);
+
+        Click(scene, "btShowHideAvailableTokens");
+        FrameLoop.RunFor(0.6f);
+        Assert.Equal(0, scene.Editor.AvailableTokens.transform.eulerAngles.y);
+        Click(scene, "btShowHideAvailableTokens");
+        FrameLoop.RunFor(0.6f);
+        Assert.Equal(270, scene.Editor.AvailableTokens.transform.eulerAngles.y);
+    }
+
+    [Fact]
+    public void ObjectivesStepAndObstacleKindsStayWithinTheBoardsCount()
+    {
+        EditorScene scene = Open();
+        Click(scene, "btRock");
+        FrameLoop.Frame();
+        Press(scene.Board.Tabs[2, 2], 0);
+        Press(scene.Board.Tabs[3, 2], 0);
+
+        Click(scene, "EditorLevelObjectives/ObjectiveRock/btPlus", KeyCode.LeftShift);
+        Click(scene, "EditorLevelObjectives/ObjectiveToken1/btPlus", KeyCode.LeftShift);
+        Click(scene, "EditorLevelObjectives/ObjectiveToken1/btPlus");
+        Click(scene, "EditorLevelObjectives/ObjectiveGrass/btPlus");
+        FrameLoop.RunFor(0.1f);
+        BoardObjectives objectives = scene.Board.Objectives;
+        Assert.Equal(2, objectives.Rock.Qtde);
+        Assert.Equal(0, objectives.Grass.Qtde);
+        Assert.Equal(11, objectives.Token1.Qtde);
+        Assert.Equal("x 2", scene.Interface.Find("EditorLevelObjectives/ObjectiveRock/label").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(2, scene.Board.Info.TotalObjectivesNoLevelItem);
+
+        Click(scene, "EditorLevelObjectives/ObjectiveRock/btMinus", KeyCode.LeftAlt);
+        Assert.Equal(0, objectives.Rock.Qtde);
+
+        // With four tokens the fifth token objective has none and is hidden.
+        Click(scene, "AvailableTokens/token5");
+        FrameLoop.RunFor(0.1f);
+        Assert.Equal(Vector3.zero, scene.Interface.Find("EditorLevelObjectives/ObjectiveToken5").localScale);
+    }
+
+    [Fact]
+    public void APickedRuneIsPaintedAndCounted()
+    {
+        EditorScene scene = Open();
+        EditorLevelItem rune = scene.Runes.LevelItems[1];
+        BoardTab tab = scene.Board.Tabs[4, 4];
+
+        rune.GetComponent<Button>().onClick.Invoke();
+        Press(tab, 0);
+        rune.transform.Find("btPlus").GetComponent<Button>().onClick.Invoke();
+        Click(scene, "btMoreRunes");
+        FrameLoop.RunFor(0.05f);
+
+        Assert.Equal(3, scene.Runes.LevelItems.Count);
+        Assert.Equal(TipoToken.Rune, tab.Token.Info.TipoToken);
+        Assert.Equal("rune02", tab.Token.runeSprite.sprite.name);
+        Assert.Equal("1", rune.labelLevel.text);
+        Assert.Equal(1, scene.Board.Runes.GetItem("rune02").Qtde);
+        Assert.Equal("Runes (2)", scene.Editor.labelLevelItems.text);
+        Assert.Equal("5", scene.Editor.labelMaxLevelItems.text);
+
+        Press(tab, 1);
+        for (int i = 0; i < 6; i++)
+            Click(scene, "btLessRunes");
+        FrameLoop.RunFor(0.05f);
+        Assert.Null(tab.Token);
+        Assert.Equal("Runes (1)", scene.Editor.labelLevelItems.text);
+        Assert.Equal(0, scene.Board.Info.MaxLevelItems);
     }
 }
