@@ -369,4 +369,160 @@ public class EditorTests : GameTest
         Assert.Equal("Runes (1)", scene.Editor.labelLevelItems.text);
         Assert.Equal(0, scene.Board.Info.MaxLevelItems);
     }
+
+    /// <summary>Each tab's state as a line: shown, gold, flags, its piece and what holds it.</summary>
+    static string Tabs(Board board)
+    {
+        var lines = new System.Text.StringBuilder();
+        foreach (BoardTab t in board.Tabs)
+        {
+            lines.Append(t.name + " " + t.Visible + " " + t.GoldTile + " " + t.NoSpawn + " " + t.Emptyatstart);
+            if (t.Token)
+                lines.Append(" " + t.Token.Info.TipoToken + " " + t.Token.PresoPattern + " "
+                             + (t.Token.PresoPattern == TabObstacle.None ? t.Token.tokenSprite.sprite.name : "")
+                             + (t.Token.Info.TipoToken == TipoToken.Rune ? t.Token.runeSprite.sprite.name : ""));
+            lines.AppendLine();
+        }
+        return lines.ToString();
+    }
+
+    static string LevelFile(int level, bool expert = false)
+    {
+        return Path.Combine(Main.main.SaveFolder, "levels", level.ToString("000") + (expert ? "e" : "") + ".txt");
+    }
+
+    [Fact]
+    public void SavingANewBoardAsksForItsNumber()
+    {
+        EditorScene scene = Open();
+
+        Click(scene, "btSave");
+        FrameLoop.Frame();
+        Assert.Contains(scene.Editor.formSave, Dialogs.Modals);
+        Assert.Equal(150, scene.Editor.formSave.transform.Find("Buttons").childCount);
+        Assert.Equal(150, scene.Editor.formSave.transform.Find("ButtonsExpert").childCount);
+        scene.Editor.formSave.transform.Find("Buttons/3").GetComponent<Button>().onClick.Invoke();
+
+        Assert.True(File.Exists(LevelFile(3)));
+        Assert.Equal("Level 3 Saved! \nCASUAL", scene.Editor.labelLevelSaved.text);
+        Assert.Equal(3, Main.main.Player.SaveData.Level);
+        FrameLoop.RunFor(1);
+        Assert.Empty(Dialogs.Modals);
+        Assert.Equal("3", scene.Editor.labelLevelName.text);
+    }
+
+    [Fact]
+    public void ALoadedLevelIsTheOneSavedFieldForField()
+    {
+        EditorScene scene = Open();
+        Board board = scene.Board;
+        foreach (var paint in new[]
+                 {
+                     ("btMetal", 2, 2), ("btLiana", 3, 2), ("btThorn2", 4, 2), ("btGold", 5, 2), ("btToken", 5, 2),
+                     ("btNoSpawn", 2, 3), ("btEmpty", 3, 3), ("btPowerUp2b", 5, 3), ("btGrass", 6, 3), ("btIce", 7, 3),
+                     ("btImp", 8, 3), ("btRock", 9, 9), ("btThorn1", 10, 10)
+                 })
+        {
+            Click(scene, paint.Item1);
+            FrameLoop.Frame();
+            Press(board.Tabs[paint.Item2, paint.Item3], 0);
+        }
+        Click(scene, "btTab");
+        FrameLoop.Frame();
+        Press(board.Tabs[4, 3], 1);
+        scene.Runes.LevelItems[2].GetComponent<Button>().onClick.Invoke();
+        Press(board.Tabs[6, 2], 0);
+        scene.Runes.LevelItems[0].transform.Find("btPlus").GetComponent<Button>().onClick.Invoke();
+        Click(scene, "btMoreMovimentsLimit", KeyCode.LeftShift);
+        Click(scene, "btLessTime");
+        Click(scene, "btMinus3Star");
+        Click(scene, "btNextBackground");
+        Click(scene, "btMoreRunes");
+        Click(scene, "AvailableTokens/token7");
+        Click(scene, "EditorLevelObjectives/ObjectiveMetal/btPlus");
+        Click(scene, "EditorLevelObjectives/ObjectiveToken2/btPlus", KeyCode.LeftShift);
+        FrameLoop.RunFor(0.1f);
+        SaveAs(scene, 7, true);
+        string tabs = Tabs(board);
+        string info = JsonUtility.ToJson(board.Info);
+        string objectives = JsonUtility.ToJson(board.Objectives);
+        string runes = JsonUtility.ToJson(board.Runes);
+        SaveAs(scene, 4);
+
+        Click(scene, "btEditorNew");
+        Click(scene, "btLoad");
+        FrameLoop.Frame();
+        Transform casual = scene.Editor.formLoad.transform.Find("Buttons");
+        Transform expert = scene.Editor.formLoad.transform.Find("ButtonsExpert");
+        Assert.Equal("004", Assert.Single(casual.GetComponentsInChildren<Button>()).name);
+        expert.Find("007").GetComponent<Button>().onClick.Invoke();
+        FrameLoop.RunFor(0.1f);
+
+        Assert.Equal(tabs, Tabs(board));
+        Assert.Equal(info, JsonUtility.ToJson(board.Info));
+        Assert.Equal(objectives, JsonUtility.ToJson(board.Objectives));
+        Assert.Equal(runes, JsonUtility.ToJson(board.Runes));
+        Assert.Equal("7", scene.Editor.labelLevelName.text);
+        Assert.Equal("EXPERT", scene.Editor.labelLevelCasualExpert.text);
+        Assert.True(scene.Editor.AvailableTokens.transform.Find("token7").GetComponent<Toggle>().isOn);
+        Assert.Equal("bk2", board.CurrentBackground.name.Replace("(Clone)", ""));
+    }
+
+    [Fact]
+    public void NextAndPriorSaveAndStepThroughTheSavedLevels()
+    {
+        EditorScene scene = Open();
+        SaveAs(scene, 4);
+        SaveAs(scene, 3);
+        Click(scene, "btMoreMovimentsLimit");
+
+        Type(KeyCode.RightArrow);
+        Assert.Equal(4, scene.Board.Info.Level);
+        Assert.Equal(100, scene.Board.Info.MovementsLimit);
+        Assert.Equal("4", scene.Editor.labelLevelName.text);
+
+        Click(scene, "btNextLevel");
+        Assert.Equal(4, scene.Board.Info.Level);
+        Assert.Equal(4, Main.main.Player.SaveData.Level);
+        Assert.False(File.Exists(LevelFile(5)));
+
+        Type(KeyCode.LeftArrow);
+        Assert.Equal(3, scene.Board.Info.Level);
+        Assert.Equal(101, scene.Board.Info.MovementsLimit);
+        Click(scene, "btPriorLevel");
+        Click(scene, "btPriorLevel");
+        Assert.Equal(3, scene.Board.Info.Level);
+        Assert.Equal(3, Main.main.Player.SaveData.Level);
+    }
+
+    [Fact]
+    public void PlayTestsTheLevelAndComesBackToItInTheEditor()
+    {
+        EditorScene scene = Open();
+        Click(scene, "btPlay");
+        FrameLoop.Frame();
+        Assert.Contains(scene.Editor.formSave, Dialogs.Modals);
+        SaveAs(scene, 6);
+        Click(scene, "btRock");
+        FrameLoop.Frame();
+        Press(scene.Board.Tabs[5, 5], 0);
+
+        Click(scene, "btPlay");
+        FrameLoop.Frame();
+        LevelScene level = LevelScene.Current;
+        Assert.Equal("level", SceneManager.GetActiveScene().name);
+        Assert.True(level.Level.btBackToEditor.activeSelf);
+        Assert.Equal(TipoToken.Rock, level.Board.Tabs[5, 5].Token.Info.TipoToken);
+        FrameLoop.RunFor(4);
+        Assert.True(level.Interface.Playing);
+
+        level.Level.btBackToEditor.GetComponent<Button>().onClick.Invoke();
+        FrameLoop.Frame();
+        scene = EditorScene.Current;
+        Assert.Equal("editor", SceneManager.GetActiveScene().name);
+        Assert.Equal(6, scene.Board.Info.Level);
+        Assert.Equal(TipoToken.Rock, scene.Board.Tabs[5, 5].Token.Info.TipoToken);
+        FrameLoop.RunFor(0.1f);
+        Assert.Equal("1", scene.Editor.labelLevelRock.text);
+    }
 }
