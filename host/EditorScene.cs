@@ -7,7 +7,6 @@
  * and the token toggles carry the scene's click triggers. Current is the scene last built.
  */
 using System;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -17,21 +16,20 @@ using static Scenes;
 public sealed class EditorScene
 {
     /// <summary>The tool buttons, by the names SetOperation reads.</summary>
-    public static readonly string[] Tools =
+    private static readonly string[] Tools =
     {
         "btTab", "btGold", "btMetal", "btToken", "btLiana", "btRock", "btGrass", "btPowerUp1", "btPowerUp2a",
         "btPowerUp2b", "btPowerUp3", "btImp", "btThorn1", "btThorn2", "btIce", "btNoSpawn", "btEmpty"
     };
 
     /// <summary>The available-token toggles, named after the token sprites.</summary>
-    public static readonly string[] TokenNames = { "token1", "token2", "token3", "token4", "token5", "token6", "token7" };
+    private static readonly string[] TokenNames = { "token1", "token2", "token3", "token4", "token5", "token6", "token7" };
 
     public static EditorScene Current { get; private set; }
 
     public Board Board { get; private set; }
     public BoardEditor Editor { get; private set; }
     public EditorRunes Runes { get; private set; }
-    public EditorLevelObjectives Objectives { get; private set; }
     /// <summary>The interface root: every button and the panels are its children.</summary>
     public Transform Interface { get; private set; }
 
@@ -75,7 +73,7 @@ public sealed class EditorScene
         Editor.formLoad = BuildLoad(Interface);
         Editor.formSave = BuildSave(Interface);
         Runes = BuildRunes(Interface, Board);
-        Objectives = BuildObjectives(Interface);
+        BuildObjectives(Interface);
 
         foreach (GameObject go in new[] { board, ui })
             go.SetActive(true);
@@ -139,7 +137,8 @@ public sealed class EditorScene
         foreach (string tool in Tools)
         {
             Button button = Child(tool, t, true).AddComponent<Button>();
-            button.onClick.AddListener(() => editor.SetOperation(new PointerEventData(EventSystem.current) { pointerPress = button.gameObject }));
+            button.onClick.AddListener(() =>
+                editor.SetOperation(new PointerEventData(EventSystem.current) { pointerPress = button.gameObject }));
         }
     }
 
@@ -157,8 +156,9 @@ public sealed class EditorScene
         editor.LevelTokens.Token5 = slots[4];
         editor.LevelTokens.Token6 = slots[5];
 
-        // A click flips the toggle, then the scene's trigger calls SetAvailableTokens; the toggles
-        // raise nothing on a change from code (LoadAvailableTokens, ShuffleTokens).
+        // A click flips the toggle, then the scene's click trigger calls SetAvailableTokens. It is
+        // not on the toggles' value change, which LoadAvailableTokens and ShuffleTokens make from
+        // code.
         for (int i = 0; i < TokenNames.Length; i++)
         {
             GameObject go = Child(TokenNames[i], editor.AvailableTokens.transform, true);
@@ -219,6 +219,7 @@ public sealed class EditorScene
         item.labelLevel = Label("labelLevel", prefab.transform);
         item.labelToAppear = Label("labelToAppear", prefab.transform);
         item.labelName = Label("labelName", prefab.transform);
+        // The toggle joins the palette's group; the click picks the rune.
         prefab.AddComponent<Toggle>();
         prefab.AddComponent<Button>().onClick.AddPersistentListener(item.Click);
         Button("btPlus", prefab.transform, item.Plus);
@@ -235,7 +236,7 @@ public sealed class EditorScene
     }
 
     /// <summary>The objectives panel: one widget per objective kind, with its label, plus and minus.</summary>
-    private static EditorLevelObjectives BuildObjectives(Transform parent)
+    private static void BuildObjectives(Transform parent)
     {
         GameObject panel = Child("EditorLevelObjectives", parent, true);
         panel.AddComponent<Dialog>();
@@ -254,6 +255,5 @@ public sealed class EditorScene
             objectives.Objectives[i] = go;
         }
         Button("btClose", panel.transform, objectives.Close);
-        return objectives;
     }
 }

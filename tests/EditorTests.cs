@@ -20,9 +20,10 @@ public class EditorTests : GameTest
 
     /// <summary>
     /// Starts Main with the editor on and a player on the given level, shows the main menu and
-    /// presses its LevelEditor button.
+    /// presses its LevelEditor button. A shipped level, if named, is first put in the save
+    /// folder's levels/ as the player's level.
     /// </summary>
-    static EditorScene Open(int level = 1)
+    static EditorScene Open(int level = 1, string shipped = null)
     {
         Main main = FirstScene.BuildMain();
         main.Config.LevelEditor = true;
@@ -31,8 +32,14 @@ public class EditorTests : GameTest
         player.SaveData.Level = level;
         main.SaveData.playerList.Add(player);
         main.SaveData.ActivePlayerIndex = 0;
+        if (shipped != null)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(LevelFile(level)));
+            File.WriteAllBytes(LevelFile(level), Resources.Load<TextAsset>("Levels/" + shipped).bytes);
+        }
         SceneManager.LoadScene("mainmenu");
         FrameLoop.Frame();
+        Assert.True(MainMenu.instance.btLevelEditor.activeSelf);
         MainMenu.instance.btLevelEditor.GetComponent<Button>().onClick.Invoke();
         RunUntil("editor");
         FrameLoop.Frame();
@@ -54,15 +61,42 @@ public class EditorTests : GameTest
     }
 
     [Fact]
-    public void TheMainMenuOpensTheEditorOnANewBoard()
+    public void TheMainMenuOpensTheEditorOnThePlayersLevel()
     {
-        EditorScene scene = Open();
+        EditorScene scene = Open(2, "002");
+        FrameLoop.RunFor(0.05f);
 
         Assert.True(BoardEditor.Running);
-        Assert.Equal(12, scene.Board.Info.TotalColunas);
+        Assert.Equal(2, scene.Board.Info.Level);
+        Assert.Equal("2", scene.Editor.labelLevelName.text);
+        Assert.Equal("CASUAL", scene.Editor.labelLevelCasualExpert.text);
+        Assert.Equal("36 Tiles", scene.Editor.labelSize.text);
+        Assert.Equal("25", scene.Editor.labelMovimentsLimitValue.text);
+        foreach (TMPro.TextMeshProUGUI total in new[]
+                 {
+                     scene.Editor.labelLevelGold, scene.Editor.labelLevelMetal, scene.Editor.labelLevelRock,
+                     scene.Editor.labelLevelGrass, scene.Editor.labelImp, scene.Editor.labelLevelLiana, scene.Editor.labelLevelThorn
+                 })
+            Assert.Equal("1", total.text);
+        Assert.Equal("Runes (1)", scene.Editor.labelLevelItems.text);
+    }
+
+    [Fact]
+    public void NewMakesABlankUnsavedBoard()
+    {
+        EditorScene scene = Open(2, "002");
+
+        Click(scene, "btEditorNew");
+        FrameLoop.RunFor(0.05f);
+
         Assert.Equal(-1, scene.Board.Info.Level);
+        Assert.Equal(-1, Main.main.Player.SaveData.Level);
         Assert.Equal("New", scene.Editor.labelLevelName.text);
+        Assert.Equal(12, scene.Board.Tabs.GetLength(0));
+        Assert.Equal(12, scene.Board.Tabs.GetLength(1));
         Assert.Equal("100 Tiles", scene.Editor.labelSize.text);
+        Assert.Equal("0", scene.Editor.labelLevelRock.text);
+        Assert.False(scene.Editor.btSave.activeSelf);
     }
 
     /// <summary>The pointer over a tab (the engine sends the mouse messages to its collider).</summary>
@@ -254,28 +288,6 @@ public class EditorTests : GameTest
         FrameLoop.RunFor(0.05f);
         Assert.Equal(new[] { 111, 88, 77 }, new[] { info.Star1Moves, info.Star2Moves, info.Star3Moves });
         Assert.False(info.AutoCalculateScoreTime);
-    }
-
-    [Fact]
-    public void NewMakesABlankUnsavedBoard()
-    {
-        EditorScene scene = Open();
-        SaveAs(scene, 5);
-        BoardTab tab = scene.Board.Tabs[2, 2];
-        Click(scene, "btToken");
-        FrameLoop.Frame();
-        Press(tab, 0);
-
-        Click(scene, "btEditorNew");
-        FrameLoop.Frame();
-
-        Assert.Equal(-1, scene.Board.Info.Level);
-        Assert.Equal(-1, Main.main.Player.SaveData.Level);
-        Assert.Equal("New", scene.Editor.labelLevelName.text);
-        Assert.Equal(12, scene.Board.Tabs.GetLength(0));
-        Assert.Equal(12, scene.Board.Tabs.GetLength(1));
-        Assert.Null(scene.Board.Tabs[2, 2].Token);
-        Assert.False(scene.Editor.btSave.activeSelf);
     }
 
     [Fact]
