@@ -60,6 +60,70 @@ public class EditorTests : GameTest
         FrameLoop.RunFor(1);
     }
 
+    /// <summary>Clicks a button with a modifier key held.</summary>
+    static void Click(EditorScene scene, string button, KeyCode held)
+    {
+        Input.SetKey(held, true);
+        Click(scene, button);
+        Input.SetKey(held, false);
+    }
+
+    /// <summary>A key typed in a frame, with the text it types.</summary>
+    static void Type(KeyCode key, string text = "")
+    {
+        Input.SetKey(key, true);
+        Input.inputString = text;
+        FrameLoop.Frame();
+        Input.SetKey(key, false);
+        FrameLoop.Frame();
+    }
+
+    /// <summary>
+    /// The pointer over a tab (the engine sends the mouse messages to its collider) holds a mouse
+    /// button for a frame, then lets it go; a physics step follows.
+    /// </summary>
+    static void Press(BoardTab tab, int button)
+    {
+        tab.SendMessage("OnMouseEnter");
+        Input.SetKey(KeyCode.Mouse0 + button, true);
+        FrameLoop.Frame();
+        Input.SetKey(KeyCode.Mouse0 + button, false);
+        FrameLoop.RunFor(0.05f);
+    }
+
+    /// <summary>Picks a tool, then paints the tab with the left button and undoes it with the right.</summary>
+    static void PaintAndUndo(EditorScene scene, string tool, BoardTab tab, System.Action painted, System.Action undone)
+    {
+        Click(scene, tool);
+        FrameLoop.Frame();
+        Press(tab, 0);
+        painted();
+        Press(tab, 1);
+        undone();
+    }
+
+    /// <summary>Each tab's state as a line: shown, gold, flags, its piece and what holds it.</summary>
+    static string Tabs(Board board)
+    {
+        var lines = new System.Text.StringBuilder();
+        foreach (BoardTab t in board.Tabs)
+        {
+            lines.Append(t.name + " " + t.Visible + " " + t.GoldTile + " " + t.NoSpawn + " " + t.Emptyatstart);
+            if (t.Token)
+                lines.Append(" " + t.Token.Info.TipoToken + " " + t.Token.PresoPattern + " "
+                             + (t.Token.PresoPattern == TabObstacle.None ? t.Token.tokenSprite.sprite.name : "")
+                             + (t.Token.Info.TipoToken == TipoToken.Rune ? t.Token.runeSprite.sprite.name : ""));
+            lines.AppendLine();
+        }
+        return lines.ToString();
+    }
+
+    /// <summary>The Casual level's file in the save folder's levels/.</summary>
+    static string LevelFile(int level)
+    {
+        return Path.Combine(Main.main.SaveFolder, "levels", level.ToString("000") + ".txt");
+    }
+
     [Fact]
     public void TheMainMenuOpensTheEditorOnThePlayersLevel()
     {
@@ -97,33 +161,6 @@ public class EditorTests : GameTest
         Assert.Equal("100 Tiles", scene.Editor.labelSize.text);
         Assert.Equal("0", scene.Editor.labelLevelRock.text);
         Assert.False(scene.Editor.btSave.activeSelf);
-    }
-
-    /// <summary>The pointer over a tab (the engine sends the mouse messages to its collider).</summary>
-    static void Hover(BoardTab tab)
-    {
-        tab.SendMessage("OnMouseEnter");
-    }
-
-    /// <summary>Holds a mouse button over the tab for a frame, then lets it go and waits for a physics step.</summary>
-    static void Press(BoardTab tab, int button)
-    {
-        Hover(tab);
-        Input.SetKey(KeyCode.Mouse0 + button, true);
-        FrameLoop.Frame();
-        Input.SetKey(KeyCode.Mouse0 + button, false);
-        FrameLoop.RunFor(0.05f);
-    }
-
-    /// <summary>Picks a tool, then paints the tab with the left button and undoes it with the right.</summary>
-    static void PaintAndUndo(EditorScene scene, string tool, BoardTab tab, System.Action painted, System.Action undone)
-    {
-        Click(scene, tool);
-        FrameLoop.Frame();
-        Press(tab, 0);
-        painted();
-        Press(tab, 1);
-        undone();
     }
 
     [Fact]
@@ -192,24 +229,6 @@ public class EditorTests : GameTest
         Press(edge, 0);
         Assert.False(edge.Visible);
         Assert.Null(edge.Token);
-    }
-
-    /// <summary>Clicks a button with a modifier key held.</summary>
-    static void Click(EditorScene scene, string button, KeyCode held)
-    {
-        Input.SetKey(held, true);
-        Click(scene, button);
-        Input.SetKey(held, false);
-    }
-
-    /// <summary>A key typed in a frame, with the text it types.</summary>
-    static void Type(KeyCode key, string text = "")
-    {
-        Input.SetKey(key, true);
-        Input.inputString = text;
-        FrameLoop.Frame();
-        Input.SetKey(key, false);
-        FrameLoop.Frame();
     }
 
     [Fact]
@@ -380,27 +399,6 @@ public class EditorTests : GameTest
         Assert.Null(tab.Token);
         Assert.Equal("Runes (1)", scene.Editor.labelLevelItems.text);
         Assert.Equal(0, scene.Board.Info.MaxLevelItems);
-    }
-
-    /// <summary>Each tab's state as a line: shown, gold, flags, its piece and what holds it.</summary>
-    static string Tabs(Board board)
-    {
-        var lines = new System.Text.StringBuilder();
-        foreach (BoardTab t in board.Tabs)
-        {
-            lines.Append(t.name + " " + t.Visible + " " + t.GoldTile + " " + t.NoSpawn + " " + t.Emptyatstart);
-            if (t.Token)
-                lines.Append(" " + t.Token.Info.TipoToken + " " + t.Token.PresoPattern + " "
-                             + (t.Token.PresoPattern == TabObstacle.None ? t.Token.tokenSprite.sprite.name : "")
-                             + (t.Token.Info.TipoToken == TipoToken.Rune ? t.Token.runeSprite.sprite.name : ""));
-            lines.AppendLine();
-        }
-        return lines.ToString();
-    }
-
-    static string LevelFile(int level, bool expert = false)
-    {
-        return Path.Combine(Main.main.SaveFolder, "levels", level.ToString("000") + (expert ? "e" : "") + ".txt");
     }
 
     [Fact]
