@@ -20,6 +20,10 @@ public static class Scenes
         { "loading", LoadingScene.Build },
         { "mainmenu", MainMenuScene.Build },
         { "level", LevelScene.Build },
+        { "map", MapScene.Build },
+        { "intro", IntroScenes.BuildIntro },
+        { "intro2", IntroScenes.BuildIntro2 },
+        { "credits", CreditsScene.Build },
     };
 
     static bool listening;

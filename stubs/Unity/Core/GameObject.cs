@@ -159,17 +159,18 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        /* This object and its descendants, depth first in child order. */
+        /* This object, active or not, and its descendants, depth first in child order; inactive
+           children are skipped unless asked for. */
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(this, includeInactive, list);
+            Collect(this, includeInactive, list, true);
             return list.ToArray();
         }
 
-        private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+        private static void Collect<T>(GameObject go, bool includeInactive, List<T> list, bool self = false)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!self && !includeInactive && !go.activeInHierarchy)
                 return;
             foreach (Component c in go.components)
                 if (c is T t && !c.destroyed)
