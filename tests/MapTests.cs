@@ -22,6 +22,8 @@ public static class MapTools
     /// </summary>
     public static Map OpenMap(int unlocked, int level, Action<PlayerSaveData> setup = null)
     {
+        // The game's statics outlive a test: no load is under way at a fresh start.
+        LoadingScreen.LoadingNow = false;
         Main main = FirstScene.BuildMain();
         FrameLoop.Frame();
         var player = new Player("Tester");
