@@ -5,7 +5,6 @@
  * talismans, the goals, help, ending and menu dialogs, the player's labels and the map's buttons.
  * The conversation characters are registered as the prefabs MapDialogs loads (DialogChar2..13).
  */
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static Scenes;
