@@ -21,7 +21,8 @@ public abstract class GameTest : IDisposable
     {
         FrameLoop.Reset();
         Dialogs.Modals.Clear();
-        // The editor's statics outlive its scene.
+        // The game's statics outlive a test: no load under way, no editor running.
+        LoadingScreen.LoadingNow = false;
         BoardEditor.Running = false;
         BoardEditor.instance = null;
         EditorRunes.instance = null;
