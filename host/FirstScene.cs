@@ -1,8 +1,10 @@
 /*
  * The game's first scene as the engine would load it: Main, with the objects its inspector fields
- * point at and the prefabs Main.LoadPrefabs loads, and PublisherSplash, which shows the splash
- * images and goes on to "splash". The scenes the game loads later are built by Scenes.
+ * point at, the MasterAudio object and the prefabs Main.LoadPrefabs loads (MainDialogs), and
+ * PublisherSplash, which shows the splash images and goes on to "splash". The scenes the game
+ * loads later are built by Scenes.
  */
+using DarkTonic.MasterAudio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,13 +37,7 @@ public static class FirstScene
     public static Main BuildMain()
     {
         Listen();
-        // Dialog prefabs are saved inactive, so none wakes before it is shown.
-        foreach (string form in new[] { "formOptions", "formQuitGame", "formGameMode", "formDifficulty", "formExtras", "formTutorial" })
-        {
-            GameObject prefab = Resources.Prefab("Prefabs/" + form);
-            prefab.SetActive(false);
-            prefab.AddComponent<Dialog>();
-        }
+        MainDialogs.Build();
 
         GameObject cursor = Resources.Prefab("Prefabs/Cursor");
         Child("Trail", cursor.transform, true).AddComponent<ParticleSystem>();
@@ -59,6 +55,8 @@ public static class FirstScene
         Transform buildPanel = Child("BuildPanel", main.CanvasFront.transform, true).transform;
         main.BuildVersion = Child("BuildVersion", buildPanel, true).AddComponent<TextMeshProUGUI>();
         main.BuildFPS = Child("BuildFPS", main.CanvasFront.transform, true).AddComponent<TextMeshProUGUI>();
+        // The sound device, kept with Main across scene loads as its canvases are.
+        Child("MasterAudio", mainObject.transform).AddComponent<MasterAudio>();
         mainObject.SetActive(true);
         return main;
     }
