@@ -309,11 +309,13 @@ public class OptionsInTheLevelTests : LevelTest
         main.formDifficulty.GetComponent<formDifficulty>().Difficulties[1].isOn = true;
         Click(main.formDifficulty, "btOk");
         Click(main.formOptions, "btOk", 0.9f);
-        Assert.False(LoadingScreen.LoadingNow);
+        Assert.True(main.BlockedUITickCount < 1);
         FrameLoop.RunFor(0.2f);
-
-        Assert.True(LoadingScreen.LoadingNow);
+        Assert.True(main.BlockedUITickCount > 1);
         Assert.Equal("level", LoadingScreen.LevelToLoad);
+        FrameLoop.RunFor(1.1f);
+
+        Assert.Equal("loading", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal(Difficulty.Expert, main.Player.SaveData.Difficulty);
         AssertClean();
     }
