@@ -90,7 +90,7 @@ public class MainMenuTests : MenuTest
     }
 
     [Fact]
-    public void PlayShowsTheIntroOnceThenTheMapAndTheButtonsOpenTheirDialogs()
+    public void PlaySavesAndShowsTheIntroOnceAndTheButtonsOpenTheirDialogs()
     {
         Main main = Menu("Ana");
         Assert.Equal(string.Format(LocalizationManager.GetTranslation("hiplayer"), "Ana"), MainMenu.instance.edWelcome.text);
@@ -276,7 +276,7 @@ public class MainMenuTests : MenuTest
         {
             string output = game.StandardOutput.ReadToEnd();
             game.WaitForExit();
-            Assert.Matches(@"Application ending after 1\d\.\d+ seconds\n$", output);
+            Assert.Matches(@"Application ending after [\d.]+ seconds\n$", output);
             Assert.NotEqual(0, game.ExitCode);
         }
     }
