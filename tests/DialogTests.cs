@@ -179,13 +179,17 @@ public class DialogTests : MenuTest
     public void EscapeAndReturnPressTheTopDialogsButtonsAndCtrlAltVShowsTheBuild()
     {
         Main main = Menu("Ana");
+        ReturnEscapeEvent.EscapePressed = ReturnEscapeEvent.OkPressed = false;
         Click("btChangePlayer");
         Click("formPlayers/btDelete");
         Press(KeyCode.Escape);
-        Assert.Same(MainMenu.instance.formPlayers.GetComponent<Dialog>(), Top);
+        Dialog players = MainMenu.instance.formPlayers.GetComponent<Dialog>();
+        Assert.Same(players, Top);
         Assert.Single(main.SaveData.playerList);
+        Assert.False(ReturnEscapeEvent.EscapePressed);
         Press(KeyCode.Escape);
         Assert.True(ReturnEscapeEvent.EscapePressed);
+        Assert.Same(players, Top);
         Press(KeyCode.Return);
         Assert.Empty(Dialogs.Modals);
 
