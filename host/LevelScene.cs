@@ -2,7 +2,8 @@
  * The "level" scene as the engine would load it: its objects built blank, with the components and
  * inspector fields the code reads: the Board with its cameras and sprite lists (placeholder
  * sprites named as the code asks), Level, the interface with its dialogs, the objectives panel,
- * the star bar and the moves label, and the "BoardItems" pool with every prefab the board spawns.
+ * the star bar and the moves label (the rest of the interface is LevelHud's), and the "BoardItems"
+ * pool with every prefab the board spawns.
  * Current is the scene last built.
  */
 using System.Collections.Generic;
@@ -106,6 +107,7 @@ public sealed class LevelScene
         li.formLevelCompleted = BuildLevelCompleted(t);
         li.formNoMovesLeft = Form("formNoMovesLeft", t);
         li.formTimeOver = Form("formTimeOver", t);
+        LevelHud.Build(li, t);
         return li;
     }
 
@@ -246,12 +248,13 @@ public sealed class LevelScene
         Transform trail = Prefab("ExplodePowerUp1Trail");
         trail.gameObject.AddComponent<ExplodePowerUp01Trail>();
         Pool.AddPrefab(trail);
+        LevelHud.AddPrefabs(Pool);
     }
 
     private static Transform TabPrefab()
     {
         Transform tab = Prefab("Tab");
-        string[] parts = { "border1", "border2", "border2DotsLeft", "border2DotsLeft2", "SpriteTokenGold", "spriteFocused" };
+        string[] parts = { "border1", "border2", "border2DotsLeft", "border2DotsLeft2", "SpriteGold", "spriteFocused" };
         var renderers = new SpriteRenderer[parts.Length];
         for (int i = 0; i < parts.Length; i++)
             renderers[i] = Child(parts[i], tab).AddComponent<SpriteRenderer>();
