@@ -29,10 +29,12 @@ public class LevelTests : LevelTest
             else
             {
                 Assert.Equal(TipoToken.Token, tab.Token.Info.TipoToken);
-                Assert.Contains(tab.Token.tokenname, board.Info.AvailableTokens);
+                Assert.Contains(tab.Token.tokenname, board.Info.AvailableTokens.Append("token7"));
             }
         }
         Assert.Single(visible, t => t.Emptyatstart);
+        // The swap tutorial's three token7 pieces, one move from a run.
+        Assert.Equal(new[] { 2, 4, 5 }, visible.Where(t => t.Token && t.Token.tokenname == "token7").Select(t => t.Coluna));
         Assert.Empty(Runs(board));
 
         Assert.Equal(new[] { board.Objectives.Token1, board.Objectives.Token2 },
@@ -85,7 +87,8 @@ public class LevelTests : LevelTest
     [Fact]
     public void SwapThatMakesARunScoresCountsAMoveAndRefills_OneThatDoesNotGoesBack()
     {
-        LevelScene scene = Load(1);
+        // A seed whose first board makes no run as it settles in the intro.
+        LevelScene scene = Load(1, seed: 2);
         Board board = scene.Board;
         scene.WaitForPlay();
         FrameLoop.RunFor(0.5f);
