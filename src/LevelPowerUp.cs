@@ -569,8 +569,8 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     }
 
     /// <summary>
-    /// Moves the hammer up and right, then strikes each target repeatedly until its Anexasdoem is
-    /// gone.
+    /// Moves the hammer up and right, then strikes each target repeatedly until it breaks and
+    /// leaves its tab.
     /// </summary>
     private IEnumerator UseHammer()
     {
@@ -585,6 +585,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         foreach (var tokenToKill in ToKill)
         {
             var canKill = true;
+            var kind = tokenToKill.Info.TipoToken;
             // Each strike takes 0.6 s; the condition is read only after the wait, so every target
             // gets at least one strike even with nothing attached.
             while (canKill)
@@ -604,7 +605,9 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                 ItemSpriteRect.DOLocalRotate(Vector3.zero, 0.2f).SetDelay(0.4f).SetEase(Ease.OutSine);
                 Main.main.SetBlockedUITickCount(0.6f);
                 yield return new WaitForSeconds(0.6f);
-                canKill = tokenToKill.Anexasdoem != null;
+                // A broken piece goes back to the pool, which may hand it out again as a refill
+                // within the wait, so it is struck again only while it is still the kind struck.
+                canKill = tokenToKill.Anexasdoem != null && tokenToKill.Info.TipoToken == kind;
             }
         }
  
