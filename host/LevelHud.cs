@@ -122,7 +122,10 @@ public static class LevelHud
         return form;
     }
 
-    /// <summary>The help dialog: a click on it closes the step, its skip button turns help off.</summary>
+    /// <summary>
+    /// The help dialog: a click on it closes the step; the first step instead offers the skip
+    /// panel, which goes on or turns help off.
+    /// </summary>
     private static formHelp BuildHelp(Transform parent)
     {
         Dialog dialog = Form("formHelp", parent);
@@ -133,7 +136,9 @@ public static class LevelHud
         help.labelHelp = Label("labelHelp", t);
         help.Char2 = (RectTransform)Child("Char2", t, true).transform;
         help.ShowHelp = Child("ShowHelp", t, true).AddComponent<Toggle>();
-        help.formSkip = (RectTransform)Button("formSkip", t, help.DisableTutorial).transform;
+        help.formSkip = (RectTransform)Child("formSkip", t, true).transform;
+        Button("btContinue", help.formSkip, help.CloseHelp);
+        Button("btSkip", help.formSkip, help.DisableTutorial);
         return help;
     }
 

@@ -17,7 +17,8 @@ public class LevelCompletionTests : LevelTest
     public void MeetingTheObjectivesCompletesRatesCountsUpAndContinueMovesOnToTheMap()
     {
         LoadingScreen.LevelToLoad = "";
-        LevelScene scene = Load(1);
+        // A seed whose first board makes no run as it settles.
+        LevelScene scene = Load(1, seed: 2);
         Board board = scene.Board;
         scene.WaitForPlay();
         FrameLoop.RunFor(0.5f);
@@ -70,7 +71,7 @@ public class LevelCompletionTests : LevelTest
     [Fact]
     public void StarsFollowTheThresholdsByMovesInChallengeAndBySecondsInTimed()
     {
-        LevelScene scene = Load(1);
+        LevelScene scene = Load(1, seed: 2);
         scene.WaitForPlay();
         scene.Board.Skip();
         GameObject form = scene.Interface.formLevelCompleted.gameObject;

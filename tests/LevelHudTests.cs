@@ -51,6 +51,8 @@ public class LevelHudTests : LevelTest
     {
         LevelScene scene = Load(1, Difficulty.Casual, GameMode.gmTimed);
         scene.WaitForPlay();
+        // The board settled, so the time runs out at once and the dialog opens on time.
+        FrameLoop.RunFor(2f);
         scene.Player().Coin = 499;
         scene.Board.Statistics.Movements = 1;
         scene.Board.Statistics.TimePlaying = 119.5f;

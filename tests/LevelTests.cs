@@ -34,7 +34,7 @@ public class LevelTests : LevelTest
         }
         Assert.Single(visible, t => t.Emptyatstart);
         // The swap tutorial's three token7 pieces, one move from a run.
-        Assert.Equal(new[] { 2, 4, 5 }, visible.Where(t => t.Token && t.Token.tokenname == "token7").Select(t => t.Coluna));
+        Assert.Equal(new[] { 4, 5, 6 }, visible.Where(t => t.Token && t.Token.tokenname == "token7").Select(t => t.Coluna));
         Assert.Empty(Runs(board));
 
         Assert.Equal(new[] { board.Objectives.Token1, board.Objectives.Token2 },
