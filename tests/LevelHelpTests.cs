@@ -21,6 +21,14 @@ public class LevelHelpTests : LevelTest
     {
         LevelScene scene = LoadWithHelp(1);
         formHelp help = scene.Interface.formHelp;
+        // Just before play, a move of other pieces at the top, found first by a hint of any kind:
+        // token4 at (4,1), (5,1) and (6,2), on token1-3 with no neighbours in a line alike.
+        FrameLoop.RunFor(3.3f);
+        foreach (BoardTab tab in scene.Board.Tabs)
+            if (tab.TemToken() && tab.Token.tokenname != "token7")
+                tab.Token.TrocaTipo("token" + ((tab.Coluna + 2 * tab.Linha) % 3 + 1));
+        foreach ((int c, int r) in new[] { (4, 1), (5, 1), (6, 2) })
+            scene.TokenAt(c, r).TrocaTipo("token4");
         WaitForStep(scene);
         Assert.Equal(LocalizationManager.GetTranslation("help_swapmode"), help.labelHelp.text);
         Assert.True(help.formSkip.gameObject.activeSelf);
