@@ -57,7 +57,13 @@ public class LevelHelpTests : LevelTest
 
         Assert.Equal(new[] { "help_bush" }, Steps(scene, 8f));
         scene.Board.Statistics.Movements = 5;
-        Assert.Equal(new[] { "help_taskbar" }, Steps(scene, 8f));
+        WaitForStep(scene);
+        Assert.Equal(LocalizationManager.GetTranslation("help_taskbar"), help.labelHelp.text);
+        Assert.True(scene.Interface.HelpMask.gameObject.activeSelf);
+        Assert.True(scene.Interface.ArrowHelp.gameObject.activeSelf);
+        FrameLoop.RunFor(0.6f);
+        help.GetComponent<Button>().onClick.Invoke();
+        Assert.Empty(Steps(scene, 8f));
         Assert.Equal(new[] { "help_swapmode", "help_bush", "help_taskbar" }, scene.Player().Help);
         Assert.False(scene.Interface.HelpMask.gameObject.activeSelf);
         Assert.False(scene.Interface.ArrowHelp.gameObject.activeSelf);
