@@ -14,7 +14,7 @@ public class CutsceneTests : GameTest
     static float LoadingStartedAt()
     {
         float start = Time.time;
-        MapTools.Wait(() => LoadingScreen.LoadingNow, 90f);
+        Wait(() => LoadingScreen.LoadingNow, 90f);
         return Time.time - start;
     }
 
@@ -26,15 +26,15 @@ public class CutsceneTests : GameTest
         FrameLoop.Frame();
         Assert.InRange(LoadingStartedAt(), 19.5f, 20.5f);
         Assert.Equal("map", LoadingScreen.LevelToLoad);
-        MapTools.RunUntil("map");
+        RunUntil("map");
         Assert.Equal("map", SceneManager.GetActiveScene().name);
 
         SceneManager.LoadScene("intro");
         FrameLoop.RunFor(1f);
-        MapTools.Click(UnityEngine.Object.FindObjectOfType<Intro>(), "btSkip");
+        Click(UnityEngine.Object.FindObjectOfType<Intro>(), "btSkip");
         Assert.True(LoadingScreen.LoadingNow);
         Assert.Equal("map", LoadingScreen.LevelToLoad);
-        MapTools.RunUntil("map");
+        RunUntil("map");
         Assert.NotNull(Map.instance);
     }
 
@@ -44,21 +44,21 @@ public class CutsceneTests : GameTest
         Map map = MapTools.OpenMap(46, 46, p => p.GoalsCompleted.AddRange(new[] { "11", "21", "31", "41" }));
         FrameLoop.RunFor(0.6f);
         Assert.Equal("dialog46", map.MapDialogs.DialogTag);
-        MapTools.Click(map.MapDialogs, "btSkipDialog");
-        MapTools.RunUntil("intro2", 2f);
+        Click(map.MapDialogs, "btSkipDialog");
+        RunUntil("intro2", 2f);
         Assert.Equal("intro2", SceneManager.GetActiveScene().name);
 
         float start = Time.time;
-        MapTools.RunUntil("map");
+        RunUntil("map");
         Assert.InRange(Time.time - start, 20.5f, 21.5f);
         FrameLoop.RunFor(0.6f);
         Assert.Equal("dialog462", Map.instance.MapDialogs.DialogTag);
         Assert.Equal("dialog82", Map.instance.MapDialogs.LeftDialog.labelText.text);
-        Assert.Equal(new[] { "dialog46" }, MapTools.Saved().PlayerDialog.Dialogs);
+        Assert.Equal(new[] { "dialog46" }, Saved().PlayerDialog.Dialogs);
 
         SceneManager.LoadScene("intro2");
         FrameLoop.RunFor(1f);
-        MapTools.Click(UnityEngine.Object.FindObjectOfType<Intro2>(), "btSkip");
+        Click(UnityEngine.Object.FindObjectOfType<Intro2>(), "btSkip");
         FrameLoop.Frame();
         Assert.Equal("map", SceneManager.GetActiveScene().name);
     }
@@ -74,7 +74,7 @@ public class CutsceneTests : GameTest
         Assert.InRange(LoadingStartedAt(), credits.CreditsTime + 1.5f, credits.CreditsTime + 2.5f);
         Assert.Equal(credits.MaxY, credits.Scroll.anchoredPosition.y, 3);
         Assert.Equal("mainmenu", LoadingScreen.LevelToLoad);
-        MapTools.RunUntil("mainmenu");
+        RunUntil("mainmenu");
         Assert.NotNull(MainMenu.instance);
 
         SceneManager.LoadScene("credits");
@@ -84,7 +84,7 @@ public class CutsceneTests : GameTest
         Input.SetKey(KeyCode.Mouse0, false);
         FrameLoop.Frame();
         Assert.True(LoadingScreen.LoadingNow);
-        MapTools.RunUntil("mainmenu");
+        RunUntil("mainmenu");
         Assert.Equal("mainmenu", SceneManager.GetActiveScene().name);
     }
 }

@@ -297,7 +297,7 @@ public class OptionsInTheLevelTests : LevelTest
 {
     static void Click(Dialog dialog, string button, float wait = 1)
     {
-        dialog.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        GameTest.Click(dialog, button);
         FrameLoop.RunFor(wait);
     }
 

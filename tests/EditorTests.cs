@@ -12,12 +12,6 @@ using Xunit;
 public class EditorTests : GameTest
 {
     /// <summary>Runs frames until the named scene is active.</summary>
-    static void RunUntil(string scene)
-    {
-        for (int i = 0; i < 1800 && SceneManager.GetActiveScene().name != scene; i++)
-            FrameLoop.Frame();
-    }
-
     /// <summary>
     /// Starts Main with the editor on and a player on the given level, shows the main menu and
     /// presses its LevelEditor button. A shipped level, if named, is first put in the save
@@ -25,13 +19,8 @@ public class EditorTests : GameTest
     /// </summary>
     static EditorScene Open(int level = 1, string shipped = null)
     {
-        Main main = FirstScene.BuildMain();
+        Main main = StartWithPlayer(player => player.Level = level);
         main.Config.LevelEditor = true;
-        FrameLoop.Frame();
-        var player = new Player("Tester");
-        player.SaveData.Level = level;
-        main.SaveData.playerList.Add(player);
-        main.SaveData.ActivePlayerIndex = 0;
         if (shipped != null)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(LevelFile(level)));
@@ -48,7 +37,7 @@ public class EditorTests : GameTest
 
     static void Click(EditorScene scene, string button)
     {
-        scene.Interface.Find(button).GetComponent<Button>().onClick.Invoke();
+        Click(scene.Interface, button);
     }
 
     /// <summary>Save As: the level's button in the save dialog's Casual or Expert list.</summary>
@@ -56,7 +45,7 @@ public class EditorTests : GameTest
     {
         Click(scene, "btSaveAs");
         FrameLoop.Frame();
-        scene.Editor.formSave.transform.Find((expert ? "ButtonsExpert/" : "Buttons/") + level).GetComponent<Button>().onClick.Invoke();
+        GameTest.Click(scene.Editor.formSave, (expert ? "ButtonsExpert/" : "Buttons/") + level);
         FrameLoop.RunFor(1);
     }
 
@@ -380,7 +369,7 @@ public class EditorTests : GameTest
 
         rune.GetComponent<Button>().onClick.Invoke();
         Press(tab, 0);
-        rune.transform.Find("btPlus").GetComponent<Button>().onClick.Invoke();
+        GameTest.Click(rune, "btPlus");
         Click(scene, "btMoreRunes");
         FrameLoop.RunFor(0.05f);
 
@@ -411,7 +400,7 @@ public class EditorTests : GameTest
         Assert.Contains(scene.Editor.formSave, Dialogs.Modals);
         Assert.Equal(150, scene.Editor.formSave.transform.Find("Buttons").childCount);
         Assert.Equal(150, scene.Editor.formSave.transform.Find("ButtonsExpert").childCount);
-        scene.Editor.formSave.transform.Find("Buttons/3").GetComponent<Button>().onClick.Invoke();
+        GameTest.Click(scene.Editor.formSave, "Buttons/3");
 
         Assert.True(File.Exists(LevelFile(3)));
         Assert.Equal("Level 3 Saved! \nCASUAL", scene.Editor.labelLevelSaved.text);
@@ -442,7 +431,7 @@ public class EditorTests : GameTest
         Press(board.Tabs[4, 3], 1);
         scene.Runes.LevelItems[2].GetComponent<Button>().onClick.Invoke();
         Press(board.Tabs[6, 2], 0);
-        scene.Runes.LevelItems[0].transform.Find("btPlus").GetComponent<Button>().onClick.Invoke();
+        GameTest.Click(scene.Runes.LevelItems[0], "btPlus");
         Click(scene, "btMoreMovimentsLimit", KeyCode.LeftShift);
         Click(scene, "btLessTime");
         Click(scene, "btMinus3Star");

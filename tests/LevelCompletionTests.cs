@@ -59,9 +59,9 @@ public class LevelCompletionTests : LevelTest
         Assert.Equal(2, player.Level);
         Assert.Equal(2, player.UnlockedLevel);
         Assert.Equal(0, player.RunesFound);
-        var saved = JsonUtility.FromJson<SaveData>(File.ReadAllText(Path.Combine(Main.main.SaveFolder, "save.sav")));
-        Assert.Equal(2, saved.playerList[saved.ActivePlayerIndex].SaveData.Level);
-        Assert.Equal(3, saved.playerList[saved.ActivePlayerIndex].SaveData.LevelInfo(1).Stars);
+        PlayerSaveData saved = Saved();
+        Assert.Equal(2, saved.Level);
+        Assert.Equal(3, saved.LevelInfo(1).Stars);
         FrameLoop.RunFor(1.2f);
         Assert.Equal("loading", SceneManager.GetActiveScene().name);
         Assert.Equal("map", LoadingScreen.LevelToLoad);
@@ -224,15 +224,5 @@ public class LevelCompletionTests : LevelTest
         }
         Press(scene.TokenAt(3, 1));
         Press(scene.TokenAt(3, 2));
-    }
-
-    /// <summary>Runs frames until the condition holds, failing after the given seconds.</summary>
-    private static void Wait(Func<bool> condition, float seconds)
-    {
-        for (float t = 0; !condition(); t += FrameLoop.FrameTime)
-        {
-            Assert.True(t < seconds, "waited " + seconds + " s");
-            FrameLoop.Frame();
-        }
     }
 }

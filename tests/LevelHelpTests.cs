@@ -45,7 +45,7 @@ public class LevelHelpTests : LevelTest
         Assert.Equal(HintArrowDirection.Down, arrow.Direction);
         Assert.Equal(token7[2].transform.position.x, arrow.transform.position.x);
 
-        LevelHudTests.Click(help.formSkip, "btContinue");
+        Click(help.formSkip, "btContinue");
         FrameLoop.RunFor(0.8f);
         Assert.Empty(Dialogs.Modals);
         Assert.True(scene.Player().ShowHelp);
@@ -98,7 +98,7 @@ public class LevelHelpTests : LevelTest
                      scene.Player().PowerUp.Where(p => p.Unlocked).Select(p => p.PowerUp));
 
         scene.Interface.RestartLevel();
-        LevelHudTests.Wait(() => SceneManager.GetActiveScene().name == "level", 5f);
+        Wait(() => SceneManager.GetActiveScene().name == "level", 5f);
         LevelScene.Current.WaitForPlay();
         if (then == "moves")
             LevelScene.Current.Board.Statistics.Movements = 5;
@@ -128,13 +128,13 @@ public class LevelHelpTests : LevelTest
         Assert.True(help.ShowHelp.isOn);
         if (skip)
         {
-            LevelHudTests.Click(help.formSkip, "btSkip");
+            Click(help.formSkip, "btSkip");
         }
         else
         {
             help.ShowHelp.isOn = false;
             Assert.True(scene.Player().ShowHelp);
-            LevelHudTests.Click(help.formSkip, "btContinue");
+            Click(help.formSkip, "btContinue");
         }
         Assert.False(scene.Player().ShowHelp);
         FrameLoop.RunFor(0.8f);
@@ -162,13 +162,13 @@ public class LevelHelpTests : LevelTest
         piece.Despawn();
         FrameLoop.RunFor(0.5f);
         Assert.Empty(Dialogs.Modals);
-        LevelHudTests.Wait(() => Dialogs.Modals.Contains(shown), 2f);
+        Wait(() => Dialogs.Modals.Contains(shown), 2f);
         Assert.Equal(new[] { shown }, Dialogs.Modals);
         Token powerUp = scene.TokenAt(3, 3);
         Assert.Equal(TipoToken.OnboardPowerUp02a, powerUp.Info.TipoToken);
         Assert.Equal(LayerMask.NameToLayer("UIGlobal"), powerUp.gameObject.layer);
         FrameLoop.RunFor(0.6f);
-        LevelHudTests.Click(shown, "btClose");
+        Click(shown, "btClose");
         FrameLoop.RunFor(0.8f);
         Assert.Equal(LayerMask.NameToLayer("Board"), powerUp.gameObject.layer);
         Assert.Contains("Bonus_PoweUp", scene.Player().Help);
@@ -194,7 +194,7 @@ public class LevelHelpTests : LevelTest
 
     private static void WaitForStep(LevelScene scene)
     {
-        LevelHudTests.Wait(() => scene.Interface.formHelp.gameObject.activeSelf, 6f);
+        Wait(() => scene.Interface.formHelp.gameObject.activeSelf, 6f);
     }
 
     /// <summary>
@@ -235,6 +235,6 @@ public class LevelHelpTests : LevelTest
                 tab.Token.TrocaTipo("token" + ((tab.Coluna + 2 * tab.Linha) % 3 + 1));
         for (int c = col - 1; c <= col + 1; c++)
             scene.TokenAt(c, row).TrocaTipo("token4");
-        LevelHudTests.Wait(() => scene.Board.Objectives.GoldTile.QtdeCompleted > 0, 3f);
+        Wait(() => scene.Board.Objectives.GoldTile.QtdeCompleted > 0, 3f);
     }
 }

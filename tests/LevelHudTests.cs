@@ -166,21 +166,4 @@ public class LevelHudTests : LevelTest
         AssertClean();
     }
 
-    // ---- Helpers ----
-
-    /// <summary>A click on the named button under parent (the engine finds it under the pointer).</summary>
-    internal static void Click(Component parent, string button)
-    {
-        parent.transform.Find(button).GetComponent<Button>().onClick.Invoke();
-    }
-
-    /// <summary>Runs frames until the condition holds, failing after the given seconds.</summary>
-    internal static void Wait(Func<bool> condition, float seconds)
-    {
-        for (float t = 0; !condition(); t += FrameLoop.FrameTime)
-        {
-            Assert.True(t < seconds, "waited " + seconds + " s");
-            FrameLoop.Frame();
-        }
-    }
 }

@@ -54,16 +54,13 @@ public abstract class LevelTest : GameTest, IDisposable
                                      GameMode mode = GameMode.gmChallenge, int seed = 1)
     {
         UnityEngine.Random.InitState(seed);
-        Main main = FirstScene.BuildMain();
-        FrameLoop.Frame();
-
-        var player = new Player("Tester");
-        player.SaveData.Level = level;
-        player.SaveData.Difficulty = difficulty;
-        player.SaveData.GameMode = mode;
-        player.SaveData.ShowHelp = false;
-        main.SaveData.playerList.Add(player);
-        main.SaveData.ActivePlayerIndex = main.SaveData.playerList.Count - 1;
+        StartWithPlayer(player =>
+        {
+            player.Level = level;
+            player.Difficulty = difficulty;
+            player.GameMode = mode;
+            player.ShowHelp = false;
+        });
 
         SceneManager.LoadScene("level");
         FrameLoop.Frame();

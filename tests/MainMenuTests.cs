@@ -35,7 +35,7 @@ public abstract class MenuTest : GameTest
     /// <summary>A click on the button at path under root, then a second for the dialogs to open or close.</summary>
     protected static void Click(Component root, string path, float wait = 1)
     {
-        root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        GameTest.Click(root, path);
         FrameLoop.RunFor(wait);
     }
 

@@ -22,15 +22,13 @@ public static class MapTools
     /// </summary>
     public static Map OpenMap(int unlocked, int level, Action<PlayerSaveData> setup = null)
     {
-        Main main = FirstScene.BuildMain();
-        FrameLoop.Frame();
-        var player = new Player("Tester");
-        player.SaveData.UnlockedLevel = unlocked;
-        player.SaveData.Level = level;
-        player.SaveData.ShowHelp = false;
-        setup?.Invoke(player.SaveData);
-        main.SaveData.playerList.Add(player);
-        main.SaveData.ActivePlayerIndex = 0;
+        GameTest.StartWithPlayer(player =>
+        {
+            player.UnlockedLevel = unlocked;
+            player.Level = level;
+            player.ShowHelp = false;
+            setup?.Invoke(player);
+        });
         SceneManager.LoadScene("map");
         FrameLoop.Frame();
         return Map.instance;
@@ -38,35 +36,9 @@ public static class MapTools
 
     public static PlayerSaveData Player => Main.main.Player.SaveData;
 
-    public static PlayerSaveData Saved()
-    {
-        var saved = JsonUtility.FromJson<SaveData>(File.ReadAllText(Path.Combine(Main.main.SaveFolder, "save.sav")));
-        return saved.playerList[saved.ActivePlayerIndex].SaveData;
-    }
-
     public static MapLevel Button(this Map map, int level)
     {
         return map.Content.Find("MapLevel" + level).GetComponent<MapLevel>();
-    }
-
-    /// <summary>A click on the button of that name under parent (or on parent itself).</summary>
-    public static void Click(Component parent, string name = null)
-    {
-        Transform t = name == null ? parent.transform : parent.transform.Find(name);
-        t.GetComponent<Button>().onClick.Invoke();
-    }
-
-    /// <summary>Runs frames until the named scene is active.</summary>
-    public static void RunUntil(string scene, float seconds = 30)
-    {
-        for (float t = 0; t < seconds && SceneManager.GetActiveScene().name != scene; t += FrameLoop.FrameTime)
-            FrameLoop.Frame();
-    }
-
-    public static void Wait(Func<bool> condition, float seconds)
-    {
-        for (float t = 0; t < seconds && !condition(); t += FrameLoop.FrameTime)
-            FrameLoop.Frame();
     }
 }
 
@@ -101,21 +73,21 @@ public class MapTests : GameTest
         Assert.Equal(2445 - 100 - 50, map.Content.anchoredPosition.y, 3);
         Assert.Equal(2295, MapTools.Player.MapOffSet, 3);
 
-        MapTools.Click(map.Button(6));
+        Click(map.Button(6));
         FrameLoop.RunFor(0.05f);
         Assert.True(map.Button(6).transform.localScale.x < 1);
         Assert.Equal(5, MapTools.Player.Level);
 
-        MapTools.Click(map.Button(2));
+        Click(map.Button(2));
         Assert.Equal(2, MapTools.Player.Level);
         Assert.True(map.Button(2).GlowImage.gameObject.activeSelf);
         Assert.False(map.Button(5).GlowImage.gameObject.activeSelf);
         Assert.False(LoadingScreen.LoadingNow);
 
-        MapTools.Click(map.Button(2));
+        Click(map.Button(2));
         Assert.True(LoadingScreen.LoadingNow);
-        Assert.Equal(2, MapTools.Saved().Level);
-        MapTools.RunUntil("level");
+        Assert.Equal(2, Saved().Level);
+        RunUntil("level");
         Assert.Equal("level", SceneManager.GetActiveScene().name);
         Assert.Equal(2, LevelScene.Current.Board.Info.Level);
     }
@@ -130,32 +102,32 @@ public class MapTests : GameTest
         FrameLoop.Frame();
         Assert.Equal(2295 + 300, MapTools.Player.MapOffSet, 3);
 
-        MapTools.Click(map, "btMenu");
+        Click(map, "btMenu");
         Assert.Equal(new[] { map.formMenu }, Dialogs.Modals);
-        MapTools.Click(map.formMenu, "btOptions");
+        Click(map.formMenu, "btOptions");
         Assert.Equal(Main.main.formOptions, Dialogs.Modals.Last());
         Assert.True(Main.main.formOptions.gameObject.activeSelf);
         Utils.CloseModals();
         FrameLoop.RunFor(1f);
 
-        MapTools.Click(map, "btOptions");
+        Click(map, "btOptions");
         Assert.Equal(new[] { Main.main.formOptions }, Dialogs.Modals);
         Utils.CloseModals();
-        MapTools.Click(map, "btMenu");
-        MapTools.Click(map.formMenu, "btQuitGame");
+        Click(map, "btMenu");
+        Click(map.formMenu, "btQuitGame");
         Assert.Equal(new[] { map.formMenu, Main.main.formQuitGame }, Dialogs.Modals);
         Utils.CloseModals();
         FrameLoop.RunFor(1f);
 
         map.btQuests.gameObject.SetActive(true);
-        MapTools.Click(map.btQuests);
+        Click(map.btQuests);
         Assert.True(map.formGoals.gameObject.activeSelf);
         Assert.Equal("chap_1", map.formGoals.labelChapter.text);
         Utils.CloseModals();
 
-        MapTools.Click(map.formMenu, "btMainMenu");
-        Assert.Equal(5, MapTools.Saved().Level);
-        MapTools.RunUntil("mainmenu");
+        Click(map.formMenu, "btMainMenu");
+        Assert.Equal(5, Saved().Level);
+        RunUntil("mainmenu");
         Assert.NotNull(MainMenu.instance);
     }
 
@@ -171,13 +143,13 @@ public class MapTests : GameTest
         Assert.Equal("demo", map.formHelpMap.labelHelp.text);
         Assert.False(map.btPlay.gameObject.activeSelf);
 
-        MapTools.Click(map.formHelpMap, "btClose");
+        Click(map.formHelpMap, "btClose");
         FrameLoop.RunFor(1f);
         Assert.Contains(Log, l => l.Contains("OpenURL: http"));
         Assert.Empty(Dialogs.Modals);
 
         // A second click on the selected level plays it, but the limit comes first.
-        MapTools.Click(map.Button(16));
+        Click(map.Button(16));
         Assert.True(map.formHelpMap.gameObject.activeSelf);
         FrameLoop.RunFor(2f);
         Assert.False(LoadingScreen.LoadingNow);
@@ -194,18 +166,18 @@ public class MapTests : GameTest
         Assert.Equal("dialog20", talk.RightDialog.labelText.text);
 
         // The first line carries talisman_01: it flies before the next line shows by itself.
-        MapTools.Click(talk.Background, "btNext");
+        Click(talk.Background, "btNext");
         Assert.True(talk.Amulet.transform.parent.gameObject.activeSelf);
         Assert.Equal("talisman_01", talk.Amulet.sprite.name);
         FrameLoop.RunFor(4.2f);
         Assert.False(talk.Amulet.transform.parent.gameObject.activeSelf);
         Assert.Equal("dialog21", talk.RightDialog.labelText.text);
 
-        MapTools.Click(talk.Background, "btNext");
+        Click(talk.Background, "btNext");
         FrameLoop.Frame();
         Assert.Equal("dialog22", talk.LeftDialog.labelText.text);
-        MapTools.Click(talk.Background, "btNext");
-        Assert.Equal(new[] { "dialog11" }, MapTools.Saved().PlayerDialog.Dialogs);
+        Click(talk.Background, "btNext");
+        Assert.Equal(new[] { "dialog11" }, Saved().PlayerDialog.Dialogs);
         FrameLoop.RunFor(2f);
         Assert.False(talk.gameObject.activeSelf);
         Assert.Empty(Dialogs.Modals);
@@ -225,7 +197,7 @@ public class MapTests : GameTest
         Assert.Equal("dialog12", map.MapDialogs.DialogTag);
         Assert.False(map.btQuests.gameObject.activeSelf);
 
-        MapTools.Click(map.MapDialogs, "btSkipDialog");
+        Click(map.MapDialogs, "btSkipDialog");
         FrameLoop.RunFor(1.2f);
         formGoals goals = map.formGoals;
         Assert.True(goals.gameObject.activeSelf);
@@ -233,7 +205,7 @@ public class MapTests : GameTest
         Assert.Equal("50%", goals.labelPercentage.text);
         Assert.Equal(0.5f, goals.RuneImage.fillAmount, 3);
         Assert.True(map.btQuests.gameObject.activeSelf);
-        PlayerSaveData saved = MapTools.Saved();
+        PlayerSaveData saved = Saved();
         Assert.True(saved.ReadyToShowGoals);
         Assert.Equal(new[] { "dialog12" }, saved.PlayerDialog.Dialogs);
     }
@@ -249,12 +221,12 @@ public class MapTests : GameTest
         Assert.Equal(new[] { "11" }, MapTools.Player.GoalsCompleted);
         Assert.False(map.MapDialogs.gameObject.activeSelf);
 
-        MapTools.Wait(() => !goals.gameObject.activeSelf, 10f);
+        Wait(() => !goals.gameObject.activeSelf, 10f);
         Assert.Equal("chap_1_completed", goals.labelRestored.text);
         Assert.False(goals.gameObject.activeSelf);
         Assert.True(map.MapDialogs.gameObject.activeSelf);
         Assert.Equal("dialog11", map.MapDialogs.DialogTag);
-        Assert.Equal(new[] { "11" }, MapTools.Saved().GoalsCompleted);
+        Assert.Equal(new[] { "11" }, Saved().GoalsCompleted);
 
         SceneManager.LoadScene("map");
         FrameLoop.RunFor(1f);
@@ -271,7 +243,7 @@ public class MapTests : GameTest
         // The talismans gather (about 21 s) before the first line, locked against clicks.
         FrameLoop.RunFor(10f);
         Assert.True(talk.GameEndingCannotSkip);
-        MapTools.Wait(() => !talk.GameEndingCannotSkip, 15f);
+        Wait(() => !talk.GameEndingCannotSkip, 15f);
         Assert.Equal("dialog173", talk.RightDialog.labelText.text);
         Assert.All(talk.TalismanList, t => Assert.Equal(1f, t.transform.localScale.x, 3));
         Assert.False(MapTools.Player.Ending);
@@ -279,14 +251,14 @@ public class MapTests : GameTest
         for (int line = 174; line <= 178; line++)
         {
             FrameLoop.RunFor(0.5f);
-            MapTools.Click(talk.Background, "btNext");
+            Click(talk.Background, "btNext");
         }
         Assert.Equal("dialog178", talk.RightDialog.labelText.text);
-        MapTools.Click(talk.Background, "btNext");
+        Click(talk.Background, "btNext");
 
         // Every character passes by in turn, then the conversation is recorded and the ending shows.
-        MapTools.Wait(() => map.formEnding.gameObject.activeSelf, 30f);
-        Assert.Contains("dialog121", MapTools.Saved().PlayerDialog.Dialogs);
+        Wait(() => map.formEnding.gameObject.activeSelf, 30f);
+        Assert.Contains("dialog121", Saved().PlayerDialog.Dialogs);
         Assert.True(MapTools.Player.Ending);
         BoxDialogEnding box = map.formEnding.GetComponentInChildren<BoxDialogEnding>();
         FrameLoop.RunFor(1f);
@@ -294,8 +266,8 @@ public class MapTests : GameTest
         FrameLoop.RunFor(1.5f);
         Assert.Equal(box.label.text.Length, box.label.maxVisibleCharacters);
 
-        MapTools.Click(map.formEnding, "btClose");
-        MapTools.RunUntil("credits");
+        Click(map.formEnding, "btClose");
+        RunUntil("credits");
         Assert.Equal("credits", SceneManager.GetActiveScene().name);
     }
 }

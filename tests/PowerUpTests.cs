@@ -264,11 +264,6 @@ public class PowerUpTests : LevelTest
         slot.OnEndDrag(new PointerEventData(EventSystem.current));
     }
 
-    private static void Click(Component parent, string button)
-    {
-        parent.transform.Find(button).GetComponent<Button>().onClick.Invoke();
-    }
-
     private static (int x, int y)[] Cells(string cells)
     {
         return cells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split(','))
