@@ -108,10 +108,8 @@ public sealed class EditorScene
         editor.label1StarTime = Label("label1StarTime", editor.PanelStarsTime);
         editor.label2StarTime = Label("label2StarTime", editor.PanelStarsTime);
         editor.label3StarTime = Label("label3StarTime", editor.PanelStarsTime);
-        editor.cbAutoCalculate = Child("cbAutoCalculate", t, true).AddComponent<Toggle>();
-        editor.cbAutoCalculate.onValueChanged.AddPersistentListener(editor.AutoCalculateScore);
-        editor.cbAutoCalculateTime = Child("cbAutoCalculateTime", t, true).AddComponent<Toggle>();
-        editor.cbAutoCalculateTime.onValueChanged.AddPersistentListener(editor.AutoCalculateScoreTime);
+        editor.cbAutoCalculate = Toggle("cbAutoCalculate", t, editor.AutoCalculateScore);
+        editor.cbAutoCalculateTime = Toggle("cbAutoCalculateTime", t, editor.AutoCalculateScoreTime);
     }
 
     private static void BuildButtons(BoardEditor editor, Transform t)

@@ -135,7 +135,7 @@ public static class LevelHud
         dialog.gameObject.AddComponent<Button>().onClick.AddPersistentListener(help.CloseHelp);
         help.labelHelp = Label("labelHelp", t);
         help.Char2 = (RectTransform)Child("Char2", t, true).transform;
-        help.ShowHelp = Child("ShowHelp", t, true).AddComponent<Toggle>();
+        help.ShowHelp = Toggle("ShowHelp", t);
         help.formSkip = (RectTransform)Child("formSkip", t, true).transform;
         Button("btContinue", help.formSkip, help.CloseHelp);
         Button("btSkip", help.formSkip, help.DisableTutorial);

@@ -46,30 +46,6 @@ public static class MainDialogs
         return Behind(prefab.AddComponent<Dialog>());
     }
 
-    /// <summary>The black image behind a dialog, which Dialogs fades in and out with it.</summary>
-    public static Dialog Behind(Dialog dialog)
-    {
-        dialog.Black = Child("Black", dialog.transform, true).AddComponent<Image>();
-        dialog.Black.color = Color.black;
-        return dialog;
-    }
-
-    /// <summary>Ok (focused on show, pressed by Return) and Cancel (pressed by Escape).</summary>
-    public static void OkCancel(Dialog dialog, UnityAction ok, UnityAction cancel)
-    {
-        dialog.OkButton = Button("btOk", dialog.transform, ok);
-        dialog.EscapeButton = Button("btCancel", dialog.transform, cancel);
-        dialog.FocusOnShow = dialog.OkButton;
-    }
-
-    public static Toggle Toggle(string name, Transform parent, UnityAction<bool> handler = null)
-    {
-        Toggle toggle = Child(name, parent, true).AddComponent<Toggle>();
-        if (handler != null)
-            toggle.onValueChanged.AddPersistentListener(handler);
-        return toggle;
-    }
-
     /// <summary>Toggles of which one is ticked at a time; the dialog clears them all on opening.</summary>
     static List<Toggle> Toggles(Transform parent, params string[] names)
     {

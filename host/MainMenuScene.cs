@@ -8,7 +8,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static MainDialogs;
 using static Scenes;
 
 public static class MainMenuScene

@@ -90,6 +90,30 @@ public static class Scenes
         return button;
     }
 
+    /// <summary>The black image behind a dialog, which Dialogs fades in and out with it.</summary>
+    public static Dialog Behind(Dialog dialog)
+    {
+        dialog.Black = Child("Black", dialog.transform, true).AddComponent<Image>();
+        dialog.Black.color = Color.black;
+        return dialog;
+    }
+
+    /// <summary>Ok (focused on show, pressed by Return) and Cancel (pressed by Escape).</summary>
+    public static void OkCancel(Dialog dialog, UnityEngine.Events.UnityAction ok, UnityEngine.Events.UnityAction cancel)
+    {
+        dialog.OkButton = Button("btOk", dialog.transform, ok);
+        dialog.EscapeButton = Button("btCancel", dialog.transform, cancel);
+        dialog.FocusOnShow = dialog.OkButton;
+    }
+
+    public static Toggle Toggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> handler = null)
+    {
+        Toggle toggle = Child(name, parent, true).AddComponent<Toggle>();
+        if (handler != null)
+            toggle.onValueChanged.AddPersistentListener(handler);
+        return toggle;
+    }
+
     /// <summary>Blank placeholder sprites with the names the code asks for (the art is missing).</summary>
     public static List<Sprite> Sprites(params string[] names)
     {

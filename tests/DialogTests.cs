@@ -229,7 +229,7 @@ public class DialogTests : MenuTest
     public void TheThreeEffectsShowAndCloseWithTheBlackBehindAndTheUiBlocked()
     {
         Main main = Menu("Ana");
-        Dialog dialog = MainDialogs.Behind(Scenes.Form("formTest", main.Canvas.transform));
+        Dialog dialog = Scenes.Behind(Scenes.Form("formTest", main.Canvas.transform));
         CanvasGroup group = dialog.gameObject.AddComponent<CanvasGroup>();
         var calls = new List<string>();
 
