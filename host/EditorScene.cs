@@ -53,14 +53,9 @@ public sealed class EditorScene
         BuildLevelButton("btLoadLevel", b => b.LoadLevel);
         BuildLevelButton("btSaveLevel", b => b.SaveOk);
 
-        GameObject board = Root("Board");
-        Board = board.AddComponent<Board>();
+        Board = LevelScene.BuildBoard();
         Board.EditorMode = true;
-        Board.BoardCamera = Child("BoardCamera", board.transform).AddComponent<Camera>();
-        Board.CameraBackground = Child("CameraBackground", board.transform).AddComponent<Camera>();
-        Board.TokenSprites = Sprites(LevelScene.TokenSpriteNames);
-        Board.RuneSprites = Sprites(LevelScene.RuneSpriteNames);
-        Board.LevelSprites = Sprites("tile1", "tab_grid");
+        GameObject board = Board.gameObject;
 
         GameObject ui = Root("Editor", true);
         Interface = ui.transform;

@@ -58,13 +58,8 @@ public sealed class LevelScene
             Resources.Prefab("Prefabs/Backgrounds/bk" + bk);
         BuildObjectivePrefab();
 
-        GameObject board = Root("Board");
-        Board = board.AddComponent<Board>();
-        Board.BoardCamera = Child("BoardCamera", board.transform).AddComponent<Camera>();
-        Board.CameraBackground = Child("CameraBackground", board.transform).AddComponent<Camera>();
-        Board.TokenSprites = Sprites(TokenSpriteNames);
-        Board.RuneSprites = Sprites(RuneSpriteNames);
-        Board.LevelSprites = Sprites("tile1", "tab_grid");
+        Board = BuildBoard();
+        GameObject board = Board.gameObject;
 
         GameObject ui = Root("Interface", true);
         Interface = BuildInterface(ui);
@@ -82,6 +77,19 @@ public sealed class LevelScene
         // fills the board.
         foreach (GameObject go in new[] { board, ui, level })
             go.SetActive(true);
+    }
+
+    /// <summary>The Board, built inactive, with its cameras and sprite lists.</summary>
+    internal static Board BuildBoard()
+    {
+        GameObject go = Root("Board");
+        Board board = go.AddComponent<Board>();
+        board.BoardCamera = Child("BoardCamera", go.transform).AddComponent<Camera>();
+        board.CameraBackground = Child("CameraBackground", go.transform).AddComponent<Camera>();
+        board.TokenSprites = Sprites(TokenSpriteNames);
+        board.RuneSprites = Sprites(RuneSpriteNames);
+        board.LevelSprites = Sprites("tile1", "tab_grid");
+        return board;
     }
 
     private LevelInterface BuildInterface(GameObject ui)
