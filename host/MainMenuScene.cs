@@ -52,7 +52,10 @@ public static class MainMenuScene
         return error;
     }
 
-    /// <summary>The player picker: slots Player1..Player6, each a toggle with its name label.</summary>
+    /// <summary>
+    /// The player picker: slots Player1..Player6, each a toggle with its name label that, turned
+    /// on by a click, selects its own index.
+    /// </summary>
     static RectTransform BuildPlayers(Transform parent)
     {
         Dialog dialog = Behind(Form("formPlayers", parent));
@@ -64,6 +67,8 @@ public static class MainMenuScene
             Toggle slot = Toggle("Player" + i, players.Background.transform);
             Label("ButtonLabel", slot.transform);
             slot.group = players.ToggleGroup;
+            int index = i - 1;
+            slot.onValueChanged.AddListener(on => { if (on) players.SetSelectedIndex(index); });
             players.PlayersList.Add(slot);
         }
         players.btNew = Button("btNew", dialog.transform, players.New);

@@ -184,7 +184,7 @@ public class MainMenuTests : MenuTest
     }
 
     [Fact]
-    public void ThePickerShowsThePlayersOkMakesTheTickedOneActiveAndDeleteRemovesIt()
+    public void ThePickerShowsThePlayersOkMakesTheClickedOneActiveAndDeleteRemovesIt()
     {
         Main main = Menu("Ana", "Rui", "Eva");
         main.SaveData.ActivePlayerIndex = 1;
@@ -197,13 +197,18 @@ public class MainMenuTests : MenuTest
         Assert.True(players.btNew.interactable);
         Assert.True(players.btDelete.interactable);
 
-        players.SetSelectedIndex(2);
+        players.PlayersList[3].isOn = true;
+        Click("formPlayers/btOk");
+        Assert.Equal("Rui", main.Player.SaveData.Name);
+
+        Click("btChangePlayer");
+        players.PlayersList[2].isOn = true;
         Click("formPlayers/btOk");
         Assert.Equal("Eva", main.Player.SaveData.Name);
         Assert.Empty(Dialogs.Modals);
 
         Click("btChangePlayer");
-        players.SetSelectedIndex(0);
+        players.PlayersList[0].isOn = true;
         Click("formPlayers/btDelete");
         Assert.Same(players.dialogDeletePlayer, Top);
         Assert.Equal(string.Format(LocalizationManager.GetTranslation("areyousuredeleteplayer"), "Ana"), players.deleteplayertext.text);
@@ -213,6 +218,7 @@ public class MainMenuTests : MenuTest
         Assert.Equal(new[] { false, true, false }, players.PlayersList.GetRange(0, 3).ConvertAll(p => p.isOn));
         Assert.False(players.PlayersList[2].interactable);
         Assert.DoesNotContain("\"Ana\"", File.ReadAllText(SaveFile));
+        Assert.Contains("\"ActivePlayerIndex\":1", File.ReadAllText(SaveFile));
         Assert.Same(MainMenu.instance.formPlayers.GetComponent<Dialog>(), Top);
     }
 
