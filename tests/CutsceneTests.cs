@@ -71,6 +71,7 @@ public class CutsceneTests : GameTest
         FrameLoop.Frame();
         var credits = UnityEngine.Object.FindObjectOfType<Credits>();
         Assert.Equal(String.Format(I2.Loc.LocalizationManager.GetTranslation("version"), MainBase.Version), credits.LabelVersion.text);
+        Assert.Contains(MainBase.Version, credits.LabelVersion.text);
         Assert.InRange(LoadingStartedAt(), credits.CreditsTime + 1.5f, credits.CreditsTime + 2.5f);
         Assert.Equal(credits.MaxY, credits.Scroll.anchoredPosition.y, 3);
         Assert.Equal("mainmenu", LoadingScreen.LevelToLoad);

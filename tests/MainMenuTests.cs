@@ -85,6 +85,7 @@ public class MainMenuTests : MenuTest
         Assert.Equal(1, create.transform.localScale.x);
         Assert.False(create.EscapeButton.gameObject.activeSelf);
         Assert.Equal(string.Format(LocalizationManager.GetTranslation("hiplayer"), LocalizationManager.GetTranslation("player")), MainMenu.instance.edWelcome.text);
+        Assert.Contains("Player", MainMenu.instance.edWelcome.text);
         Assert.False(MainMenu.instance.btLevelEditor.activeSelf);
         Assert.Null(main.Player);
     }
@@ -94,6 +95,7 @@ public class MainMenuTests : MenuTest
     {
         Main main = Menu("Ana");
         Assert.Equal(string.Format(LocalizationManager.GetTranslation("hiplayer"), "Ana"), MainMenu.instance.edWelcome.text);
+        Assert.Contains("Ana", MainMenu.instance.edWelcome.text);
         Assert.Empty(Dialogs.Modals);
 
         Click("btOptions");
@@ -112,6 +114,19 @@ public class MainMenuTests : MenuTest
         Assert.False(main.Player.SaveData.NeedShowIntro);
         Assert.Contains("\"NeedShowIntro\":true", File.ReadAllText(SaveFile));
         Assert.Empty(Dialogs.Modals);
+    }
+
+    [Fact]
+    public void TheWelcomeGreetsThePlayerByNameInTheLanguageChosenInOptions()
+    {
+        Main main = Menu("Ana");
+        Assert.Equal("Hi, Ana!", MainMenu.instance.edWelcome.text);
+
+        Click("btOptions");
+        Click(main.formOptions, "btLanguage");
+        main.formOptions.GetComponent<interfaceOptions>().LanguageToggles[1].isOn = true;
+        FrameLoop.Frame();
+        Assert.Equal("Hallo, Ana!", MainMenu.instance.edWelcome.text);
     }
 
     [Fact]
@@ -179,6 +194,7 @@ public class MainMenuTests : MenuTest
         Click("formCreatePlayer/btOk");
         Assert.Same(error, Top);
         Assert.Equal(string.Format(LocalizationManager.GetTranslation("alreadyexists"), "Ana"), MainMenu.instance.formError.message.text);
+        Assert.Contains("Ana", MainMenu.instance.formError.message.text);
         Assert.Single(main.SaveData.playerList);
         Assert.False(File.Exists(SaveFile));
     }
@@ -212,6 +228,7 @@ public class MainMenuTests : MenuTest
         Click("formPlayers/btDelete");
         Assert.Same(players.dialogDeletePlayer, Top);
         Assert.Equal(string.Format(LocalizationManager.GetTranslation("areyousuredeleteplayer"), "Ana"), players.deleteplayertext.text);
+        Assert.Contains("Ana", players.deleteplayertext.text);
         Click("dialogDeletePlayer/btOk");
         Assert.Equal(new[] { "Rui", "Eva" }, main.SaveData.playerList.ConvertAll(p => p.SaveData.Name));
         Assert.Equal("Eva", main.Player.SaveData.Name);
