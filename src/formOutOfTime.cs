@@ -63,7 +63,6 @@ public class formOutOfTime : MonoBehaviour
     private IEnumerator Plus30Seconds()
     {
         yield return new WaitForSeconds(0.5f);
-        LevelInterface.instance.Playing = true;
         // Thirty one-second steps 0.025s apart take about 0.75s in all, much faster than the 0.1s
         // steps for moves.
         for (var i = 1; i <= 30; i++)
@@ -72,5 +71,6 @@ public class formOutOfTime : MonoBehaviour
             MasterAudio.PlaySound("sfx-results-number-increase");
             yield return new WaitForSeconds(0.025f);
         }
+        LevelInterface.instance.Playing = true;
     }
 }

@@ -93,6 +93,32 @@ public class LevelHudTests : LevelTest
     }
 
     [Fact]
+    public void OutOfTimeBoughtOffAfterALateMovePlaysOnForTheThirtySeconds()
+    {
+        LevelScene scene = Load(1, Difficulty.Casual, GameMode.gmTimed);
+        scene.WaitForPlay();
+        FrameLoop.RunFor(2f);
+        scene.Player().Coin = 500;
+        scene.Board.Statistics.Movements = 1;
+        // A late move's cascade leaves the clock two seconds past the limit when the dialog opens.
+        scene.Board.Statistics.TimePlaying = 122f;
+        Dialog dialog = scene.Interface.formTimeOver;
+        Wait(() => dialog.gameObject.activeSelf, 3f);
+        FrameLoop.RunFor(0.6f);
+
+        Click(dialog, "btBuy");
+        FrameLoop.RunFor(2f);
+        Assert.Equal(150, scene.Board.Info.TimeLimit);
+        Assert.Empty(Dialogs.Modals);
+        Assert.False(dialog.gameObject.activeSelf);
+        Assert.True(scene.Interface.Playing);
+        float time = scene.Board.Statistics.TimePlaying;
+        FrameLoop.RunFor(1f);
+        Assert.True(scene.Board.Statistics.TimePlaying > time);
+        AssertClean();
+    }
+
+    [Fact]
     public void MenuOpensTheLevelMenuWithOptionsAndResume_TheHudOpensMainsDialogs()
     {
         LevelScene scene = Load(2);
