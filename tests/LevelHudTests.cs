@@ -14,6 +14,23 @@ using Xunit;
 
 public class LevelHudTests : LevelTest
 {
+    /// <summary>
+    /// Level 1, Casual and Timed, with these coins and the clock set to timePlaying after a move,
+    /// then run until the time-over dialog has opened.
+    /// </summary>
+    static LevelScene TimeOver(int coins, float timePlaying)
+    {
+        LevelScene scene = Load(1, Difficulty.Casual, GameMode.gmTimed);
+        scene.WaitForPlay();
+        // The board settled, so the time runs out at once and the dialog opens on time.
+        FrameLoop.RunFor(2f);
+        scene.Player().Coin = coins;
+        scene.Board.Statistics.Movements = 1;
+        scene.Board.Statistics.TimePlaying = timePlaying;
+        Wait(() => scene.Interface.formTimeOver.gameObject.activeSelf, 3f);
+        FrameLoop.RunFor(0.6f);
+        return scene;
+    }
     [Fact]
     public void OutOfMovesBuyingWithCoinsSpends500ResumesAndAddsTenMoves()
     {
@@ -49,16 +66,8 @@ public class LevelHudTests : LevelTest
     [Fact]
     public void OutOfTimeShortOfCoinsWarnsAndStays_WithCoinsAdds30Seconds_TheOtherButtonGoesToTheMap()
     {
-        LevelScene scene = Load(1, Difficulty.Casual, GameMode.gmTimed);
-        scene.WaitForPlay();
-        // The board settled, so the time runs out at once and the dialog opens on time.
-        FrameLoop.RunFor(2f);
-        scene.Player().Coin = 499;
-        scene.Board.Statistics.Movements = 1;
-        scene.Board.Statistics.TimePlaying = 119.5f;
+        LevelScene scene = TimeOver(499, 119.5f);
         Dialog dialog = scene.Interface.formTimeOver;
-        Wait(() => dialog.gameObject.activeSelf, 3f);
-        FrameLoop.RunFor(0.6f);
         var form = dialog.GetComponent<formOutOfTime>();
 
         Click(dialog, "btBuy");
@@ -95,16 +104,9 @@ public class LevelHudTests : LevelTest
     [Fact]
     public void OutOfTimeBoughtOffAfterALateMovePlaysOnForTheThirtySeconds()
     {
-        LevelScene scene = Load(1, Difficulty.Casual, GameMode.gmTimed);
-        scene.WaitForPlay();
-        FrameLoop.RunFor(2f);
-        scene.Player().Coin = 500;
-        scene.Board.Statistics.Movements = 1;
         // A late move's cascade leaves the clock two seconds past the limit when the dialog opens.
-        scene.Board.Statistics.TimePlaying = 122f;
+        LevelScene scene = TimeOver(500, 122f);
         Dialog dialog = scene.Interface.formTimeOver;
-        Wait(() => dialog.gameObject.activeSelf, 3f);
-        FrameLoop.RunFor(0.6f);
 
         Click(dialog, "btBuy");
         FrameLoop.RunFor(2f);
