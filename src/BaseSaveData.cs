@@ -60,7 +60,9 @@ public class BaseSaveData
         this._SfxVolume = SfxVolume;
         this._CustomCursor = CustomCursor;
 
-        // Reads Main.main.Player, so an active player must exist when this runs.
+        // The player's settings are kept only when an active player exists.
+        if (Main.main.Player == null)
+            return;
         this._ShowHelp = Main.main.Player.SaveData.ShowHelp;
         this._MatchHint = Main.main.Player.SaveData.MatchHint;
         this._GameMode = Main.main.Player.SaveData.GameMode;
@@ -71,8 +73,10 @@ public class BaseSaveData
     public bool ChangedGameMode()
     {
 
-        // Only a Difficulty change since Backup makes this true.
-        if (this._Difficulty != Main.main.Player.SaveData.Difficulty)
+        // A GameMode or Difficulty change since Backup makes this true.
+        if (Main.main.Player == null)
+            return false;
+        if (this._GameMode != Main.main.Player.SaveData.GameMode || this._Difficulty != Main.main.Player.SaveData.Difficulty)
             return true;
 
 
@@ -87,11 +91,14 @@ public class BaseSaveData
         this.SfxVolume = _SfxVolume;
         this.CustomCursor = _CustomCursor;
 
-        Main.main.Player.SaveData.ShowHelp = this._ShowHelp;
-        Main.main.Player.SaveData.MatchHint = this._MatchHint;
-        Main.main.Player.SaveData.GameMode = this._GameMode;
+        if (Main.main.Player != null)
+        {
+            Main.main.Player.SaveData.ShowHelp = this._ShowHelp;
+            Main.main.Player.SaveData.MatchHint = this._MatchHint;
+            Main.main.Player.SaveData.GameMode = this._GameMode;
        
-        Main.main.Player.SaveData.Difficulty = this._Difficulty;
+            Main.main.Player.SaveData.Difficulty = this._Difficulty;
+        }
 
 
         // Assigning the fields alone does not change the running game; these calls apply the

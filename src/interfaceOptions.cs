@@ -137,8 +137,11 @@ public class interfaceOptions : MonoBehaviour
         Dialogs.CloseDialog(GetComponent<Dialog>());
 
 
-        Main.main.Player.SaveData.ShowHelp = cbShowHelp.isOn;
-        Main.main.Player.SaveData.MatchHint = cbMatchHint.isOn;
+        if (Main.main.Player != null)
+        {
+            Main.main.Player.SaveData.ShowHelp = cbShowHelp.isOn;
+            Main.main.Player.SaveData.MatchHint = cbMatchHint.isOn;
+        }
         Main.main.Save();
 
         // The level reloads only when the mode changed and the active scene is named "level". The
@@ -170,10 +173,14 @@ public class interfaceOptions : MonoBehaviour
 
     /// <summary>
     /// These are three separate checks, so a mode other than these three leaves the label text as
-    /// it was. Any difficulty other than Casual shows "expert".
+    /// it was. Any difficulty other than Casual shows "expert". With no player loaded the labels
+    /// are left as they are.
     /// </summary>
     void UpdateGameMode()
     {
+        if (Main.main.Player == null)
+            return;
+
         if (Main.main.Player.SaveData.GameMode == GameMode.gmRelaxed)
         {
             labelGameMode.text = LocalizationManager.GetTranslation("relaxed");

@@ -1,8 +1,8 @@
 /*
  * Main's dialogs from the main menu: the options and what they write (volumes reaching MasterAudio,
- * the language and its flag), Cancel restoring each dialog's values, extras and the tutorial's
- * pages, the global keys of MainBase.Update, and Dialogs itself (effects, black, modal stack,
- * blocked UI). A changed difficulty in the level's options reloads the level.
+ * the language and its flag), Cancel restoring each dialog's values, the options before a player
+ * exists, extras and the tutorial's pages, the global keys of MainBase.Update, and Dialogs itself
+ * (effects, black, modal stack, blocked UI). A changed mode or difficulty in the level's options reloads the level.
  */
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
@@ -65,6 +65,19 @@ public class DialogTests : MenuTest
         Assert.Contains("\"MatchHint\":false", saved);
         Assert.Contains("\"GameLanguage\":\"French\"", saved);
         Assert.Contains("\"SfxVolume\":0.3", saved);
+    }
+
+    [Theory]
+    [InlineData("btOk")]
+    [InlineData("btCancel")]
+    public void OptionsOpenAndCloseBeforeThereIsAPlayer(string button)
+    {
+        Main main = Menu();
+        Click("btOptions", 0.5f);
+        Click(main.formOptions, button);
+        Assert.Null(main.Player);
+        Assert.False(main.formOptions.gameObject.activeSelf);
+        Assert.True(main.SaveData.FullScreen);
     }
 
     [Fact]
@@ -301,16 +314,19 @@ public class OptionsInTheLevelTests : LevelTest
         FrameLoop.RunFor(wait);
     }
 
-    [Fact]
-    public void AChangedDifficultyReloadsTheLevelOnOk()
+    [Theory]
+    [InlineData(GameMode.gmChallenge, Difficulty.Expert)]
+    [InlineData(GameMode.gmRelaxed, Difficulty.Casual)]
+    public void AChangedModeOrDifficultyReloadsTheLevelOnOk(GameMode mode, Difficulty difficulty)
     {
         Load();
         Main main = Main.main;
         Dialogs.ShowDialog(main.formOptions);
         FrameLoop.RunFor(1);
         Click(main.formOptions, "btGameMode");
+        main.formGameMode.GetComponent<formGameMode>().GameModes[(int)mode].isOn = true;
         Click(main.formGameMode, "btOk");
-        main.formDifficulty.GetComponent<formDifficulty>().Difficulties[1].isOn = true;
+        main.formDifficulty.GetComponent<formDifficulty>().Difficulties[(int)difficulty].isOn = true;
         Click(main.formDifficulty, "btOk");
         Click(main.formOptions, "btOk", 0.9f);
         Assert.True(main.BlockedUITickCount < 1);
@@ -320,7 +336,8 @@ public class OptionsInTheLevelTests : LevelTest
         FrameLoop.RunFor(1.1f);
 
         Assert.Equal("loading", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(Difficulty.Expert, main.Player.SaveData.Difficulty);
+        Assert.Equal(mode, main.Player.SaveData.GameMode);
+        Assert.Equal(difficulty, main.Player.SaveData.Difficulty);
         AssertClean();
     }
 }
