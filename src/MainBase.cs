@@ -429,13 +429,13 @@ public class MainBase : MonoBehaviour
     public bool IsUiBlocked => BlockedUITickCount > 0;
 
     /// <summary>
-    /// Joins the user's roaming application-data folder with a fixed subfolder path written with
-    /// backslashes.
+    /// Joins the user's roaming application-data folder with a fixed subfolder path, one folder
+    /// at a time, so each platform uses its own separator.
     /// </summary>
     public string GetSaveFolder()
     {
         var folder        = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-        return Path.Combine(folder, "GarriTix\\The Lost Labyrinth\\");
+        return Path.Combine(folder, "GarriTix", "The Lost Labyrinth");
     }
 
     public void BuyNow()
