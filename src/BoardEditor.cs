@@ -4,9 +4,9 @@
  * visible tabs and their contents into the board's info and copies every value into the labels. UI
  * buttons call the public methods to pick a tool, step limits, star thresholds and backgrounds,
  * choose the available tokens, and save, browse or play a level. All edits go to the shared
- * Board.board. An Info.Level of -1 marks a board that has never been saved, and it sends Save and
- * Play to the Save As dialog. Saving records the level number in the player's save data, and
- * NextLevel, PriorLevel and Play then use that number.
+ * Board.board. An Info.Level of -1 marks a board that has never been saved, and it sends Save,
+ * Play and browsing to the Save As dialog. Saving records the level number in the player's save
+ * data, and NextLevel, PriorLevel and Play then use that number.
  */
 using System;
 using System.Diagnostics;
@@ -846,11 +846,18 @@ public class BoardEditor : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves first so edits are kept, then tries the next level in the board's own difficulty. If
-    /// that level does not load, the counter is stepped back to the current level.
+    /// An unsaved board opens Save As instead. Otherwise it saves first so edits are kept, then
+    /// tries the next level in the board's own difficulty. If that level does not load, the counter
+    /// is stepped back to the current level.
     /// </summary>
     public void NextLevel()
     {
+        if (Board.board.Info.Level == -1)
+        {
+            SaveAs();
+            return;
+        }
+
         SaveOk();
         if (Board.board.Info.Expert)
         {
@@ -878,6 +885,12 @@ public class BoardEditor : MonoBehaviour
     /// </summary>
     public void PriorLevel()
     {
+        if (Board.board.Info.Level == -1)
+        {
+            SaveAs();
+            return;
+        }
+
         SaveOk();
 
         if (Board.board.Info.Expert)

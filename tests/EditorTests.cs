@@ -471,6 +471,10 @@ public class EditorTests : GameTest
     public void NextAndPriorSaveAndStepThroughTheSavedLevels()
     {
         EditorScene scene = Open();
+        Type(KeyCode.RightArrow);
+        Assert.Contains(scene.Editor.formSave, Dialogs.Modals);
+        Assert.Equal(-1, scene.Board.Info.Level);
+        Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(LevelFile(1))));
         SaveAs(scene, 4);
         SaveAs(scene, 3);
         Click(scene, "btMoreMovimentsLimit");
