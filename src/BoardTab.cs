@@ -656,8 +656,7 @@ public class BoardTab : MonoBehaviour {
 		}
 
 
-		// Ice is despawned on this hit whatever its sprite. This branch sets no cooldown and falls
-		// through to the final return false.
+		// Ice takes two hits: ice_obs_01 becomes ice_obs_02, and any other sprite breaks it.
 		if (this.Token && this.Token.Info.TipoToken == TipoToken.Ice) {
 			PoolManager.Pools["BoardItems"].Spawn ("prefab_icebreak", this.PositionCameraInterface (), Quaternion.identity);
 			PoolManager.Pools["BoardItems"].Spawn("ice_smoke", this.transform.position, Quaternion.identity);
@@ -669,9 +668,10 @@ public class BoardTab : MonoBehaviour {
 			else
 			{
 				MasterAudio.PlaySound("sfx-breaking-ice-tile");
+				this.Token.Despawn ();
 			}
-
-			this.Token.Despawn ();
+			NaoPodeChecarQuebraAgora = 1.0f;
+			return true;
 		}
 
 		return false;

@@ -78,15 +78,20 @@ public class BoardRulesTests : LevelTest
     }
 
     [Fact]
-    public void RunsBesideObstaclesHitThem_GrassBreaksOnTheFirstHitRockOnTheSecondMetalOnTheThird()
+    public void RunsBesideObstaclesHitThem_GrassBreaksOnTheFirstHitRockAndIceOnTheSecondMetalOnTheThird()
     {
         LevelScene scene = Play(2);
         Board board = scene.Board;
         Token rock = scene.TokenAt(1, 6), grass = scene.TokenAt(4, 6), imp = scene.TokenAt(5, 6), metal = scene.TokenAt(6, 6);
         const string besideRock = "1,5 2,5 3,5", besideGrassImpMetal = "4,5 5,5 6,5";
+        // Ice beside the rock, placed as the editor places it.
+        scene.TokenAt(2, 6).Despawn();
+        Token ice = board.Tabs[2, 6].SpawnToken(false, TipoToken.Ice);
 
         Round(scene, besideRock);
         Assert.Equal("rock_02", rock.tokenSprite.sprite.name);
+        Assert.Equal("ice_obs_02", ice.tokenSprite.sprite.name);
+        Assert.True(scene.Pool.IsSpawned(ice.transform));
         Round(scene, besideGrassImpMetal);
         Assert.False(scene.Pool.IsSpawned(grass.transform));
         Assert.Equal(1, board.Objectives.Grass.QtdeCompleted);
@@ -95,6 +100,7 @@ public class BoardRulesTests : LevelTest
 
         Round(scene, besideRock);
         Assert.False(scene.Pool.IsSpawned(rock.transform));
+        Assert.False(scene.Pool.IsSpawned(ice.transform));
         Assert.Equal(1, board.Objectives.Rock.QtdeCompleted);
         Round(scene, besideGrassImpMetal);
         Assert.Equal("metal_03", metal.tokenSprite.sprite.name);
