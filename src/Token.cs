@@ -1596,10 +1596,12 @@ public class Token : MonoBehaviour {
   }
 
   /// <summary>
-  /// Swaps tabs when the path ends and clears both links.
+  /// Swaps tabs when the path ends, unless the piece was paired with itself, and clears both
+  /// links.
   /// </summary>
   private void EndShuffle() {
-    TrocaPosicaoCom(FazendoShuffleCom);
+    if (FazendoShuffleCom != this)
+      TrocaPosicaoCom(FazendoShuffleCom);
     FazendoShuffleCom.FazendoShuffleCom = null;
     FazendoShuffleCom = null;
   }

@@ -224,6 +224,21 @@ public class BoardRulesTests : LevelTest
         AssertClean();
     }
 
+    [Fact]
+    public void APiecePairedWithItselfInAShuffleEndsOnItsOwnTab()
+    {
+        LevelScene scene = Play(1);
+        Token piece = scene.TokenAt(3, 3);
+        BoardTab tab = piece.Anexasdoem;
+        piece.FazShuffleCom(piece);
+        Settle(scene, 3.5f);
+
+        Assert.Same(tab, piece.Anexasdoem);
+        Assert.Same(piece, tab.Token);
+        Assert.Null(piece.FazendoShuffleCom);
+        AssertClean();
+    }
+
     // ---- Boards ----
 
     /// <summary>Starts the level and lets it fill and settle 1 s into play.</summary>
