@@ -1,7 +1,7 @@
 /*
  * Pans a camera across a board with two-finger swipes and keeps it inside a fixed rectangle. Start
- * subscribes the handlers to EasyTouch's static gesture events. Each swipe event then moves the
- * camera one fixed step and pulls it back inside the bounds.
+ * subscribes the handlers to EasyTouch's static gesture events, and OnDestroy drops them. Each swipe
+ * event then moves the camera one fixed step and pulls it back inside the bounds.
  */
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
@@ -29,6 +29,13 @@ public class BoardCamera : MonoBehaviour
             EasyTouch.On_PinchOut += ZoomOut;
             // Desplazar
             EasyTouch.On_Swipe2Fingers += Swipe;
+        }
+
+        void OnDestroy()
+        {
+            EasyTouch.On_PinchIn -= ZoomIn;
+            EasyTouch.On_PinchOut -= ZoomOut;
+            EasyTouch.On_Swipe2Fingers -= Swipe;
         }
 
         // Desplazar
