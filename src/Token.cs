@@ -508,6 +508,9 @@ public class Token : MonoBehaviour {
   /// Despawned by PoolManager. Meaning an powerup can be spawned
   /// </summary>
   public void OnDespawned() {
+    // A tween still running on the piece, such as a special's shrink, ends with it, so it reaches
+    // no piece that reuses this one.
+    transform.DOKill();
     // Despawn nulls Anexasdoem just before despawning, which moves the current tab into
     // _lastanexasdoem; the fallback covers a piece that never had an earlier tab.
     BoardTab RespawnIn = _lastanexasdoem;

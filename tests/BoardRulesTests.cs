@@ -78,6 +78,26 @@ public class BoardRulesTests : LevelTest
     }
 
     [Fact]
+    public void ARadialPowerUpGoneToThePoolLeavesNoShrinkOnThePieceThatReusesIt()
+    {
+        LevelScene scene = Play(1);
+        scene.TokenAt(3, 3).SpawnAoMorrer = TipoToken.OnboardPowerUp03.ToString();
+        scene.TokenAt(3, 3).Despawn();
+        FrameLoop.RunFor(0.6f);
+        Token powerUp = scene.TokenAt(3, 3);
+        Press(powerUp);
+        Press(powerUp);
+        scene.Board.SpawnActive = true;
+        for (int i = 0; i < 600 && !(scene.Pool.IsSpawned(powerUp.transform) && powerUp.Info.TipoToken == TipoToken.Token); i++)
+            Settle(scene, FrameLoop.FrameTime);
+        Settle(scene, 1.5f);
+
+        Assert.True(scene.Pool.IsSpawned(powerUp.transform));
+        Assert.Equal(Vector3.one, powerUp.transform.localScale);
+        AssertClean();
+    }
+
+    [Fact]
     public void RunsBesideObstaclesHitThem_GrassBreaksOnTheFirstHitRockAndIceOnTheSecondMetalOnTheThird()
     {
         LevelScene scene = Play(2);
