@@ -1848,8 +1848,7 @@ public class Token : MonoBehaviour {
   }
 
   /// <summary>
-  /// Scores 200, shrinks over 0.5 s before despawning, and counts the Imp objective here as well as
-  /// in OnDespawned.
+  /// Scores 200 and shrinks over 0.5 s before despawning; OnDespawned counts the Imp objective.
   /// </summary>
   public void KillImp() {
     Blocked = true;
@@ -1861,10 +1860,6 @@ public class Token : MonoBehaviour {
     });
 
     MasterAudio.PlaySound("sfx_imp_kill");
-
-
-    Board.board.Objectives.Imp.QtdeCompleted++;
-
   }
 
   /// <summary>

@@ -116,6 +116,7 @@ public class BoardRulesTests : LevelTest
         Assert.False(scene.Pool.IsSpawned(grass.transform));
         Assert.Equal(1, board.Objectives.Grass.QtdeCompleted);
         Assert.False(scene.Pool.IsSpawned(imp.transform));
+        Assert.Equal(1, board.Objectives.Imp.QtdeCompleted);
         Assert.Equal("metal_02", metal.tokenSprite.sprite.name);
 
         Round(scene, besideRock);
