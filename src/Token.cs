@@ -45,7 +45,8 @@ public class Token : MonoBehaviour {
   public bool Aparecendo = true;
   /// <summary>
   /// Set during the grow-in tweens of special pieces and imps and cleared in their OnComplete,
-  /// which keeps PodeFocar and PodeCair false meanwhile.
+  /// which keeps PodeFocar and PodeCair false meanwhile; also set for OnboardPowerUp01's shrink, so
+  /// Update's hover scaling leaves it alone.
   /// </summary>
   public bool AnimandoTween = false;
   /// <summary>
@@ -410,6 +411,7 @@ public class Token : MonoBehaviour {
         DOTween.To(() => Alpha, x => Alpha = x, 0f, 0.5f);
       });
 
+      AnimandoTween = true;
       transform.DOScale(new Vector3(0, 0, 1), 1f).SetEase(Ease.InBounce).OnComplete(() => {
         // Morrendo is set just before Mata, so the nested ExplodePowerUp call that Mata makes for
         // special types returns at once; the Update fade then finishes the piece.
