@@ -510,9 +510,10 @@ public class Token : MonoBehaviour {
   /// Despawned by PoolManager. Meaning an powerup can be spawned
   /// </summary>
   public void OnDespawned() {
-    // A tween still running on the piece, such as a special's shrink, ends with it, so it reaches
-    // no piece that reuses this one.
+    // A tween still running on the piece, such as a special's shrink or a rune's endless sway,
+    // ends with it, so it reaches no piece that reuses this one.
     transform.DOKill();
+    runeSprite.transform.DOKill();
     // Despawn nulls Anexasdoem just before despawning, which moves the current tab into
     // _lastanexasdoem; the fallback covers a piece that never had an earlier tab.
     BoardTab RespawnIn = _lastanexasdoem;
@@ -1231,7 +1232,7 @@ public class Token : MonoBehaviour {
     }
 
     // Runes hide the main sprite and show runeSprite, swaying between -8 and 8 degrees and pulsing
-    // in scale forever, and register in RunesList.
+    // in scale until despawned, and register in RunesList.
     if (Info.TipoToken == TipoToken.Rune) {
       GetComponent<SpriteRenderer>().enabled = false;
       runeSprite.sprite = RuneSprite;
