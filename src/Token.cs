@@ -567,7 +567,8 @@ public class Token : MonoBehaviour {
       LevelObjectives.instance.RuneFound(runeSprite.sprite.name);
     }
 
-    if (Info.TipoToken == TipoToken.Token || Info.TipoToken == TipoToken.Rune)
+    // Only ordinary pieces, as Init counts them.
+    if (Info.TipoToken == TipoToken.Token)
       Board.board.TotalTokensLivres--;
 
     // Removal objectives only count while the board is playing.
