@@ -607,8 +607,8 @@ public class Token : MonoBehaviour {
   }
 
   /// <summary>
-  /// Picks a random idle piece whose type is not Token; returns null when neither candidate list
-  /// has entries.
+  /// Picks a random idle piece whose type is not Token, else an ordinary piece held by an obstacle
+  /// or on a gold tile; returns null when neither candidate list has entries.
   /// </summary>
   public static Token RandomTokenPreso() {
     List<Token> Tokens = new List<Token>();
@@ -618,13 +618,13 @@ public class Token : MonoBehaviour {
         if (t.Info.TipoToken != TipoToken.Token) {
           if (!t.Aparecendo && !t.AnimandoTween && !t.Morrendo && !t.Blocked && t.BlockedMatchTickCount <= 0 && !DOTween.IsTweening(t.transform)) {
             Tokens.Add(t);
-          } else {
-            if (t)
-              if (t.Info.TipoToken == TipoToken.Token)
-                if (t.PresoPattern != TabObstacle.None || t.Anexasdoem.GoldTile > 0) {
-                  UpperLayerTokens.Add(t);
-                }
           }
+        } else {
+          if (t)
+            if (t.Info.TipoToken == TipoToken.Token)
+              if (t.PresoPattern != TabObstacle.None || t.Anexasdoem.GoldTile > 0) {
+                UpperLayerTokens.Add(t);
+              }
         }
       }
     }
