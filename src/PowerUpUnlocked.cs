@@ -61,7 +61,7 @@ public class PowerUpUnlocked : MonoBehaviour
     {
 
         Dialogs.Modals.Remove(gameObject.GetComponent<Dialog>());
-        DOTween.ToAlpha(() => Arrow.color, x => Arrow.color = x, 1, 0.1f).OnComplete(() =>
+        DOTween.ToAlpha(() => Arrow.color, x => Arrow.color = x, 0, 0.1f).OnComplete(() =>
          {
              gameObject.SetActive(false);
 
