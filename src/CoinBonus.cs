@@ -76,7 +76,7 @@ public class CoinBonus : MonoBehaviour
     void Some()
     {
         MasterAudio.PlaySound("sfx-coins");
-        Board.board.Statistics.CoinsAnimating -= Coins;
+        Board.board.Statistics.CoinsAnimating -= (int)Coins;
         // Completing any running tween on the coin label first keeps repeated pickups from
         // stacking their pulses on a half-scaled label.
         DOTween.Kill(LevelInterface.instance.labelCoin.transform, true);
