@@ -259,8 +259,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             : new Vector3(transform.position.x + 100, transform.position.y + 85, -1);
         // Fades the help panel in to 0.95 over 0.3 s; HideHelp kills this tween if the pointer
         // leaves early.
-        DOTween.To(() => { return LevelPowerUpBar.instance.Help.alpha; }, x => { LevelPowerUpBar.instance.Help.alpha = x; },
-            0.95f, 0.3f);
+        LevelPowerUpBar.instance.Help.DOFade(0.95f, 0.3f);
         switch (PowerUp)
         {
             case LevelPowerUps.Dagger:
