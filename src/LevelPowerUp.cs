@@ -330,6 +330,11 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             TokensToUnlock = Mathf.RoundToInt(TokensToUnlock * .8f);
         }
 
+        if (Main.main.Player.SaveData.Difficulty == Difficulty.Expert)
+        {
+            TokensToUnlock *= 2;
+        }
+
         // Save data must be fetched before ControlLevelUnlock and the direct Update call below,
         // which both read PowerUpSave.
         PowerUpSave = Main.main.Player.GetPowerUpSave(PowerUp);
@@ -337,9 +342,8 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         LevelPowerUpBar.instance.Help.transform.gameObject.SetActive(false);
         ControlLevelUnlock();
         Update();
-        // Sets the gauge height immediately, without a tween, from the threshold before the Expert
-        // doubling. The next Update recomputes with the doubled value; e.g. 25 tokens of 50 gives
-        // 0.47 and a height of 30 + 71 * 0.47 ≈ 63.4.
+        // Sets the gauge height immediately, without a tween; e.g. 25 tokens of 50 gives 0.47 and a
+        // height of 30 + 71 * 0.47 ≈ 63.4.
         fillValue = (float)PowerUpSave.Tokens / TokensToUnlock * .94f;
         if (PowerUpSave.Tokens >= TokensToUnlock)
             fillValue = 1;
@@ -347,11 +351,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         PowerFill.GetComponent<RectTransform>().sizeDelta = new Vector2(94, 30 + 71 * fillValue);
         
         GlowHalo.gameObject.SetActive(false);
-
-        if (Main.main.Player.SaveData.Difficulty == Difficulty.Expert)
-        {
-            TokensToUnlock *= 2;
-        }
     }
     
     /// <summary>
