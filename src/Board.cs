@@ -1281,7 +1281,7 @@ public class Board : MonoBehaviour
 				}
 
 			}
-            if (!TokensToShuffle[0].FazendoShuffleCom)
+            if (TokensToShuffle.Count > 0 && !TokensToShuffle[0].FazendoShuffleCom)
             {
                 TokensToShuffle[0].transform.DOMove(Vector3.zero, 1).SetLoops(2, LoopType.Yoyo).SetDelay(1);
             }
