@@ -81,6 +81,7 @@ public class BoardRulesTests : LevelTest
     public void ARadialPowerUpGoneToThePoolLeavesNoShrinkOnThePieceThatReusesIt()
     {
         LevelScene scene = Play(1);
+        // Made as the game makes it and set off, while refills take pieces from the pool again.
         scene.TokenAt(3, 3).SpawnAoMorrer = TipoToken.OnboardPowerUp03.ToString();
         scene.TokenAt(3, 3).Despawn();
         FrameLoop.RunFor(0.6f);
@@ -88,6 +89,7 @@ public class BoardRulesTests : LevelTest
         Press(powerUp);
         Press(powerUp);
         scene.Board.SpawnActive = true;
+        // Until the power-up's own instance is back on the board as a plain piece.
         for (int i = 0; i < 600 && !(scene.Pool.IsSpawned(powerUp.transform) && powerUp.Info.TipoToken == TipoToken.Token); i++)
             Settle(scene, FrameLoop.FrameTime);
         Settle(scene, 1.5f);
