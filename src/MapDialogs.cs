@@ -251,7 +251,8 @@ public class MapDialogs : MonoBehaviour
 
     public void NextDialog()
     {
-        if (GameEndingCannotSkip)
+        // Clicks are ignored while an amulet flies.
+        if (GameEndingCannotSkip || Amulet.transform.parent.gameObject.activeSelf)
             return;
 
         MasterAudio.PlaySound("sfx-click");

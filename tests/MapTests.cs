@@ -169,9 +169,13 @@ public class MapTests : GameTest
         Click(talk.Background, "btNext");
         Assert.True(talk.Amulet.transform.parent.gameObject.activeSelf);
         Assert.Equal("talisman_01", talk.Amulet.sprite.name);
-        FrameLoop.RunFor(4.2f);
+        // A click while it flies waits for it: no line is skipped.
+        FrameLoop.RunFor(1f);
+        Click(talk.Background, "btNext");
+        FrameLoop.RunFor(3.2f);
         Assert.False(talk.Amulet.transform.parent.gameObject.activeSelf);
         Assert.Equal("dialog21", talk.RightDialog.labelText.text);
+        Assert.Equal("dialog22", Assert.Single(talk.MapDialogsList).Tag);
 
         Click(talk.Background, "btNext");
         FrameLoop.Frame();
