@@ -45,7 +45,8 @@ public class MapDialog : MonoBehaviour {
     }
 
     public void Hide(float _Time = 1) {
-      // The object is deactivated only after the fade completes.
+      // The object is deactivated only after the fade completes; the next Show fades in again.
+      Visible = false;
       CanvasGroup.DOFade(0, _Time).OnComplete(()=>{
             gameObject.SetActive(false);
       });

@@ -193,6 +193,22 @@ public class MapTests : GameTest
     }
 
     [Fact]
+    public void ACharacterHiddenFadesInAgainWhenItSpeaksNext()
+    {
+        Map map = MapTools.OpenMap(12, 12, p => p.GoalsCompleted.Add("11"));
+        MapDialogs talk = map.MapDialogs;
+        FrameLoop.RunFor(1.6f);
+        talk.LeftDialog.Hide();
+        FrameLoop.RunFor(1.1f);
+        Assert.False(talk.LeftDialog.gameObject.activeSelf);
+
+        Click(talk.Background, "btNext");
+        FrameLoop.RunFor(1.1f);
+        Assert.Equal("dialog24", talk.LeftDialog.labelText.text);
+        Assert.Equal(1, talk.LeftDialog.CanvasGroup.alpha, 3);
+    }
+
+    [Fact]
     public void TheChapterConversationOpensTheGoalsWithTheChaptersShareOfRunesFound()
     {
         // Chapter 2 runs from 23 runes to 59: 41 found is half of it.
