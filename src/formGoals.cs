@@ -149,10 +149,11 @@ public class formGoals : MonoBehaviour
         FrameCanvasGroup.DOFade(0, 0.5f);
         yield return new WaitForSeconds(0.5f);
 
-        // The rune is put back at its resting height and the restored group hidden, so the next
-        // Show starts from the normal layout. Clearing ReadyToShowGoals before saving keeps the
-        // frame hidden on later opens.
+        // The rune is put back at its resting height, the title shown and the restored group
+        // hidden, so the next Show starts from the normal layout. Clearing ReadyToShowGoals before
+        // saving keeps the frame hidden on later opens.
         RuneImageBase.GetComponent<RectTransform>().anchoredPosition = new Vector2(RuneImageBase.GetComponent<RectTransform>().anchoredPosition.x, -172);
+        ChapterCanvasGroup.alpha = 1;
         RestoredCanvasGroup.alpha = 0;
         Main.main.Player.SaveData.ReadyToShowGoals = false;
         Main.main.Save();

@@ -255,6 +255,23 @@ public class MapTests : GameTest
     }
 
     [Fact]
+    public void AfterAChapterCompletedTheNextChaptersGoalsShowTheirTitle()
+    {
+        // Chapter 1 completes, then level 12's conversation opens the goals on the same visit.
+        Map map = MapTools.OpenMap(12, 12);
+        formGoals goals = map.formGoals;
+        FrameLoop.Frame();
+        Wait(() => !goals.gameObject.activeSelf, 10f);
+        Assert.Equal("dialog12", map.MapDialogs.DialogTag);
+
+        Click(map.MapDialogs, "btSkipDialog");
+        FrameLoop.RunFor(1.2f);
+        Assert.True(goals.gameObject.activeSelf);
+        Assert.Equal("chap_2", goals.labelChapter.text);
+        Assert.Equal(1, goals.ChapterCanvasGroup.alpha);
+    }
+
+    [Fact]
     public void TheFinalesConversationLeadsToTheEndingAndItsCloseToTheCredits()
     {
         Map map = MapTools.OpenMap(121, 120, p => p.GoalsCompleted.AddRange(Chapters));
