@@ -142,9 +142,9 @@ public static class Dialogs
         else
         {
             MasterAudio.PlaySound("sfx-dialog-show");
-            // The move targets an absolute world y of -1000. It is shifted 1000 units up again
-            // before the dialog is hidden.
-            _dialog.transform.DOMoveY(-1000, .5f).SetEase(Ease.InBack).SetDelay(.2f).OnComplete(() =>
+            // The dialog slides 1000 units down from where it stands. It is shifted 1000 units up
+            // again before it is hidden, back where it was shown.
+            _dialog.transform.DOMoveY(-1000, .5f).SetRelative(true).SetEase(Ease.InBack).SetDelay(.2f).OnComplete(() =>
             {
                 _dialog.transform.Translate(0, 1000, 0);
                 _dialog.gameObject.SetActive(false);

@@ -275,6 +275,8 @@ public class DialogTests : MenuTest
         Assert.Equal(0, group.alpha);
         Assert.False(dialog.gameObject.activeSelf);
 
+        // A canvas dialog stands centred, at half the screen's height.
+        dialog.transform.Translate(0, Screen.height / 2, 0);
         float y = dialog.transform.position.y;
         Dialogs.ShowDialog(dialog, 0, ShowDialogEffect.Move);
         Assert.Equal(y - 1200, dialog.transform.position.y);
@@ -283,7 +285,7 @@ public class DialogTests : MenuTest
         Dialogs.CloseDialog(dialog);
         FrameLoop.RunFor(0.8f);
         Assert.False(dialog.gameObject.activeSelf);
-        Assert.Equal(0, dialog.transform.position.y, 3);
+        Assert.Equal(y, dialog.transform.position.y, 3);
     }
 
     [Fact]
