@@ -63,8 +63,8 @@ public class formHelp : MonoBehaviour
         {
             MasterAudio.PlaySound("sfx-click");
             // ToArray makes a copy first, which matters because Show clears Tags before reading
-            // from its argument.
-            Show(CurrentChar, Tags.ToArray(), transform.localPosition.x, transform.localPosition.y, onCompleted);
+            // from its argument. Show adds 145 to X again, so it is taken off here.
+            Show(CurrentChar, Tags.ToArray(), transform.localPosition.x - 145, transform.localPosition.y, onCompleted);
         }
         else
         {

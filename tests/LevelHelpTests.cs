@@ -2,9 +2,9 @@
  * The level's tutorial steps through the game's own classes: with the player's ShowHelp on,
  * LevelInterface.CheckHelp shows each level's steps in formHelp once, keeps their tags in the
  * player's Help and unlocks the power-up a step presents; the level-1 swap step points at the
- * token7 pieces; the first step's panel goes on or turns help off; the bonus power-up help shows
- * once. The pieces are painted in token1-3 so that no neighbours in a line match (see
- * BoardRulesTests) wherever a test makes its own run.
+ * token7 pieces; the first step's panel goes on or turns help off; a step of several tags shows
+ * each in one place; the bonus power-up help shows once. The pieces are painted in token1-3 so
+ * that no neighbours in a line match (see BoardRulesTests) wherever a test makes its own run.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -142,6 +142,25 @@ public class LevelHelpTests : LevelTest
         scene.Board.Statistics.Movements = 5;
         Assert.Empty(Steps(scene, 8f));
         Assert.Equal(new[] { "help_swapmode" }, scene.Player().Help);
+        AssertClean();
+    }
+
+    [Fact]
+    public void AStepOfSeveralTagsShowsEachInTheSamePlace()
+    {
+        LevelScene scene = Load(2);
+        scene.WaitForPlay();
+        formHelp help = scene.Interface.formHelp;
+        scene.Interface.CheckNeedShowHelp(2, new[] { "help_moves", "help_stars", "help_time" }, 0, 120, null);
+        foreach (string tag in Tags("help_moves help_stars help_time"))
+        {
+            FrameLoop.RunFor(0.6f);
+            Assert.Equal(tag, help.labelHelp.text);
+            Assert.Equal(new Vector2(145, 120), help.GetComponent<RectTransform>().anchoredPosition);
+            help.GetComponent<Button>().onClick.Invoke();
+        }
+        FrameLoop.RunFor(0.8f);
+        Assert.Empty(Dialogs.Modals);
         AssertClean();
     }
 
