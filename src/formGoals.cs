@@ -115,7 +115,7 @@ public class formGoals : MonoBehaviour
         yield return new WaitForSeconds(1f);
         labelChapterName.DOMaxVisibleCharacters(labelChapterName.text.Length, 1);
         yield return new WaitForSeconds(1f);
-        labelPercentage.DOMaxVisibleCharacters(labelChapterName.text.Length, 0.3f);
+        labelPercentage.DOMaxVisibleCharacters(labelPercentage.text.Length, 0.3f);
     }
     public void ShowCompleted()
     {
