@@ -11,6 +11,7 @@ public class labelCounter : MonoBehaviour
 {
     private float _oldvalue;
     private float _value;
+    private Tweener _counting;
     public float Value
     {
         set
@@ -27,8 +28,9 @@ public class labelCounter : MonoBehaviour
             if(_oldvalue!= _value)
             {
                 // Counts from the old value to the new one over 1 second, rewriting the label on
-                // every step.
-                DOTween.To(() => _oldvalue, x =>
+                // every step. A count still running is stopped where it stands first.
+                _counting.Kill();
+                _counting = DOTween.To(() => _oldvalue, x =>
 {
     _value = x;
     updatelabel(_value);
