@@ -50,8 +50,8 @@ public class Map : MonoBehaviour {
 
     void Start() {
 
-      // Levels above 120 are written back as 120, so the label and every level check below never
-      // see a higher value.
+      // Levels above 120 are written back as 120, so the label and every check of Level below
+      // never see a higher value; goals and conversations go by UnlockedLevel.
       if(Main.main.Player.SaveData.Level>120) Main.main.Player.SaveData.Level = 120;
 
       btQuests.gameObject.SetActive(Main.main.Player.SaveData.ReadyToShowGoals);
@@ -164,13 +164,13 @@ public class Map : MonoBehaviour {
     }
 
     /// <summary>
-    /// True when the current level has reached the threshold and its number isn't yet in
+    /// True when the unlocked level has reached the threshold and its number isn't yet in
     /// GoalsCompleted. It then shows the completion form, records the number so it never repeats,
-    /// and hides the quests button. With Level 25 and nothing recorded, 11 fires first, and 21
-    /// waits for a later CheckDialogs call.
+    /// and hides the quests button. With UnlockedLevel 25 and nothing recorded, 11 fires first, and
+    /// 21 waits for a later CheckDialogs call.
     /// </summary>
     public bool NeedShowGoalCompleted(int _Level) {
-      if (Main.main.Player.SaveData.Level >= _Level && !Main.main.Player.SaveData.GoalsCompleted.Contains(_Level.ToString())) {
+      if (Main.main.Player.SaveData.UnlockedLevel >= _Level && !Main.main.Player.SaveData.GoalsCompleted.Contains(_Level.ToString())) {
         formGoals.ShowCompleted();
         Main.main.Player.SaveData.GoalsCompleted.Add(_Level.ToString());
         btQuests.gameObject.SetActive(false);

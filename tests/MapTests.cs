@@ -276,6 +276,8 @@ public class MapTests : GameTest
     {
         Map map = MapTools.OpenMap(121, 120, p => p.GoalsCompleted.AddRange(Chapters));
         MapDialogs talk = map.MapDialogs;
+        // Chapter 12's completion comes first.
+        Wait(() => !map.formGoals.gameObject.activeSelf, 10f);
 
         // The talismans gather (about 21 s) before the first line, locked against clicks.
         FrameLoop.RunFor(10f);
