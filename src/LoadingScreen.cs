@@ -30,7 +30,7 @@ public class LoadingScreen : MonoBehaviour
     /// <summary>
     /// Records every level loaded except the credits, which are left out.
     /// </summary>
-    public static string LasttLevelLoaded = "";
+    public static string LastLevelLoaded = "";
     public CanvasGroup CanvasGroup;
     // Start is called before the first frame update
     void Start()
@@ -78,7 +78,7 @@ public class LoadingScreen : MonoBehaviour
     {
         if (_Level != "credits")
         {
-            LasttLevelLoaded = _Level;
+            LastLevelLoaded = _Level;
         }
 
         LoadingNow = true;

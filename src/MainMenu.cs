@@ -41,7 +41,7 @@ public class MainMenu : MonoBehaviour
 
         BuildVersion.gameObject.SetActive(Main.main.IsCheatEnabled());
 
-        LoadingScreen.LasttLevelLoaded = "mainmenu";
+        LoadingScreen.LastLevelLoaded = "mainmenu";
         // A player with the editor placeholder name is treated as unnamed by the check below.
         if (Main.main.Player != null && Main.main.Player.SaveData.Name == "Player(Editor)")
         {

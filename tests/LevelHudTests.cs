@@ -190,7 +190,7 @@ public class LevelHudTests : LevelTest
         FrameLoop.RunFor(1.2f);
         Assert.Equal("loading", SceneManager.GetActiveScene().name);
         Assert.Equal(target, LoadingScreen.LevelToLoad);
-        Assert.Equal(target, LoadingScreen.LasttLevelLoaded);
+        Assert.Equal(target, LoadingScreen.LastLevelLoaded);
         AssertClean();
     }
 

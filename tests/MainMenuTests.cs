@@ -110,7 +110,7 @@ public class MainMenuTests : MenuTest
 
         Click("btPlay");
         Assert.Equal("intro", LoadingScreen.LevelToLoad);
-        Assert.Equal("intro", LoadingScreen.LasttLevelLoaded);
+        Assert.Equal("intro", LoadingScreen.LastLevelLoaded);
         Assert.False(main.Player.SaveData.NeedShowIntro);
         Assert.Contains("\"NeedShowIntro\":true", File.ReadAllText(SaveFile));
         Assert.Empty(Dialogs.Modals);
@@ -145,10 +145,10 @@ public class MainMenuTests : MenuTest
         Assert.Empty(Dialogs.Modals);
         Assert.True(MainMenu.instance.btLevelEditor.activeSelf);
         Click("btLevelEditor", 0);
-        Assert.Equal("editor", LoadingScreen.LasttLevelLoaded);
+        Assert.Equal("editor", LoadingScreen.LastLevelLoaded);
         Assert.True(File.Exists(SaveFile));
         Click("btPlay", 0);
-        Assert.Equal("map", LoadingScreen.LasttLevelLoaded);
+        Assert.Equal("map", LoadingScreen.LastLevelLoaded);
     }
 
     [Fact]
