@@ -56,7 +56,7 @@ public class MainBase : MonoBehaviour
     public bool GameStarted;
     public bool LoadingFinished;
     /// <summary>
-    /// Set by SetFullScreen and cleared by the next Update, which then calls ChangeGameRosolution
+    /// Set by SetFullScreen and cleared by the next Update, which then calls ChangeGameResolution
     /// once.
     /// </summary>
     public bool NeedChangeResolution;
@@ -132,7 +132,7 @@ public class MainBase : MonoBehaviour
         if (NeedChangeResolution)
         {
             NeedChangeResolution = false;
-            ChangeGameRosolution();
+            ChangeGameResolution();
         }
 
         // Player can be null when no valid active player exists, in which case the per-frame
@@ -371,11 +371,11 @@ public class MainBase : MonoBehaviour
     IEnumerator ChangeResolutionMac(bool _fullscreen)
     {
         yield return new WaitForSeconds(0.2f);
-        ChangeGameRosolution();
+        ChangeGameResolution();
         yield return new WaitForSeconds(0.5f);
-        ChangeGameRosolution();
+        ChangeGameResolution();
         yield return new WaitForSeconds(1f);
-        ChangeGameRosolution();
+        ChangeGameResolution();
         if (!Main.main.SaveData.FullScreen)
         {
             Screen.fullScreen    = false;
@@ -385,7 +385,7 @@ public class MainBase : MonoBehaviour
     /// <summary>
     /// Picks the size from Main.main.SaveData.FullScreen, not from Screen.fullScreen.
     /// </summary>
-    void ChangeGameRosolution()
+    void ChangeGameResolution()
     {
         if (!Main.main.SaveData.FullScreen)
         {
