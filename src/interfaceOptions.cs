@@ -285,11 +285,9 @@ public class interfaceOptions : MonoBehaviour
     /// <summary>
     /// Looks the flag up by name in Main.main.SpriteAtlas and returns it unchanged.
     /// </summary>
-    Sprite getFlagSprite(string sprite)
+    Sprite getFlagSprite(string flagName)
     {
-        Sprite _sprite = Main.main.SpriteAtlas.GetSprite(sprite);
-
-        return _sprite;
+        return Main.main.SpriteAtlas.GetSprite(flagName);
     }
 
     /// <summary>
