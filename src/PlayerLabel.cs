@@ -30,7 +30,7 @@ public class PlayerLabel : MonoBehaviour {
                 break;
             case PlayerLabelInfo.LevelFormatted:
                 // Uses the translated text as a format and fills in the level as a number.
-                label.SetText(LevelText, (float)Main.main.Player.SaveData.Level);
+                label.SetText(LevelText, Main.main.Player.SaveData.Level);
                 break;
             case PlayerLabelInfo.Score:
                 label.text = Main.main.Player.SaveData.Score.ToString();
