@@ -52,7 +52,7 @@ public class BoardTab : MonoBehaviour {
 	[SerializeField]
 	private Token _token;
 	private bool _visible;
-	public Transform cachedTrasnform;
+	public Transform cachedTransform;
 	public TextMeshPro labelEmptyEditor;
 	public TextMeshPro labelNoSpawnEditor;
 	public SpriteRenderer spriteFocused;
@@ -243,7 +243,7 @@ public class BoardTab : MonoBehaviour {
 	}
 
 	void Awake() {
-		cachedTrasnform = transform;
+		cachedTransform = transform;
 	}
 
 	// Use this for initialization

@@ -1080,15 +1080,15 @@ public class Token : MonoBehaviour {
     // The slide toward the tab only runs for an attached piece that is not blocked, shuffling or
     // tweening.
     if (_anexasdoem != null && !Blocked && !FazendoShuffleCom && !DOTween.IsTweening(transform)) {
-      if (_transform.position.y != Anexasdoem.cachedTrasnform.position.y) {
+      if (_transform.position.y != Anexasdoem.cachedTransform.position.y) {
         // Downward moves run at QuedaSpeed and snap onto the tab. Upward moves run at 300 units
         // per second and are held at 30 above the tab, after which the downward branch brings the
         // piece back, so a piece below its tab overshoots and then settles.
-        if (_transform.position.y > Anexasdoem.cachedTrasnform.position.y) {
+        if (_transform.position.y > Anexasdoem.cachedTransform.position.y) {
           _transform.Translate(0, -Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.y < Anexasdoem.cachedTrasnform.position.y) {
-            _transform.position = new Vector3(_transform.position.x, Anexasdoem.cachedTrasnform.position.y, _transform.position.z);
+          if (_transform.position.y < Anexasdoem.cachedTransform.position.y) {
+            _transform.position = new Vector3(_transform.position.x, Anexasdoem.cachedTransform.position.y, _transform.position.z);
             if (Caindo) {
               NeedCheckPrecisaQuicar = 4;
             }
@@ -1100,8 +1100,8 @@ public class Token : MonoBehaviour {
         } else {
           _transform.Translate(0, Time.deltaTime * 300, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.y > Anexasdoem.cachedTrasnform.position.y + 30) {
-            _transform.position = new Vector3(_transform.position.x, Anexasdoem.cachedTrasnform.position.y + 30, _transform.position.z);
+          if (_transform.position.y > Anexasdoem.cachedTransform.position.y + 30) {
+            _transform.position = new Vector3(_transform.position.x, Anexasdoem.cachedTransform.position.y + 30, _transform.position.z);
           }
         }
         if (!Blocked && !Combinando) {
@@ -1111,18 +1111,18 @@ public class Token : MonoBehaviour {
       }
 
       // Sideways moves run at QuedaSpeed in both directions and snap onto the tab's x.
-      if (_transform.position.x != Anexasdoem.cachedTrasnform.position.x) {
-        if (_transform.position.x < Anexasdoem.cachedTrasnform.position.x) {
+      if (_transform.position.x != Anexasdoem.cachedTransform.position.x) {
+        if (_transform.position.x < Anexasdoem.cachedTransform.position.x) {
           _transform.Translate(Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.x > Anexasdoem.cachedTrasnform.position.x) {
-            _transform.position = new Vector3(Anexasdoem.cachedTrasnform.position.x, _transform.position.y, _transform.position.z);
+          if (_transform.position.x > Anexasdoem.cachedTransform.position.x) {
+            _transform.position = new Vector3(Anexasdoem.cachedTransform.position.x, _transform.position.y, _transform.position.z);
           }
         } else {
           _transform.Translate(-Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.x < Anexasdoem.cachedTrasnform.position.x) {
-            _transform.position = new Vector3(Anexasdoem.cachedTrasnform.position.x, _transform.position.y, _transform.position.z);
+          if (_transform.position.x < Anexasdoem.cachedTransform.position.x) {
+            _transform.position = new Vector3(Anexasdoem.cachedTransform.position.x, _transform.position.y, _transform.position.z);
           }
         }
         EmMovimento = 1;
@@ -1681,7 +1681,7 @@ public class Token : MonoBehaviour {
   /// Exact comparison works because the Update slide snaps pieces onto their tab.
   /// </summary>
   public bool NaPosicaoAnexado() {
-    return (_transform.position.x == Anexasdoem.cachedTrasnform.position.x && _transform.position.y == Anexasdoem.cachedTrasnform.position.y);
+    return (_transform.position.x == Anexasdoem.cachedTransform.position.x && _transform.position.y == Anexasdoem.cachedTransform.position.y);
   }
 
   /// <summary>
