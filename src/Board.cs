@@ -878,7 +878,7 @@ public class Board : MonoBehaviour
 
 	/// <summary>
 	/// Tries fixed swap patterns on each focusable token, judged from its attached position
-	/// (Anexasdoem), and stops at the first token with a matching move. With OnlyCheck the arrow is
+	/// (Anexadoem), and stops at the first token with a matching move. With OnlyCheck the arrow is
 	/// not drawn and only the result is returned. The arrow direction is the way this token should
 	/// be moved.
 	/// </summary>
@@ -893,9 +893,9 @@ public class Board : MonoBehaviour
 				if (peca != null && peca.PodeFocar(true))
 				{
 					
-					if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha))
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 2, peca.Anexasdoem.Linha),
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 3, peca.Anexasdoem.Linha)}))
+					if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha))
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 2, peca.Anexadoem.Linha),
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 3, peca.Anexadoem.Linha)}))
 					{
 						// First right-hand pattern: the neighbour at +1 must be free to move, and
 						// this token must match the two tokens at +2 and +3 in its row. The
@@ -905,128 +905,128 @@ public class Board : MonoBehaviour
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right,peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha) != null
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha + 1),
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha + 2)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha) != null
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha + 1),
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha + 2)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha) != null
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha - 1),
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha + 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha) != null
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha - 1),
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha + 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha) != null
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha - 1),
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha - 2)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha) != null
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha - 1),
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha - 2)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Right, peca.transform.position);
 						return true;
 					}
-					else if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha))
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 2, peca.Anexasdoem.Linha), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 3, peca.Anexasdoem.Linha)}))
+					else if (TemAlgoLivraParaMover(BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha))
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 2, peca.Anexadoem.Linha), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 3, peca.Anexadoem.Linha)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha + 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha + 2)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha + 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha + 2)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha - 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha - 2)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha - 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha - 2)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha - 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha + 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha - 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha + 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Left, peca.transform.position);
 						return true;
 					}
 
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha - 1) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha - 1).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha - 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 2, peca.Anexasdoem.Linha - 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha - 1) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha - 1).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha - 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 2, peca.Anexadoem.Linha - 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha - 1) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha - 1).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha - 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha - 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha - 1) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha - 1).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha - 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha - 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha - 1) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha - 1).PodeFocar(true) 
-                        && peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha - 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 2, peca.Anexasdoem.Linha - 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha - 1) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha - 1).PodeFocar(true) 
+                        && peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha - 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 2, peca.Anexadoem.Linha - 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Up, peca.transform.position);
 						return true;
 					}
 
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha + 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 2, peca.Anexasdoem.Linha + 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha + 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 2, peca.Anexadoem.Linha + 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1) != null && BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1).PodeFocar(true)
-                        && peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha + 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna + 1, peca.Anexasdoem.Linha + 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1) != null && BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1).PodeFocar(true)
+                        && peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha + 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna + 1, peca.Anexadoem.Linha + 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, peca.transform.position);
 						return true;
 					}
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 1, peca.Anexasdoem.Linha + 1), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna - 2, peca.Anexasdoem.Linha + 1)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 1, peca.Anexadoem.Linha + 1), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna - 2, peca.Anexadoem.Linha + 1)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, peca.transform.position);
 						return true;
 					}
 
-					else if (BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1) != null 
-						&& BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 1).PodeFocar(true)
-						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 2), 
-							BoardTokenInColunaLinha(peca.Anexasdoem.Coluna, peca.Anexasdoem.Linha + 3)}))
+					else if (BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1) != null 
+						&& BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 1).PodeFocar(true)
+						&& peca.CombinaCom(new Token[]{BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 2), 
+							BoardTokenInColunaLinha(peca.Anexadoem.Coluna, peca.Anexadoem.Linha + 3)}))
 					{
 						if (!OnlyCheck)
 							LevelInterface.instance.HintArrow.Show(HintArrowDirection.Down, peca.transform.position);

@@ -48,10 +48,10 @@ public class BombParticle : MonoBehaviour {
 		this.Token.Blocked = false;
 		if ( this.Token ) {
 			// A plain piece with no PresoPattern dies outright. Any other piece dies only when it
-			// has an Anexasdoem and that cell's QuebraSeTiverAlgo returns false.
+			// has an Anexadoem and that cell's QuebraSeTiverAlgo returns false.
 			if (this.Token.Info.TipoToken == TipoToken.Token && this.Token.PresoPattern == TabObstacle.None) {
 				this.Token.Mata(1.0f, true);
-			} else if (this.Token.Anexasdoem != null && !this.Token.Anexasdoem.QuebraSeTiverAlgo()) {
+			} else if (this.Token.Anexadoem != null && !this.Token.Anexadoem.QuebraSeTiverAlgo()) {
 				this.Token.Mata(1.0f, true);
 			}
 		}

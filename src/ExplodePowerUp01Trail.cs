@@ -33,8 +33,8 @@ public class ExplodePowerUp01Trail : MonoBehaviour {
         TokenDestino = destino;
         TokenDestino.Blocked = true;
         // The curve passes through a point offset up and slightly left of the start, then ends at
-        // the target's Anexasdoem transform.
-        Vector3[] paths = new Vector3[2] { transform.position.Translate(-5, 20, 0), TokenDestino.Anexasdoem.transform.position };
+        // the target's Anexadoem transform.
+        Vector3[] paths = new Vector3[2] { transform.position.Translate(-5, 20, 0), TokenDestino.Anexadoem.transform.position };
         transform.DOPath(paths, 0.4f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).OnComplete(KillToken);
     }
 

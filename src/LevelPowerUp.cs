@@ -592,12 +592,12 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                 ItemSpriteRect.transform.DOMove(Utils.Translate(tokenToKill.transform.position, 20, 30), .3f)
                     .OnComplete(() =>
                     {
-                        if (tokenToKill != null && tokenToKill.Anexasdoem != null)
+                        if (tokenToKill != null && tokenToKill.Anexadoem != null)
                         {
                             // Resets NaoPodeChecarQuebraAgora before calling QuebraSeTiverAlgo on
                             // the attachment, which happens when the swing lands.
-                            tokenToKill.Anexasdoem.NaoPodeChecarQuebraAgora = 0;
-                            tokenToKill.Anexasdoem.QuebraSeTiverAlgo(0);
+                            tokenToKill.Anexadoem.NaoPodeChecarQuebraAgora = 0;
+                            tokenToKill.Anexadoem.QuebraSeTiverAlgo(0);
                         }
                     });
                 ItemSpriteRect.DOLocalRotate(Vector3.zero, 0.2f).SetDelay(0.4f).SetEase(Ease.OutSine);
@@ -605,7 +605,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                 yield return new WaitForSeconds(0.6f);
                 // A broken piece goes back to the pool, which may hand it out again as a refill
                 // within the wait, so it is struck again only while it is still the kind struck.
-                canKill = tokenToKill.Anexasdoem != null && tokenToKill.Info.TipoToken == kind;
+                canKill = tokenToKill.Anexadoem != null && tokenToKill.Info.TipoToken == kind;
             }
         }
  
@@ -713,7 +713,7 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
                 {
                     // Mata runs only when QuebraSeTiverAlgo(0) returns false for the token's
                     // attachment.
-                    if (tokenToKill != null && !tokenToKill.Anexasdoem.QuebraSeTiverAlgo(0))
+                    if (tokenToKill != null && !tokenToKill.Anexadoem.QuebraSeTiverAlgo(0))
                         tokenToKill.Mata(1, true);
                 });
             ItemSpriteRect.transform.DOMove(Utils.Translate(tokenToKill.transform.position, -200, 0), .3f)

@@ -100,12 +100,12 @@ public class LevelPowerUpBar : MonoBehaviour
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2)
                             {
-                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna - 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
                                 {
                                     TokensAfetados.Add(token);
                                 }
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna + 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
                                 {
                                     TokensAfetados.Add(token);
@@ -114,12 +114,12 @@ public class LevelPowerUpBar : MonoBehaviour
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3)
                             {
-                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha - 1);
                                 if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
                                 {
                                     TokensAfetados.Insert(0, token);
                                 }
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha + 1);
                                 if (token != null && token.Info.TipoToken == TipoToken.Token && token.PresoPattern == TabObstacle.None)
                                 {
                                     TokensAfetados.Add(token);
@@ -138,14 +138,14 @@ public class LevelPowerUpBar : MonoBehaviour
                             if (ActivePowerUp.PowerUpSave.Level >= 2)
                             {
                                 var token = Board.board.BoardTokenInColunaLinha(
-                                    TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                    TokenEmFoco.Anexadoem.Coluna - 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && TokenIsVegetacao(token))
                                 {
                                     TokensAfetados.Add(token);
                                 }
 
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1,
-                                    TokenEmFoco.Anexasdoem.Linha);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna + 1,
+                                    TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && TokenIsVegetacao(token))
                                 {
                                     TokensAfetados.Add(token);
@@ -155,14 +155,14 @@ public class LevelPowerUpBar : MonoBehaviour
                             if (ActivePowerUp.PowerUpSave.Level >= 3)
                             {
                                 var token = Board.board.BoardTokenInColunaLinha(
-                                    TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                    TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha - 1);
                                 if (token != null && TokenIsVegetacao(token))
                                 {
                                     TokensAfetados.Insert(0, token);
                                 }
 
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna,
-                                    TokenEmFoco.Anexasdoem.Linha + 1);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna,
+                                    TokenEmFoco.Anexadoem.Linha + 1);
                                 if (token != null && TokenIsVegetacao(token))
                                 {
                                     TokensAfetados.Add(token);
@@ -179,12 +179,12 @@ public class LevelPowerUpBar : MonoBehaviour
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2)
                             {
-                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna - 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && token.Info.TipoToken == TipoToken.Imp)
                                 {
                                     TokensAfetados.Add(token);
                                 }
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna + 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && token.Info.TipoToken == TipoToken.Imp)
                                 {
                                     TokensAfetados.Add(token);
@@ -193,12 +193,12 @@ public class LevelPowerUpBar : MonoBehaviour
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3)
                             {
-                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha - 1);
                                 if (token != null && token.Info.TipoToken == TipoToken.Imp)
                                 {
                                     TokensAfetados.Insert(0, token);
                                 }
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha + 1);
                                 if (token != null && token.Info.TipoToken == TipoToken.Imp)
                                 {
                                     TokensAfetados.Add(token);
@@ -215,12 +215,12 @@ public class LevelPowerUpBar : MonoBehaviour
                             TokensAfetados.Add(TokenEmFoco);
                             if (ActivePowerUp.PowerUpSave.Level >= 2)
                             {
-                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna - 1, TokenEmFoco.Anexasdoem.Linha);
+                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna - 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && (token.Info.TipoToken == TipoToken.Rock || token.Info.TipoToken == TipoToken.Metal))
                                 {
                                     TokensAfetados.Add(token);
                                 }
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna + 1, TokenEmFoco.Anexasdoem.Linha);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna + 1, TokenEmFoco.Anexadoem.Linha);
                                 if (token != null && (token.Info.TipoToken == TipoToken.Rock || token.Info.TipoToken == TipoToken.Metal))
                                 {
                                     TokensAfetados.Add(token);
@@ -229,12 +229,12 @@ public class LevelPowerUpBar : MonoBehaviour
                             }
                             if (ActivePowerUp.PowerUpSave.Level >= 3)
                             {
-                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha - 1);
+                                var token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha - 1);
                                 if (token != null && (token.Info.TipoToken == TipoToken.Rock || token.Info.TipoToken == TipoToken.Metal))
                                 {
                                     TokensAfetados.Insert(0, token);
                                 }
-                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexasdoem.Coluna, TokenEmFoco.Anexasdoem.Linha + 1);
+                                token = Board.board.BoardTokenInColunaLinha(TokenEmFoco.Anexadoem.Coluna, TokenEmFoco.Anexadoem.Linha + 1);
                                 if (token != null && (token.Info.TipoToken == TipoToken.Rock || token.Info.TipoToken == TipoToken.Metal))
                                 {
                                     TokensAfetados.Add(token);

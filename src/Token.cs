@@ -1,11 +1,11 @@
 /*
  * Controls one piece on a match-three board, from pool spawn to despawn. A tap or drag selects a
- * piece, and TrocaPosicoes swaps it with an orthogonal neighbour by exchanging their Anexasdoem
+ * piece, and TrocaPosicoes swaps it with an orthogonal neighbour by exchanging their Anexadoem
  * tabs and tweening both transforms. AcabouSwap then runs CheckCombinandoCom on both pieces and
  * either swaps back, detonates a special piece, or hands the runs to FazCombinacao, which scores
  * them and kills them or merges them into a special piece named in SpawnAoMorrer. Update fades
  * pieces in and out through Alpha and slides each piece toward its tab, so falling is just a
- * change of tab through Derruba or the Anexasdoem setter. OnDespawned spawns any replacement and
+ * change of tab through Derruba or the Anexadoem setter. OnDespawned spawns any replacement and
  * updates the board lists, statistics and objectives, so every removal has to go through the
  * pool's Despawn.
  */
@@ -67,7 +67,7 @@ public class Token : MonoBehaviour {
   public int BlockedID = 0;
   public string BlockedReason = "";
   /// <summary>
-  /// Frame countdown that Update lowers by one per frame during play. The Anexasdoem setter sets it
+  /// Frame countdown that Update lowers by one per frame during play. The Anexadoem setter sets it
   /// to 5, OnSpawned to 2 and the slide to 1, and PodeFocar requires it to be 0.
   /// </summary>
   public int EmMovimento = 0;
@@ -120,31 +120,31 @@ public class Token : MonoBehaviour {
   }
 
   [SerializeField]
-  private BoardTab _anexasdoem = null;
+  private BoardTab _anexadoem = null;
   [SerializeField]
-  private BoardTab _lastanexasdoem = null;
+  private BoardTab _lastanexadoem = null;
   /// <summary>
-  /// Keeps the two-way link between piece and tab. It stores the previous tab in _lastanexasdoem
+  /// Keeps the two-way link between piece and tab. It stores the previous tab in _lastanexadoem
   /// (OnDespawned respawns there), clears the old tab's Token when it changes, and points the new
   /// tab back at this piece. Assigning a tab also sets EmMovimento to 5, so the piece stays
   /// unfocusable for five frames, and resets the board's LastMovementTickCount; assigning null does
   /// neither.
   /// </summary>
-  public BoardTab Anexasdoem {
+  public BoardTab Anexadoem {
     set {
-      _lastanexasdoem = _anexasdoem;
+      _lastanexadoem = _anexadoem;
       // The old tab's Token is cleared even if another piece has since been placed there, so swaps
       // null both sides first (see TrocaPosicoes).
-      if (_anexasdoem != null && _anexasdoem != value)
-        _anexasdoem.Token = null;
-      _anexasdoem = value;
-      if (_anexasdoem != null) {
-        _anexasdoem.Token = this;
+      if (_anexadoem != null && _anexadoem != value)
+        _anexadoem.Token = null;
+      _anexadoem = value;
+      if (_anexadoem != null) {
+        _anexadoem.Token = this;
         EmMovimento = 5;
         Board.board.LastMovementTickCount = 0;
       }
     }
-    get { return _anexasdoem; }
+    get { return _anexadoem; }
   }
 
   [SerializeField]
@@ -261,40 +261,40 @@ public class Token : MonoBehaviour {
     switch (Info.TipoToken) {
       case TipoToken.OnboardPowerUp01:
         if (Main.main.Player.SaveData.Difficulty == Difficulty.Expert) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha - 2));
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha - 2));
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna - 2, Anexadoem.Linha - 2));
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna + 2, Anexadoem.Linha - 2));
         }
-        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha - 1));
-        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha - 1));
-        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha + 1));
-        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha + 1));
+        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna - 1, Anexadoem.Linha - 1));
+        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna + 1, Anexadoem.Linha - 1));
+        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna - 1, Anexadoem.Linha + 1));
+        BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna + 1, Anexadoem.Linha + 1));
         if (Main.main.Player.SaveData.Difficulty == Difficulty.Expert) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna - 2, Anexasdoem.Linha + 2));
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna + 2, Anexasdoem.Linha + 2));
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna - 2, Anexadoem.Linha + 2));
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna + 2, Anexadoem.Linha + 2));
         }
         break;
       case TipoToken.OnboardPowerUp03:
-        for (int i = Anexasdoem.Coluna + 1; i <= Anexasdoem.Coluna + 3; i++) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(i, Anexasdoem.Linha));
+        for (int i = Anexadoem.Coluna + 1; i <= Anexadoem.Coluna + 3; i++) {
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(i, Anexadoem.Linha));
         }
-        for (int i = Anexasdoem.Coluna - 1; i >= Anexasdoem.Coluna - 3; i--) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(i, Anexasdoem.Linha));
+        for (int i = Anexadoem.Coluna - 1; i >= Anexadoem.Coluna - 3; i--) {
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(i, Anexadoem.Linha));
         }
-        for (int i = Anexasdoem.Linha + 1; i <= Anexasdoem.Linha + 3; i++) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, i));
+        for (int i = Anexadoem.Linha + 1; i <= Anexadoem.Linha + 3; i++) {
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna, i));
         }
-        for (int i = Anexasdoem.Linha - 1; i >= Anexasdoem.Linha - 3; i--) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, i));
+        for (int i = Anexadoem.Linha - 1; i >= Anexadoem.Linha - 3; i--) {
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna, i));
         }
         break;
       case TipoToken.OnboardPowerUp02a:
         for (int i = 1; i <= Board.board.Info.TotalColunas; i++) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(i, Anexasdoem.Linha));
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(i, Anexadoem.Linha));
         }
         break;
       case TipoToken.OnboardPowerUp02b:
         for (int j = 0; j <= Board.board.Info.TotalLinhas - 1; j++) {
-          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexasdoem.Coluna, j));
+          BoardTabs.Add(Board.board.BoardTabinColunaLinha(Anexadoem.Coluna, j));
         }
         break;
     }
@@ -339,16 +339,16 @@ public class Token : MonoBehaviour {
               // 0.02, 0.04) and all other directions by 0.01 s (0, 0.01, 0.02), so the blast
               // ripples outward from the centre.
               if (Info.TipoToken == TipoToken.OnboardPowerUp03) {
-                if (Anexasdoem.Coluna < T.Coluna) {
+                if (Anexadoem.Coluna < T.Coluna) {
                   tempoAdicional = deltaXPositivo;
                   deltaXPositivo += 0.02f;
-                } else if (Anexasdoem.Coluna > T.Coluna) {
+                } else if (Anexadoem.Coluna > T.Coluna) {
                   tempoAdicional = deltaXNegativo;
                   deltaXNegativo += 0.01f;
-                } else if (Anexasdoem.Linha > T.Linha) {
+                } else if (Anexadoem.Linha > T.Linha) {
                   tempoAdicional = deltaYPositivo;
                   deltaYPositivo += 0.01f;
-                } else if (Anexasdoem.Linha < T.Linha) {
+                } else if (Anexadoem.Linha < T.Linha) {
                   tempoAdicional = deltaYNegativo;
                   deltaYNegativo += 0.01f;
                 }
@@ -366,16 +366,16 @@ public class Token : MonoBehaviour {
               // Row and column sweeps use the same directional stagger and particle hand-off as
               // OnboardPowerUp03.
               if (Info.TipoToken == TipoToken.OnboardPowerUp02a || Info.TipoToken == TipoToken.OnboardPowerUp02b) {
-                if (Anexasdoem.Coluna < T.Coluna) {
+                if (Anexadoem.Coluna < T.Coluna) {
                   tempoAdicional = deltaXPositivo;
                   deltaXPositivo += 0.02f;
-                } else if (Anexasdoem.Coluna > T.Coluna) {
+                } else if (Anexadoem.Coluna > T.Coluna) {
                   tempoAdicional = deltaXNegativo;
                   deltaXNegativo += 0.01f;
-                } else if (Anexasdoem.Linha > T.Linha) {
+                } else if (Anexadoem.Linha > T.Linha) {
                   tempoAdicional = deltaYPositivo;
                   deltaYPositivo += 0.01f;
-                } else if (Anexasdoem.Linha < T.Linha) {
+                } else if (Anexadoem.Linha < T.Linha) {
                   tempoAdicional = deltaYNegativo;
                   deltaYNegativo += 0.01f;
                 }
@@ -458,7 +458,7 @@ public class Token : MonoBehaviour {
   public IEnumerator KillToken(float _Delay, float Speed = 1f) {
     yield return new WaitForSeconds(_Delay);
 
-    if (!Anexasdoem.QuebraSeTiverAlgo()) {
+    if (!Anexadoem.QuebraSeTiverAlgo()) {
 
       if (Mata(1, true)) {
         transform.DOScale(new Vector3(0, 0, 1), 0.5f * Speed);
@@ -514,11 +514,11 @@ public class Token : MonoBehaviour {
     // ends with it, so it reaches no piece that reuses this one.
     transform.DOKill();
     runeSprite.transform.DOKill();
-    // Despawn nulls Anexasdoem just before despawning, which moves the current tab into
-    // _lastanexasdoem; the fallback covers a piece that never had an earlier tab.
-    BoardTab RespawnIn = _lastanexasdoem;
+    // Despawn nulls Anexadoem just before despawning, which moves the current tab into
+    // _lastanexadoem; the fallback covers a piece that never had an earlier tab.
+    BoardTab RespawnIn = _lastanexadoem;
     if (!RespawnIn)
-      RespawnIn = Anexasdoem;
+      RespawnIn = Anexadoem;
     if (SpawnAoMorrer == "OnboardPowerUp01") {
       Board.board.Tabs[RespawnIn.Coluna, RespawnIn.Linha].SpawnToken(true, TipoToken.OnboardPowerUp01);
     } else if (SpawnAoMorrer == "OnboardPowerUp02a") {
@@ -538,11 +538,11 @@ public class Token : MonoBehaviour {
 
     // If the tab already holds another piece, such as the replacement just spawned, only the
     // private field is cleared so the newcomer stays attached.
-    if (Anexasdoem) {
-      if (Anexasdoem.Token == this) {
-        Anexasdoem = null;
+    if (Anexadoem) {
+      if (Anexadoem.Token == this) {
+        Anexadoem = null;
       } else {
-        _anexasdoem = null;
+        _anexadoem = null;
       }
     }
     CombinandoCom.Clear();
@@ -622,7 +622,7 @@ public class Token : MonoBehaviour {
         } else {
           if (t)
             if (t.Info.TipoToken == TipoToken.Token)
-              if (t.PresoPattern != TabObstacle.None || t.Anexasdoem.GoldTile > 0) {
+              if (t.PresoPattern != TabObstacle.None || t.Anexadoem.GoldTile > 0) {
                 UpperLayerTokens.Add(t);
               }
         }
@@ -722,22 +722,22 @@ public class Token : MonoBehaviour {
   public void SelecionaVizinhos() {
     if (!Board.board.TokensSelecionados.Contains(this)) {
       Board.board.TokensSelecionados.Add(this);
-      Token VizinhoEsquerdo = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna - 1, Anexasdoem.Linha);
+      Token VizinhoEsquerdo = Board.board.BoardTokenInColunaLinha(Anexadoem.Coluna - 1, Anexadoem.Linha);
       if (VizinhoEsquerdo)
         if (VizinhoEsquerdo.TokenID == TokenID)
           VizinhoEsquerdo.SelecionaVizinhos();
 
-      Token VizinhoDireito = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna + 1, Anexasdoem.Linha);
+      Token VizinhoDireito = Board.board.BoardTokenInColunaLinha(Anexadoem.Coluna + 1, Anexadoem.Linha);
       if (VizinhoDireito)
         if (VizinhoDireito.TokenID == TokenID)
           VizinhoDireito.SelecionaVizinhos();
 
-      Token VizinhoAcima = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha - 1);
+      Token VizinhoAcima = Board.board.BoardTokenInColunaLinha(Anexadoem.Coluna, Anexadoem.Linha - 1);
       if (VizinhoAcima)
         if (VizinhoAcima.TokenID == TokenID)
           VizinhoAcima.SelecionaVizinhos();
 
-      Token VizinhoAbaixo = Board.board.BoardTokenInColunaLinha(Anexasdoem.Coluna, Anexasdoem.Linha + 1);
+      Token VizinhoAbaixo = Board.board.BoardTokenInColunaLinha(Anexadoem.Coluna, Anexadoem.Linha + 1);
       if (VizinhoAbaixo)
         if (VizinhoAbaixo.TokenID == TokenID)
           VizinhoAbaixo.SelecionaVizinhos();
@@ -764,14 +764,14 @@ public class Token : MonoBehaviour {
 
     FazendoSwapCom = trocaCom;
     trocaCom.FazendoSwapCom = this;
-    BoardTab myAnexadoem = trocaCom.Anexasdoem;
-    BoardTab tAnexadoem = Anexasdoem;
+    BoardTab myAnexadoem = trocaCom.Anexadoem;
+    BoardTab tAnexadoem = Anexadoem;
     // Both tabs are detached first because the setter clears the old tab's Token; assigning
     // crosswise without this would wipe the first piece out of its new tab.
-    trocaCom.Anexasdoem = null;
-    Anexasdoem = null;
-    Anexasdoem = myAnexadoem;
-    trocaCom.Anexasdoem = tAnexadoem;
+    trocaCom.Anexadoem = null;
+    Anexadoem = null;
+    Anexadoem = myAnexadoem;
+    trocaCom.Anexadoem = tAnexadoem;
 
     if (!Voltando) {
       // Only this piece's tween calls AcabouSwap, so the match check runs once per swap. Both
@@ -872,16 +872,16 @@ public class Token : MonoBehaviour {
   /// gives true and one at (4,5) gives false; a null or detached selection gives false.
   /// </summary>
   private bool EstaDoLadinho(Token tokenSelecionado) {
-    if (tokenSelecionado == null || !tokenSelecionado.Anexasdoem) {
+    if (tokenSelecionado == null || !tokenSelecionado.Anexadoem) {
       return false;
     }
-    if (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha - 1) {
+    if (tokenSelecionado.Anexadoem.Coluna == Anexadoem.Coluna && tokenSelecionado.Anexadoem.Linha == Anexadoem.Linha - 1) {
       return true;
-    } else if (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna - 1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha) {
+    } else if (tokenSelecionado.Anexadoem.Coluna == Anexadoem.Coluna - 1 && tokenSelecionado.Anexadoem.Linha == Anexadoem.Linha) {
       return true;
-    } else if (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha + 1) {
+    } else if (tokenSelecionado.Anexadoem.Coluna == Anexadoem.Coluna && tokenSelecionado.Anexadoem.Linha == Anexadoem.Linha + 1) {
       return true;
-    } else if (tokenSelecionado.Anexasdoem.Coluna == Anexasdoem.Coluna + 1 && tokenSelecionado.Anexasdoem.Linha == Anexasdoem.Linha) {
+    } else if (tokenSelecionado.Anexadoem.Coluna == Anexadoem.Coluna + 1 && tokenSelecionado.Anexadoem.Linha == Anexadoem.Linha) {
       return true;
     } else {
       return false;
@@ -899,7 +899,7 @@ public class Token : MonoBehaviour {
   /// The full check, used for input, also requires no obstacle and Info.PodeCair.
   /// </summary>
   public bool PodeFocar(bool _ChecagemCompleta = true) {
-    var ReturnValue = !Morrendo && Anexasdoem != null && !Blocked && !Aparecendo && !AnimandoTween && !DOTween.IsTweening(transform) && EmMovimento == 0;
+    var ReturnValue = !Morrendo && Anexadoem != null && !Blocked && !Aparecendo && !AnimandoTween && !DOTween.IsTweening(transform) && EmMovimento == 0;
     if (_ChecagemCompleta)
       ReturnValue &=
             (PresoPattern == TabObstacle.None && Info.PodeCair);
@@ -914,7 +914,7 @@ public class Token : MonoBehaviour {
 
     Combinando = false;
 
-    if (!Anexasdoem) {
+    if (!Anexadoem) {
       DesanexadoTickCount += Time.deltaTime;
       // A piece left without a tab for over 3 seconds is killed, which also covers a rune detached
       // at the bottom with no matching objective.
@@ -954,7 +954,7 @@ public class Token : MonoBehaviour {
 
     // The selection effect runs for the single selected piece and for any piece in a
     // SelecionaVizinhos group.
-    _TokenSelecionadoEffect.enabled = Anexasdoem != null && (Board.board.TokenSelecionado == this || Board.board.TokensSelecionados.Contains(this));
+    _TokenSelecionadoEffect.enabled = Anexadoem != null && (Board.board.TokenSelecionado == this || Board.board.TokensSelecionados.Contains(this));
 
     // Counter-rotates against the board so pieces stay upright; Rotation, set by TweenRotation, is
     // added on the z axis before negating.
@@ -988,11 +988,11 @@ public class Token : MonoBehaviour {
   /// with rows 7 and 8 hidden, a rune on row 6 is already at the bottom.
   /// </summary>
   private bool ChegouNoFinalDaTela() {
-    if (!Anexasdoem)
+    if (!Anexadoem)
       return false;
     bool RuneFound = true;
-    for (int i = Anexasdoem.Linha + 1; i <= Board.board.Info.TotalLinhas - 1; i++) {
-      if (Board.board.Tabs[Anexasdoem.Coluna, i].Visible) {
+    for (int i = Anexadoem.Linha + 1; i <= Board.board.Info.TotalLinhas - 1; i++) {
+      if (Board.board.Tabs[Anexadoem.Coluna, i].Visible) {
         RuneFound = false;
       }
     }
@@ -1001,10 +1001,10 @@ public class Token : MonoBehaviour {
 
   private void Update() {
 
-    if (Anexasdoem != null) {
+    if (Anexadoem != null) {
       // The piece's alpha follows its tab's sprite alpha times Alpha, and the obstacle and rune
       // copy that colour.
-      tokenSprite.color = new Color(tokenSprite.color.r, tokenSprite.color.g, tokenSprite.color.b, Anexasdoem.TabSprite.color.a * Alpha);
+      tokenSprite.color = new Color(tokenSprite.color.r, tokenSprite.color.g, tokenSprite.color.b, Anexadoem.TabSprite.color.a * Alpha);
       Obstacle.color = tokenSprite.color * ObstacleAlpha;
       runeSprite.color = tokenSprite.color;
 
@@ -1079,16 +1079,16 @@ public class Token : MonoBehaviour {
 
     // The slide toward the tab only runs for an attached piece that is not blocked, shuffling or
     // tweening.
-    if (_anexasdoem != null && !Blocked && !FazendoShuffleCom && !DOTween.IsTweening(transform)) {
-      if (_transform.position.y != Anexasdoem.cachedTransform.position.y) {
+    if (_anexadoem != null && !Blocked && !FazendoShuffleCom && !DOTween.IsTweening(transform)) {
+      if (_transform.position.y != Anexadoem.cachedTransform.position.y) {
         // Downward moves run at QuedaSpeed and snap onto the tab. Upward moves run at 300 units
         // per second and are held at 30 above the tab, after which the downward branch brings the
         // piece back, so a piece below its tab overshoots and then settles.
-        if (_transform.position.y > Anexasdoem.cachedTransform.position.y) {
+        if (_transform.position.y > Anexadoem.cachedTransform.position.y) {
           _transform.Translate(0, -Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.y < Anexasdoem.cachedTransform.position.y) {
-            _transform.position = new Vector3(_transform.position.x, Anexasdoem.cachedTransform.position.y, _transform.position.z);
+          if (_transform.position.y < Anexadoem.cachedTransform.position.y) {
+            _transform.position = new Vector3(_transform.position.x, Anexadoem.cachedTransform.position.y, _transform.position.z);
             if (Caindo) {
               NeedCheckPrecisaQuicar = 4;
             }
@@ -1100,8 +1100,8 @@ public class Token : MonoBehaviour {
         } else {
           _transform.Translate(0, Time.deltaTime * 300, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.y > Anexasdoem.cachedTransform.position.y + 30) {
-            _transform.position = new Vector3(_transform.position.x, Anexasdoem.cachedTransform.position.y + 30, _transform.position.z);
+          if (_transform.position.y > Anexadoem.cachedTransform.position.y + 30) {
+            _transform.position = new Vector3(_transform.position.x, Anexadoem.cachedTransform.position.y + 30, _transform.position.z);
           }
         }
         if (!Blocked && !Combinando) {
@@ -1111,18 +1111,18 @@ public class Token : MonoBehaviour {
       }
 
       // Sideways moves run at QuedaSpeed in both directions and snap onto the tab's x.
-      if (_transform.position.x != Anexasdoem.cachedTransform.position.x) {
-        if (_transform.position.x < Anexasdoem.cachedTransform.position.x) {
+      if (_transform.position.x != Anexadoem.cachedTransform.position.x) {
+        if (_transform.position.x < Anexadoem.cachedTransform.position.x) {
           _transform.Translate(Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.x > Anexasdoem.cachedTransform.position.x) {
-            _transform.position = new Vector3(Anexasdoem.cachedTransform.position.x, _transform.position.y, _transform.position.z);
+          if (_transform.position.x > Anexadoem.cachedTransform.position.x) {
+            _transform.position = new Vector3(Anexadoem.cachedTransform.position.x, _transform.position.y, _transform.position.z);
           }
         } else {
           _transform.Translate(-Time.deltaTime * Board.board.Configuration.QuedaSpeed, 0, 0);
           Board.board.ParadoTickCount = 0;
-          if (_transform.position.x < Anexasdoem.cachedTransform.position.x) {
-            _transform.position = new Vector3(Anexasdoem.cachedTransform.position.x, _transform.position.y, _transform.position.z);
+          if (_transform.position.x < Anexadoem.cachedTransform.position.x) {
+            _transform.position = new Vector3(Anexadoem.cachedTransform.position.x, _transform.position.y, _transform.position.z);
           }
         }
         EmMovimento = 1;
@@ -1142,9 +1142,9 @@ public class Token : MonoBehaviour {
   public void BeforeDespawn(bool CriaPowerUp = true, bool QuebraLaterais = true) {
     SetBlocked("BeforeDespawn");
     Board.board.HintTickCount = 0;
-    if (Info.TipoToken == TipoToken.Token && Anexasdoem) {
-      if (Anexasdoem.GoldTile > 0)
-        Anexasdoem.KillSpecialTokenIfPossible(this);
+    if (Info.TipoToken == TipoToken.Token && Anexadoem) {
+      if (Anexadoem.GoldTile > 0)
+        Anexadoem.KillSpecialTokenIfPossible(this);
       CheckObjectiveParticle();
       JaQuebrouCoisasEmbaixo = true;
     }
@@ -1177,11 +1177,11 @@ public class Token : MonoBehaviour {
 
   /// <summary>
   /// The IsSpawned guard makes repeated calls harmless. Detaching first frees the tab and records
-  /// it as _lastanexasdoem for OnDespawned.
+  /// it as _lastanexadoem for OnDespawned.
   /// </summary>
   public void Despawn() {
     if (PoolManager.Pools["BoardItems"].IsSpawned(transform)) {
-      Anexasdoem = null;
+      Anexadoem = null;
       PoolManager.Pools["BoardItems"].Despawn(transform);
     }
   }
@@ -1197,8 +1197,8 @@ public class Token : MonoBehaviour {
 
     Info.Configure(_tipo);
     gameObject.transform.localScale = Vector3.one;
-    Anexasdoem = _startat;
-    transform.position = new Vector3(Anexasdoem.transform.position.x, Anexasdoem.transform.position.y, Anexasdoem.transform.position.z - 10);
+    Anexadoem = _startat;
+    transform.position = new Vector3(Anexadoem.transform.position.x, Anexadoem.transform.position.y, Anexadoem.transform.position.z - 10);
     TrocaTipo(Info.TokenSprite);
     Alpha = 0;
     gameObject.transform.parent = Board.board.transform;
@@ -1267,8 +1267,8 @@ public class Token : MonoBehaviour {
   /// Requires a tab; it is dereferenced before the setter runs.
   /// </summary>
   public void Desanexa() {
-    Anexasdoem.Token = null;
-    Anexasdoem = null;
+    Anexadoem.Token = null;
+    Anexadoem = null;
   }
 
   /// <summary>
@@ -1340,7 +1340,7 @@ public class Token : MonoBehaviour {
           Token t1 = TokensAMatar[j];
           for (int i = 0; i < TokensAMatar.Count; i++) {
             Token t2 = TokensAMatar[i];
-            if (t2.Anexasdoem.Linha != t1.Anexasdoem.Linha && t2.Anexasdoem.Coluna != t1.Anexasdoem.Coluna) {
+            if (t2.Anexadoem.Linha != t1.Anexadoem.Linha && t2.Anexadoem.Coluna != t1.Anexadoem.Coluna) {
               PowerUp03 = true;
               break;
             }
@@ -1357,7 +1357,7 @@ public class Token : MonoBehaviour {
           } else if (TokensAMatar.Count >= 5) {
             // The first entry is this piece and the second is a neighbour in the same line, so
             // equal rows mean a horizontal line (02a) and otherwise a vertical one (02b).
-            PegaPosicaoDoTokenComTempoMenorParado.SpawnAoMorrer = TokensAMatar[0].Anexasdoem.Linha == TokensAMatar[1].Anexasdoem.Linha ? "OnboardPowerUp02a" : "OnboardPowerUp02b";
+            PegaPosicaoDoTokenComTempoMenorParado.SpawnAoMorrer = TokensAMatar[0].Anexadoem.Linha == TokensAMatar[1].Anexadoem.Linha ? "OnboardPowerUp02a" : "OnboardPowerUp02b";
           } else {
             PegaPosicaoDoTokenComTempoMenorParado.SpawnAoMorrer = tokenSprite.sprite.name;
           }
@@ -1371,7 +1371,7 @@ public class Token : MonoBehaviour {
         
         // Score is 30 + 30 × (n − 3): 30 for 3, 60 for 4, 90 for 5, multiplied by the current
         // bonus, which then rises.
-        ScoreEffect.Spawn((30 + (30 * (TokensAMatar.Count - 3))), PegaPosicaoDoTokenComTempoMenorParado.Anexasdoem.transform.position, Board.board.Statistics.BonusMultiplier);
+        ScoreEffect.Spawn((30 + (30 * (TokensAMatar.Count - 3))), PegaPosicaoDoTokenComTempoMenorParado.Anexadoem.transform.position, Board.board.Statistics.BonusMultiplier);
         Board.board.Statistics.AddBonusMultiplier();
 
         return;
@@ -1379,7 +1379,7 @@ public class Token : MonoBehaviour {
       }
     }
 
-    ScoreEffect.Spawn((30 + (30 * (TokensAMatar.Count - 3))), MenosTempoParado.Anexasdoem.transform.position, Board.board.Statistics.BonusMultiplier);
+    ScoreEffect.Spawn((30 + (30 * (TokensAMatar.Count - 3))), MenosTempoParado.Anexadoem.transform.position, Board.board.Statistics.BonusMultiplier);
     Board.board.Statistics.AddBonusMultiplier();
 
     // KillMatch turns obstructed members into an obstacle break and skips members already blocked.
@@ -1400,20 +1400,20 @@ public class Token : MonoBehaviour {
   /// </summary>
   private void QuebraAnexadoLaterais() {
     JaChecouLaterais = true;
-    if (Anexasdoem.Left) {
-      Anexasdoem.Left.QuebraSeTiverAlgo(BlockedID);
+    if (Anexadoem.Left) {
+      Anexadoem.Left.QuebraSeTiverAlgo(BlockedID);
     }
 
-    if (Anexasdoem.Right) {
-      Anexasdoem.Right.QuebraSeTiverAlgo(BlockedID);
+    if (Anexadoem.Right) {
+      Anexadoem.Right.QuebraSeTiverAlgo(BlockedID);
     }
 
-    if (Anexasdoem.Top) {
-      Anexasdoem.Top.QuebraSeTiverAlgo(BlockedID);
+    if (Anexadoem.Top) {
+      Anexadoem.Top.QuebraSeTiverAlgo(BlockedID);
     }
 
-    if (Anexasdoem.Down) {
-      Anexasdoem.Down.QuebraSeTiverAlgo(BlockedID);
+    if (Anexadoem.Down) {
+      Anexadoem.Down.QuebraSeTiverAlgo(BlockedID);
     }
   }
 
@@ -1461,7 +1461,7 @@ public class Token : MonoBehaviour {
     DOTween.To(() => Alpha, x => Alpha = x, 0, 0.3f).OnComplete(() => {
       Mata(1, false);
     });
-    PoolManager.Pools["BoardItems"].Despawn(PoolManager.Pools["BoardItems"].Spawn("token" + TokenID.ToString() + "_particle", Anexasdoem.transform.position, Quaternion.identity), 2.1f);
+    PoolManager.Pools["BoardItems"].Despawn(PoolManager.Pools["BoardItems"].Spawn("token" + TokenID.ToString() + "_particle", Anexadoem.transform.position, Quaternion.identity), 2.1f);
   }
 
   /// <summary>
@@ -1471,7 +1471,7 @@ public class Token : MonoBehaviour {
   /// that, so regrowth waits until 12.
   /// </summary>
   public bool CheckPreso() {
-    if (!Anexasdoem)
+    if (!Anexadoem)
       return false;
     if (PresoPattern != TabObstacle.None) {
       if (PresoPattern == TabObstacle.Liana) {
@@ -1492,7 +1492,7 @@ public class Token : MonoBehaviour {
         Board.board.Objectives.Thorn.QtdeCompleted++;
         Board.board.TotalCurrentThorns--;
         Board.board.TotalTokensLivres++;
-        Anexasdoem.BlockGrowThornUntil = Board.board.Statistics.Movements + 1;
+        Anexadoem.BlockGrowThornUntil = Board.board.Statistics.Movements + 1;
       }
       JaQuebrouCoisasEmbaixo = true;
       return true;
@@ -1555,10 +1555,10 @@ public class Token : MonoBehaviour {
   /// Places the piece on the tab at once with no slide, at the tab's own z.
   /// </summary>
   public void MovePara(int coluna, int linha) {
-    Anexasdoem = Board.board.Tabs[coluna, linha];
+    Anexadoem = Board.board.Tabs[coluna, linha];
     Board.board.Tabs[coluna, linha].Token = this;
     // Altura final...
-    transform.position = new Vector3(Anexasdoem.transform.position.x, Anexasdoem.transform.position.y, Anexasdoem.transform.position.z);
+    transform.position = new Vector3(Anexadoem.transform.position.x, Anexadoem.transform.position.y, Anexadoem.transform.position.z);
   }
 
   /// <summary>
@@ -1566,7 +1566,7 @@ public class Token : MonoBehaviour {
   /// bounce.
   /// </summary>
   public void Derruba(int Col, int Row) {
-    Anexasdoem = Board.board.Tabs[Col, Row];
+    Anexadoem = Board.board.Tabs[Col, Row];
     Board.board.Tabs[Col, Row].Token = this;
     NeedCheckPrecisaQuicar = 0;
     Board.board.CheckNoMoreMoves = 0;
@@ -1580,11 +1580,11 @@ public class Token : MonoBehaviour {
   /// animates once.
   /// </summary>
   public void FazShuffleCom(Token token2) {
-    if (Anexasdoem) {
-      if (token2.Anexasdoem) {
+    if (Anexadoem) {
+      if (token2.Anexadoem) {
         FazendoShuffleCom = token2;
         token2.FazendoShuffleCom = this;
-        float randomDelay = (1 + (Anexasdoem.Coluna / 25));
+        float randomDelay = (1 + (Anexadoem.Coluna / 25));
 
         transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(randomDelay);
         if (token2 != this) {
@@ -1620,19 +1620,19 @@ public class Token : MonoBehaviour {
   /// being _token, as EndShuffle guarantees.
   /// </summary>
   public void TrocaPosicaoCom(Token _token) {
-    var thisAnexadoEm = Anexasdoem;
-    var _tokenAnexadoEm = _token.Anexasdoem;
+    var thisAnexadoEm = Anexadoem;
+    var _tokenAnexadoEm = _token.Anexadoem;
 
     Desanexa();
     FazendoShuffleCom.Desanexa();
 
     if (_tokenAnexadoEm.Token == null) {
-      Anexasdoem = _tokenAnexadoEm;
+      Anexadoem = _tokenAnexadoEm;
     } else {
       Extermina();
     }
-    if (_token.Anexasdoem == null) {
-      _token.Anexasdoem = thisAnexadoEm;
+    if (_token.Anexadoem == null) {
+      _token.Anexadoem = thisAnexadoEm;
     } else {
       _token.Extermina();
     }
@@ -1681,7 +1681,7 @@ public class Token : MonoBehaviour {
   /// Exact comparison works because the Update slide snaps pieces onto their tab.
   /// </summary>
   public bool NaPosicaoAnexado() {
-    return (_transform.position.x == Anexasdoem.cachedTransform.position.x && _transform.position.y == Anexasdoem.cachedTransform.position.y);
+    return (_transform.position.x == Anexadoem.cachedTransform.position.x && _transform.position.y == Anexadoem.cachedTransform.position.y);
   }
 
   /// <summary>
@@ -1695,13 +1695,13 @@ public class Token : MonoBehaviour {
     CombinandoCom.Clear();
     CombinandoComColuna.Clear();
     CombinandoComLinha.Clear();
-    if (!Anexasdoem)
+    if (!Anexadoem)
       return;
     // Verifica alteradas na coluna
     BoardTab Tab;
     CombinandoComColuna.Clear();
-    for (int i = Anexasdoem.Coluna - 1; i > 0; i--) {
-      Tab = Board.board.Tabs[i, Anexasdoem.Linha];
+    for (int i = Anexadoem.Coluna - 1; i > 0; i--) {
+      Tab = Board.board.Tabs[i, Anexadoem.Linha];
       if (Tab.TemAlgo() && Tab.Token.PodeCombinar() && Tab.Token.TokenID == TokenID) {
         CombinandoComColuna.Add(Tab.Token);
         if (Tab.Token.Aparecendo)
@@ -1711,8 +1711,8 @@ public class Token : MonoBehaviour {
       }
     }
 
-    for (int i = Anexasdoem.Coluna + 1; i < Board.board.Info.TotalColunas - 1; i++) {
-      Tab = Board.board.Tabs[i, Anexasdoem.Linha];
+    for (int i = Anexadoem.Coluna + 1; i < Board.board.Info.TotalColunas - 1; i++) {
+      Tab = Board.board.Tabs[i, Anexadoem.Linha];
       if (Tab.TemAlgo() && Tab.Token.PodeCombinar() && Tab.Token.TokenID == TokenID) {
         CombinandoComColuna.Add(Tab.Token);
         if (Tab.Token.Aparecendo)
@@ -1725,8 +1725,8 @@ public class Token : MonoBehaviour {
     if (CombinandoComColuna.Count < 2)
       CombinandoComColuna.Clear();
 
-    for (int i = Anexasdoem.Linha - 1; i > 0; i--) {
-      Tab = Board.board.Tabs[Anexasdoem.Coluna, i];
+    for (int i = Anexadoem.Linha - 1; i > 0; i--) {
+      Tab = Board.board.Tabs[Anexadoem.Coluna, i];
       if (Tab.TemAlgo() && Tab.Token.PodeCombinar() && Tab.Token.TokenID == TokenID) {
         CombinandoComLinha.Add(Tab.Token);
         if (Tab.Token.Aparecendo)
@@ -1735,8 +1735,8 @@ public class Token : MonoBehaviour {
         break;
       }
     }
-    for (int i = Anexasdoem.Linha + 1; i < Board.board.Info.TotalLinhas - 1; i++) {
-      Tab = Board.board.Tabs[Anexasdoem.Coluna, i];
+    for (int i = Anexadoem.Linha + 1; i < Board.board.Info.TotalLinhas - 1; i++) {
+      Tab = Board.board.Tabs[Anexadoem.Coluna, i];
       if (Tab.TemAlgo() && Tab.Token.PodeCombinar() && Tab.Token.TokenID == TokenID) {
         CombinandoComLinha.Add(Tab.Token);
         if (Tab.Token.Aparecendo)
@@ -1773,8 +1773,8 @@ public class Token : MonoBehaviour {
       return false;
     if (DOTween.IsTweening(transform))
       return false;
-    if (Board.board.BoardTokenInColunaLinhaGrowThorn(Anexasdoem.Coluna - 1, Anexasdoem.Linha, this) ||
-      Board.board.BoardTokenInColunaLinhaGrowThorn(Anexasdoem.Coluna + 1, Anexasdoem.Linha, this)) {
+    if (Board.board.BoardTokenInColunaLinhaGrowThorn(Anexadoem.Coluna - 1, Anexadoem.Linha, this) ||
+      Board.board.BoardTokenInColunaLinhaGrowThorn(Anexadoem.Coluna + 1, Anexadoem.Linha, this)) {
       return true;
     }
     return false;
@@ -1787,7 +1787,7 @@ public class Token : MonoBehaviour {
   public bool GrowThorn(Token origem) {
     if (this == null)
       return false;
-    if (Info.TipoToken == TipoToken.Token && PodeFocar(true) && Board.board.Statistics.Movements > Anexasdoem.BlockGrowThornUntil) {
+    if (Info.TipoToken == TipoToken.Token && PodeFocar(true) && Board.board.Statistics.Movements > Anexadoem.BlockGrowThornUntil) {
       PresoPattern = (origem.PresoPattern == TabObstacle.Thorn1) ? TabObstacle.Thorn2 : TabObstacle.Thorn1;
       MasterAudio.PlaySound("sfx_thorngrow");
       ObstacleAlpha = 0;
@@ -1809,14 +1809,14 @@ public class Token : MonoBehaviour {
     if (DOTween.IsTweening(transform))
       return false;
     Token tokenToGrowTo = null;
-    if (Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna, Anexasdoem.Linha - 1) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna, Anexasdoem.Linha + 1) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna - 1, Anexasdoem.Linha) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna + 1, Anexasdoem.Linha) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna - 1, Anexasdoem.Linha - 1) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna - 1, Anexasdoem.Linha + 1) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna + 1, Anexasdoem.Linha - 1) ||
-      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexasdoem.Coluna + 1, Anexasdoem.Linha + 1)) {
+    if (Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna, Anexadoem.Linha - 1) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna, Anexadoem.Linha + 1) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna - 1, Anexadoem.Linha) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna + 1, Anexadoem.Linha) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna - 1, Anexadoem.Linha - 1) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna - 1, Anexadoem.Linha + 1) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna + 1, Anexadoem.Linha - 1) ||
+      Board.board.BoardTokenInColunaLinhaGrowSkull(ref tokenToGrowTo, Anexadoem.Coluna + 1, Anexadoem.Linha + 1)) {
 
       var e1 = PoolManager.Pools["BoardItems"].Spawn("ImpEye", Utils.Translate(transform.position, -15, 2 * 1, 0), Quaternion.identity).GetComponent<ParticleSystem>();
       var e2 = PoolManager.Pools["BoardItems"].Spawn("ImpEye", Utils.Translate(transform.position, 15, 2 * 1, 0), Quaternion.identity).GetComponent<ParticleSystem>();

@@ -41,7 +41,7 @@ public class BoardRulesTests : LevelTest
             // Made in the tab the piece moved to (from which it may fall into the emptied run).
             Token powerUp = Assert.Single(specials);
             Assert.Equal(made, powerUp.Info.TipoToken);
-            Assert.Equal(Cells(to)[0].x, powerUp.Anexasdoem.Coluna);
+            Assert.Equal(Cells(to)[0].x, powerUp.Anexadoem.Coluna);
         }
         AssertClean();
     }
@@ -227,7 +227,7 @@ public class BoardRulesTests : LevelTest
 
         // Token3 at (1,5) and (3,6) on a background with no move: the one move is (3,6) up.
         OneMoveBoard(scene);
-        Dictionary<Token, BoardTab> placed = board.TokenList.ToDictionary(t => t, t => t.Anexasdoem);
+        Dictionary<Token, BoardTab> placed = board.TokenList.ToDictionary(t => t, t => t.Anexadoem);
         HintArrow arrow = scene.Interface.HintArrow;
         for (int i = 0; i < 1200 && !arrow.gameObject.activeSelf; i++)
             FrameLoop.Frame();
@@ -236,14 +236,14 @@ public class BoardRulesTests : LevelTest
         Assert.Equal(scene.TokenAt(3, 6).transform.position.x, arrow.transform.position.x);
         Assert.True(board.Statistics.TimePlaying > 5f);
         Assert.False(scene.Interface.labelNoValidMoves.gameObject.activeSelf);
-        Assert.All(placed, p => Assert.Same(p.Value, p.Key.Anexasdoem));
+        Assert.All(placed, p => Assert.Same(p.Value, p.Key.Anexadoem));
 
         // (1,5) back to its background kind: no move is left.
         scene.TokenAt(1, 5).TrocaTipo("token2");
         FrameLoop.RunFor(3f);
         Assert.True(scene.Interface.labelNoValidMoves.gameObject.activeSelf);
         FrameLoop.RunFor(4f);
-        Assert.True(placed.Count(p => p.Key.Anexasdoem != p.Value) > placed.Count / 2);
+        Assert.True(placed.Count(p => p.Key.Anexadoem != p.Value) > placed.Count / 2);
         AssertClean();
     }
 
@@ -252,11 +252,11 @@ public class BoardRulesTests : LevelTest
     {
         LevelScene scene = Play(1);
         Token piece = scene.TokenAt(3, 3);
-        BoardTab tab = piece.Anexasdoem;
+        BoardTab tab = piece.Anexadoem;
         piece.FazShuffleCom(piece);
         Settle(scene, 3.5f);
 
-        Assert.Same(tab, piece.Anexasdoem);
+        Assert.Same(tab, piece.Anexadoem);
         Assert.Same(piece, tab.Token);
         Assert.Null(piece.FazendoShuffleCom);
         AssertClean();

@@ -107,7 +107,7 @@ public class LevelTests : LevelTest
         FrameLoop.RunFor(0.6f);
         Assert.Same(left, scene.TokenAt(5, 1));
         Assert.Same(right, scene.TokenAt(6, 1));
-        Assert.Equal(left.Anexasdoem.transform.position.x, left.transform.position.x);
+        Assert.Equal(left.Anexadoem.transform.position.x, left.transform.position.x);
         Assert.Equal(0, board.Statistics.Movements);
         Assert.Equal(0, board.Statistics.Score);
 

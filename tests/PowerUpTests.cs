@@ -50,7 +50,7 @@ public class PowerUpTests : LevelTest
         LevelScene scene = Play(level);
         LevelPowerUp slot = LevelPowerUpBar.instance.GetPowerUp(kind);
         slot.PowerUpSave.Level = powerLevel;
-        var pieces = scene.Board.TokenList.ToDictionary(t => (t.Anexasdoem.Coluna, t.Anexasdoem.Linha));
+        var pieces = scene.Board.TokenList.ToDictionary(t => (t.Anexadoem.Coluna, t.Anexadoem.Linha));
         (int x, int y) p = Cells(at)[0];
 
         Drag(slot, scene.TokenAt(p.x, p.y));
@@ -143,7 +143,7 @@ public class PowerUpTests : LevelTest
         Main.main.Player.GetPowerUpSave(LevelPowerUps.Whirlwind).Unlock();
         LevelPowerUp whirlwind = LevelPowerUpBar.instance.GetPowerUp(LevelPowerUps.Whirlwind);
         Settle(scene, 0.5f);
-        var placed = scene.Board.TokenList.ToDictionary(t => t, t => t.Anexasdoem);
+        var placed = scene.Board.TokenList.ToDictionary(t => t, t => t.Anexadoem);
 
         whirlwind.OnBeginDrag(new PointerEventData(EventSystem.current));
         Assert.Null(LevelPowerUpBar.instance.ActivePowerUp);
@@ -152,7 +152,7 @@ public class PowerUpTests : LevelTest
         FrameLoop.RunFor(4f);
         Assert.False(whirlwind.ReadyForUse);
         // Level I leaves half of the pieces out of the shuffle.
-        Assert.InRange(placed.Count(p => p.Key.Anexasdoem != p.Value), placed.Count * 2 / 5, placed.Count * 3 / 5);
+        Assert.InRange(placed.Count(p => p.Key.Anexadoem != p.Value), placed.Count * 2 / 5, placed.Count * 3 / 5);
         AssertClean();
     }
 
