@@ -194,7 +194,7 @@ public class Token : MonoBehaviour {
     get { return _presoPattern; }
     set {
       _presoPattern = value;
-      Obstacle.gameObject.SetActive((int)_presoPattern >= 1);
+      Obstacle.gameObject.SetActive(_presoPattern >= TabObstacle.Liana);
       switch (_presoPattern) {
         case TabObstacle.None:
           Board.board.ThornList.Remove(this);
@@ -1584,19 +1584,19 @@ public class Token : MonoBehaviour {
       if (token2.Anexadoem) {
         FazendoShuffleCom = token2;
         token2.FazendoShuffleCom = this;
-        float randomDelay = (1 + (Anexadoem.Coluna / 25));
+        float shuffleDelay = (1 + (Anexadoem.Coluna / 25));
 
-        transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(randomDelay);
+        transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(shuffleDelay);
         if (token2 != this) {
-          token2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(randomDelay);
+          token2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo).SetDelay(shuffleDelay);
         }
 
         Vector3[] Caminho = new Vector3[] { transform.position, new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), token2.transform.position };
-        transform.DOPath(Caminho, 2, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).OnComplete(EndShuffle).SetDelay(randomDelay);
+        transform.DOPath(Caminho, 2, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).OnComplete(EndShuffle).SetDelay(shuffleDelay);
 
         if (token2 != this) {
           Caminho = new Vector3[] { token2.transform.position, new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -500), transform.position };
-          token2.transform.DOPath(Caminho, 2, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).SetDelay(randomDelay);
+          token2.transform.DOPath(Caminho, 2, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InSine).SetDelay(shuffleDelay);
         }
       }
     }
