@@ -455,13 +455,13 @@ public class Board : MonoBehaviour
 	/// </summary>
 	private void FillWithTokens()
 	{
-		for (int ALinha = 0; ALinha < Info.TotalColunas - 1; ALinha++)
+		for (int AColuna = 0; AColuna < Info.TotalColunas - 1; AColuna++)
 		{
-			for (int ACol = 0; ACol < Info.TotalLinhas - 1; ACol++)
+			for (int ALinha = 0; ALinha < Info.TotalLinhas - 1; ALinha++)
 			{
-				if (Tabs[ALinha, ACol].Visible && !Tabs[ALinha, ACol].TemAlgo() && !Tabs[ALinha, ACol].Emptyatstart)
+				if (Tabs[AColuna, ALinha].Visible && !Tabs[AColuna, ALinha].TemAlgo() && !Tabs[AColuna, ALinha].Emptyatstart)
 				{
-					Tabs[ALinha, ACol].SpawnToken(false, TipoToken.Token, null);
+					Tabs[AColuna, ALinha].SpawnToken(false, TipoToken.Token, null);
 				}
 			}
 		}
@@ -548,34 +548,34 @@ public class Board : MonoBehaviour
 	/// </summary>
 	public void TrocaRepetidos()
 	{
-		for (int ALinha = Info.TotalColunas - 1; ALinha >= 0; ALinha--)
+		for (int AColuna = Info.TotalColunas - 1; AColuna >= 0; AColuna--)
 		{
-			for (int ACol = Info.TotalLinhas - 1; ACol >= 0; ACol--)
+			for (int ALinha = Info.TotalLinhas - 1; ALinha >= 0; ALinha--)
 			{
-				if (Tabs[ALinha, ACol].Visible && !Tabs[ALinha, ACol].Emptyatstart && Tabs[ALinha, ACol].TemToken())
+				if (Tabs[AColuna, ALinha].Visible && !Tabs[AColuna, ALinha].Emptyatstart && Tabs[AColuna, ALinha].TemToken())
 				{
 					bool repetiu;
 					do
 					{
 						repetiu = false;
-						if ((BoardTokenInColunaLinha(ALinha + 1, ACol) != null) && (BoardTokenInColunaLinha(ALinha + 2, ACol) != null) &&
-							(BoardTokenInColunaLinha(ALinha + 1, ACol).TokenID == Tabs[ALinha, ACol].Token.TokenID) &&
-							(BoardTokenInColunaLinha(ALinha + 2, ACol).TokenID == Tabs[ALinha, ACol].Token.TokenID))
+						if ((BoardTokenInColunaLinha(AColuna + 1, ALinha) != null) && (BoardTokenInColunaLinha(AColuna + 2, ALinha) != null) &&
+							(BoardTokenInColunaLinha(AColuna + 1, ALinha).TokenID == Tabs[AColuna, ALinha].Token.TokenID) &&
+							(BoardTokenInColunaLinha(AColuna + 2, ALinha).TokenID == Tabs[AColuna, ALinha].Token.TokenID))
 						{
-							if (Tabs[ALinha, ACol].Token.Info.TipoToken == TipoToken.Token)
-								Tabs[ALinha + 1, ACol].Token.TrocaTipo("");
+							if (Tabs[AColuna, ALinha].Token.Info.TipoToken == TipoToken.Token)
+								Tabs[AColuna + 1, ALinha].Token.TrocaTipo("");
 							else
-								Tabs[ALinha, ACol].Token.TrocaTipo("");
+								Tabs[AColuna, ALinha].Token.TrocaTipo("");
 							repetiu = true;
 						}
-						if ((BoardTokenInColunaLinha(ALinha, ACol + 1) != null) && (BoardTokenInColunaLinha(ALinha, ACol + 2) != null) &&
-							(BoardTokenInColunaLinha(ALinha, ACol + 1).TokenID == Tabs[ALinha, ACol].Token.TokenID) &&
-							(BoardTokenInColunaLinha(ALinha, ACol + 2).TokenID == Tabs[ALinha, ACol].Token.TokenID))
+						if ((BoardTokenInColunaLinha(AColuna, ALinha + 1) != null) && (BoardTokenInColunaLinha(AColuna, ALinha + 2) != null) &&
+							(BoardTokenInColunaLinha(AColuna, ALinha + 1).TokenID == Tabs[AColuna, ALinha].Token.TokenID) &&
+							(BoardTokenInColunaLinha(AColuna, ALinha + 2).TokenID == Tabs[AColuna, ALinha].Token.TokenID))
 						{
-							if (Tabs[ALinha, ACol].Token.Info.TipoToken == TipoToken.Token)
-								Tabs[ALinha, ACol + 1].Token.TrocaTipo("");
+							if (Tabs[AColuna, ALinha].Token.Info.TipoToken == TipoToken.Token)
+								Tabs[AColuna, ALinha + 1].Token.TrocaTipo("");
 							else
-								Tabs[ALinha, ACol].Token.TrocaTipo("");
+								Tabs[AColuna, ALinha].Token.TrocaTipo("");
 							repetiu = true;
 						}
 					}
@@ -848,17 +848,17 @@ public class Board : MonoBehaviour
 	{
 		List<Token> TokensToShuffle = new List<Token>();
 
-        int ALinha;
-		int ACol;
+        int AColuna;
+		int ALinha;
 		Statistics.Shuffle++;
 
-		for (ALinha = Info.TotalColunas - 1; ALinha >= 0; ALinha--)
+		for (AColuna = Info.TotalColunas - 1; AColuna >= 0; AColuna--)
 		{
-			for (ACol = Info.TotalLinhas - 1; ACol >= 0; ACol--)
+			for (ALinha = Info.TotalLinhas - 1; ALinha >= 0; ALinha--)
 			{
-				if (Tabs[ALinha, ACol].TemAlgo() && Tabs[ALinha, ACol].Token.PodeCair())
+				if (Tabs[AColuna, ALinha].TemAlgo() && Tabs[AColuna, ALinha].Token.PodeCair())
 				{
-					TokensToShuffle.Add(Tabs[ALinha, ACol].Token);
+					TokensToShuffle.Add(Tabs[AColuna, ALinha].Token);
 				}
 			}
 		}
@@ -885,11 +885,11 @@ public class Board : MonoBehaviour
 	public bool ShowHint(bool OnlyCheck = false)
 	{
 		Token peca = null;
-		for (int ACol = 0; ACol < Info.TotalLinhas - 1; ACol++)
+		for (int ALinha = 0; ALinha < Info.TotalLinhas - 1; ALinha++)
 		{
-			for (int ALinha = 0; ALinha < Info.TotalColunas - 1; ALinha++)
+			for (int AColuna = 0; AColuna < Info.TotalColunas - 1; AColuna++)
 			{
-                peca = Tabs[ALinha, ACol].Token;
+                peca = Tabs[AColuna, ALinha].Token;
 				if (peca != null && peca.PodeFocar(true))
 				{
 					
