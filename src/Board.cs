@@ -127,8 +127,8 @@ public class Board : MonoBehaviour
 		}
 		TokenList.Clear();
 		Statistics.TimePlaying = 0;
-		MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual?2:2);
-		MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? 2 : 2);
+		MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual?MovementsToGrowSkullCasual:MovementsToGrowSkullExpert);
+		MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? MovementsToGrowThornCasual : MovementsToGrowThornExpert);
 	}
 
 	/// <summary>
@@ -307,14 +307,14 @@ public class Board : MonoBehaviour
 				// stops at 14 skulls.
 				if (MovementsToGrowSkull <= 0 && ParadoTickCount>=0.2f && SkullList.Count < TotalTokensLivres * 0.7f)
 				{
-					MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual?2:2);
+					MovementsToGrowSkull = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual?MovementsToGrowSkullCasual:MovementsToGrowSkullExpert);
 					CresceSkull(); 
 				}
 				// Unlike skulls, thorns have no cap; CresceThorn sets the counter back to 0 when
 				// no thorn could grow, so it retries on the next step.
 				if (MovementsToGrowThorn <= 0 && ParadoTickCount >= 0.2f)
 				{
-					MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? 2 : 2);
+					MovementsToGrowThorn = (Main.main.Player.SaveData.Difficulty == Difficulty.Casual ? MovementsToGrowThornCasual : MovementsToGrowThornExpert);
 					CresceThorn();
 				}
 				// Drops a selection whose token can no longer be focused, for example after it was

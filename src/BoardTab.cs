@@ -276,7 +276,7 @@ public class BoardTab : MonoBehaviour {
 					// instead.
 					if (Board.board.NextRuneMovementsCount <= 0 && SpawnRune())
 					{
-						Board.board.NextRuneMovementsCount = 1;
+						Board.board.NextRuneMovementsCount = Board.NextRuneMovementsToSpawn;
 						Board.board.LastLevelItemTickCount = 0;
 						return;
 					}

@@ -119,7 +119,7 @@ public class LevelObjectives : MonoBehaviour
     {
         // Resets the board's NextRuneMovementsCount to 1 on every call, even when no entry
         // matches.
-        Board.board.NextRuneMovementsCount = 1;
+        Board.board.NextRuneMovementsCount = Board.NextRuneMovementsToSpawn;
         for (int i = 0; i < Objectives.Count; i++)
         {
             LevelObjective o = Objectives[i];
