@@ -78,6 +78,5 @@ public class BoardCamera : MonoBehaviour
 
         void Update()
         {
-            int count = Input.touchCount;
         }
     }

@@ -101,8 +101,7 @@ public class BoardSaveLoad
             "levels/" + (Info.Level < 10 ? "00" : Info.Level < 100 ? "0" : "") + Info.Level + (Info.Expert ? "e" : "") +
             ".txt");
         var json = JsonUtility.ToJson(this);
-        var b = System.Text.Encoding.UTF8.GetBytes(json);
-        System.IO.File.WriteAllBytes(path, b);
+        System.IO.File.WriteAllBytes(path, System.Text.Encoding.UTF8.GetBytes(json));
     }
 
     public static bool Load(int _level, bool Expert)
@@ -186,8 +185,7 @@ public class BoardSaveLoad
 
         foreach (var _save in BoardTabs)
         {
-            var b = Board.board.Tabs[_save.Coluna, _save.Linha];
-            _save.Load(b);
+            _save.Load(Board.board.Tabs[_save.Coluna, _save.Linha]);
         }
 
         Board.board.LoadBackground();

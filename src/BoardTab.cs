@@ -333,9 +333,7 @@ public class BoardTab : MonoBehaviour {
 	public Token SpawnToken(Boolean FadeIn, TipoToken _tipo, Sprite LevelItemSprite = null)
 	{
 		Board.board.LastSpawnTickCount = 0;
-		Transform _go = PoolManager.Pools["BoardItems"].Spawn("Token");
-
-		_go.gameObject.GetComponent<Token>().Init(this, FadeIn, _tipo, LevelItemSprite);
+		PoolManager.Pools["BoardItems"].Spawn("Token").gameObject.GetComponent<Token>().Init(this, FadeIn, _tipo, LevelItemSprite);
 
 		return Token;
 	}

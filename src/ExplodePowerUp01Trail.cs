@@ -24,8 +24,7 @@ public class ExplodePowerUp01Trail : MonoBehaviour {
 
     public static void Spawn(Token Origem, Token Destino)
     {
-        ExplodePowerUp01Trail e = PoolManager.Pools["BoardItems"].Spawn("ExplodePowerUp1Trail", Origem.transform.position, Quaternion.identity).GetComponent<ExplodePowerUp01Trail>();
-        e.Kill(Destino);
+        PoolManager.Pools["BoardItems"].Spawn("ExplodePowerUp1Trail", Origem.transform.position, Quaternion.identity).GetComponent<ExplodePowerUp01Trail>().Kill(Destino);
     }
 
     void Kill(Token destino)

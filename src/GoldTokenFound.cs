@@ -84,8 +84,7 @@ public class GoldTokenFound : MonoBehaviour {
 
     public static void Spawn(Vector3 _position)
     {
-        GoldTokenFound g = PoolManager.Pools["BoardItems"].Spawn("GoldTokenFound", _position, Quaternion.identity).GetComponent<GoldTokenFound>();
         // Spawn always passes false, so it always shows the Gold sprite.
-        g.Animate(false);
+        PoolManager.Pools["BoardItems"].Spawn("GoldTokenFound", _position, Quaternion.identity).GetComponent<GoldTokenFound>().Animate(false);
     }
 }

@@ -37,44 +37,35 @@ public class PowerUp3 : MonoBehaviour {
 			case RockectDirection.Left:
 				transform.localEulerAngles = Vector3.zero;
 				transform.DOMoveX (-1000, 2).SetEase (Ease.InSine).OnComplete (()=>{
-					SpawnPool pool = PoolManager.Pools ["BoardItems"];
-					pool.Despawn(transform,2);
+					PoolManager.Pools ["BoardItems"].Despawn(transform,2);
 				});
 				break;
 			
 			case RockectDirection.Right:
 				transform.localEulerAngles = new Vector3 (0, 0, 180);
 				transform.DOMoveX (1000, 2).SetEase (Ease.InSine).OnComplete (()=>{
-					SpawnPool pool = PoolManager.Pools ["BoardItems"];
-					pool.Despawn(transform,2);
+					PoolManager.Pools ["BoardItems"].Despawn(transform,2);
 				});
 				break;
 			
 			case RockectDirection.Up:
 				transform.localEulerAngles = new Vector3 (0, 0, 270);
 				transform.DOMoveY (1000, 2).SetEase (Ease.InSine).OnComplete (()=>{
-					SpawnPool pool = PoolManager.Pools ["BoardItems"];
-					pool.Despawn(transform,2);
+					PoolManager.Pools ["BoardItems"].Despawn(transform,2);
 				});
 				break;
 			
 			case RockectDirection.Down:
 				transform.localEulerAngles = new Vector3 (0, 0, 90);
 				transform.DOMoveY (-1000, 2).SetEase (Ease.InSine).OnComplete (()=>{
-					SpawnPool pool = PoolManager.Pools ["BoardItems"];
-					pool.Despawn(transform,2);
+					PoolManager.Pools ["BoardItems"].Despawn(transform,2);
 				});
 				break;
 		}
 	}
 
 	public static void Spawn(RockectDirection _direction, BoardTab tab) {
-		SpawnPool pool;
-		Transform go;
-
-		pool = PoolManager.Pools["BoardItems"];
-		go = pool.Spawn("Rocket",tab.transform.position,Quaternion.identity);
-		go.GetComponent<PowerUp3>().Fly(_direction);
+		PoolManager.Pools["BoardItems"].Spawn("Rocket",tab.transform.position,Quaternion.identity).GetComponent<PowerUp3>().Fly(_direction);
 	}
 
 }

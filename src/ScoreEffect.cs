@@ -36,11 +36,7 @@ public class ScoreEffect : MonoBehaviour {
 	/// totals; with the default multiplier of 1 the multiplier label is hidden.
 	/// </summary>
 	public static void Spawn(float _score, Vector3 _position, float Multiplier=1.0f) {
-		SpawnPool pool;		
-		Transform go;
-
-		pool = PoolManager.Pools["BoardItems"];
-		go = pool.Spawn("prefab_score",_position,Quaternion.identity);
+		Transform go = PoolManager.Pools["BoardItems"].Spawn("prefab_score",_position,Quaternion.identity);
 		go.GetComponent<ScoreEffect>().Animate((int)_score, Multiplier);
 		go.GetComponent<ScoreEffect>().label.gameObject.GetComponent<Renderer>().sortingOrder = 10;
 		Main.main.Player.SaveData.Score += (int)(_score * Multiplier);
