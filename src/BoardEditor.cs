@@ -190,15 +190,15 @@ public class BoardEditor : MonoBehaviour
         // The first index runs below TotalColunas - 1 and the second below TotalLinhas - 1, which
         // is the same range EditorNew makes visible. Only visible tabs are counted, so a fresh 12
         // by 12 board gives 11 by 11 = 121 tiles.
-        for (var iy = 0; iy < Board.board.Info.TotalColunas - 1; iy++)
+        for (var ix = 0; ix < Board.board.Info.TotalColunas - 1; ix++)
         {
-            for (var ix = 0; ix < Board.board.Info.TotalLinhas - 1; ix++)
+            for (var iy = 0; iy < Board.board.Info.TotalLinhas - 1; iy++)
             {
-                if (Board.board.Tabs[iy, ix].Visible)
+                if (Board.board.Tabs[ix, iy].Visible)
                 {
                     // Any tile with a GoldTile value above zero counts once, whatever token it
                     // holds.
-                    if (Board.board.Tabs[iy, ix].GoldTile > (0))
+                    if (Board.board.Tabs[ix, iy].GoldTile > (0))
                     {
                         Board.board.Info.TotalGold++;
                     }
@@ -206,46 +206,46 @@ public class BoardEditor : MonoBehaviour
                     // Liana and thorns are stored as a PresoPattern on an ordinary token, not as a
                     // token type, so they are counted from that field. One tab can add to more
                     // than one total.
-                    if (Board.board.Tabs[iy, ix].Token != null && Board.board.Tabs[iy, ix].Token.PresoPattern == TabObstacle.Liana)
+                    if (Board.board.Tabs[ix, iy].Token != null && Board.board.Tabs[ix, iy].Token.PresoPattern == TabObstacle.Liana)
                     {
                         Board.board.Info.TotalLiana++;
                     }
 
-                    if (Board.board.Tabs[iy, ix].Token != null && Board.board.Tabs[iy, ix].Token.Info.TipoToken == TipoToken.Grass)
+                    if (Board.board.Tabs[ix, iy].Token != null && Board.board.Tabs[ix, iy].Token.Info.TipoToken == TipoToken.Grass)
                     {
                         Board.board.Info.TotalGrass++;
                     }
 
 
-                    if (Board.board.Tabs[iy, ix].Token != null)
+                    if (Board.board.Tabs[ix, iy].Token != null)
                     {
-                        if (Board.board.Tabs[iy, ix].Token.PresoPattern == TabObstacle.Thorn1 || Board.board.Tabs[iy, ix].Token.PresoPattern == TabObstacle.Thorn2)
+                        if (Board.board.Tabs[ix, iy].Token.PresoPattern == TabObstacle.Thorn1 || Board.board.Tabs[ix, iy].Token.PresoPattern == TabObstacle.Thorn2)
                         {
                             Board.board.Info.TotalThorn++;
                         }
                     }
 
-                    if (Board.board.Tabs[iy, ix].Token != null && Board.board.Tabs[iy, ix].Token.Info.TipoToken == TipoToken.Imp)
+                    if (Board.board.Tabs[ix, iy].Token != null && Board.board.Tabs[ix, iy].Token.Info.TipoToken == TipoToken.Imp)
                     {
                         Board.board.Info.TotalSkull++;
                     }
 
-                    if (Board.board.Tabs[iy, ix].Token != null && Board.board.Tabs[iy, ix].Token.Info.TipoToken == TipoToken.Rock)
+                    if (Board.board.Tabs[ix, iy].Token != null && Board.board.Tabs[ix, iy].Token.Info.TipoToken == TipoToken.Rock)
                     {
                         Board.board.Info.TotalRock++;
                     }
 
-                    if (Board.board.Tabs[iy, ix].Token != null && Board.board.Tabs[iy, ix].Token.Info.TipoToken == TipoToken.Metal)
+                    if (Board.board.Tabs[ix, iy].Token != null && Board.board.Tabs[ix, iy].Token.Info.TipoToken == TipoToken.Metal)
                     {
                         Board.board.Info.TotalMetal++;
                     }
 
                     totaltabs++;
 
-                    if (minx == -1 || iy < minx) minx = iy;
-                    if (miny == -1 || ix < miny) miny = ix;
-                    if (maxx == -1 || iy > maxx) maxx = iy;
-                    if (maxy == -1 || ix > maxy) maxy = ix;
+                    if (minx == -1 || ix < minx) minx = ix;
+                    if (miny == -1 || iy < miny) miny = iy;
+                    if (maxx == -1 || ix > maxx) maxx = ix;
+                    if (maxy == -1 || iy > maxy) maxy = iy;
                 }
             }
         }
@@ -297,13 +297,13 @@ public class BoardEditor : MonoBehaviour
     {
         if (Input.anyKeyDown && EditingTime)
         {
-            var num = -1;
+            var digit = -1;
             // Each digit is appended and applied at once, so typing 4 then 5 sets TimeLimit to 4
             // and then to 45. Escape leaves the last applied value in place. If Return is pressed
             // before any digit, TryParse fails and sets TimeLimit to 0.
-            if (Int32.TryParse(Input.inputString, out num))
+            if (Int32.TryParse(Input.inputString, out digit))
             {
-                EditingTimeText += (num).ToString();
+                EditingTimeText += (digit).ToString();
                 Int32.TryParse(EditingTimeText, out Board.board.Info.TimeLimit);
             }
             else if (Input.GetKeyDown(KeyCode.Return))
