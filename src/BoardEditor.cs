@@ -177,14 +177,14 @@ public class BoardEditor : MonoBehaviour
         var maxy = -1;
         // All totals are reset and recounted from scratch on every step, so removing an item from
         // the board lowers its count at once.
-        Board.board.Info.TotalGold = (0);
-        Board.board.Info.TotalMetal = (0);
-        Board.board.Info.TotalLiana = (0);
-        Board.board.Info.TotalGrass = (0);
-        Board.board.Info.TotalSkull = (0);
-        Board.board.Info.TotalThorn = (0);
-        Board.board.Info.TotalRock = (0);
-        Board.board.Info.TotalLevelItems = (0);
+        Board.board.Info.TotalGold = 0;
+        Board.board.Info.TotalMetal = 0;
+        Board.board.Info.TotalLiana = 0;
+        Board.board.Info.TotalGrass = 0;
+        Board.board.Info.TotalSkull = 0;
+        Board.board.Info.TotalThorn = 0;
+        Board.board.Info.TotalRock = 0;
+        Board.board.Info.TotalLevelItems = 0;
 
         var totaltabs = 0;
         // The first index runs below TotalColunas - 1 and the second below TotalLinhas - 1, which
@@ -198,7 +198,7 @@ public class BoardEditor : MonoBehaviour
                 {
                     // Any tile with a GoldTile value above zero counts once, whatever token it
                     // holds.
-                    if (Board.board.Tabs[ix, iy].GoldTile > (0))
+                    if (Board.board.Tabs[ix, iy].GoldTile > 0)
                     {
                         Board.board.Info.TotalGold++;
                     }
@@ -303,7 +303,7 @@ public class BoardEditor : MonoBehaviour
             // before any digit, TryParse fails and sets TimeLimit to 0.
             if (Int32.TryParse(Input.inputString, out digit))
             {
-                EditingTimeText += (digit).ToString();
+                EditingTimeText += digit.ToString();
                 Int32.TryParse(EditingTimeText, out Board.board.Info.TimeLimit);
             }
             else if (Input.GetKeyDown(KeyCode.Return))
