@@ -828,8 +828,7 @@ public class BoardEditor : MonoBehaviour
         btSave.gameObject.SetActive(true);
         btNew.gameObject.SetActive(true);
         Main.main.Player.SaveData.Level = Board.board.Info.Level;
-        var boardLoad = new BoardSaveLoad(Board.board);
-        boardLoad.Save();
+        new BoardSaveLoad(Board.board).Save();
 
         if (instance)
         {

@@ -36,8 +36,7 @@ public class CoinBonus : MonoBehaviour
 
     public static void Spawn(float _coin, Vector3 _position)
     {
-        CoinBonus i = PoolManager.Pools["BoardItems"].Spawn("prefab_coinbonus", _position, Quaternion.identity).GetComponent<CoinBonus>();
-        i.Animate(_coin);
+        PoolManager.Pools["BoardItems"].Spawn("prefab_coinbonus", _position, Quaternion.identity).GetComponent<CoinBonus>().Animate(_coin);
         // The saved totals get the amount truncated to an int, so any fractional part of _coin is
         // dropped there.
         Main.main.Player.SaveData.Coin += (int)_coin;

@@ -30,8 +30,7 @@ public class CoinUse : MonoBehaviour
 
     public static void Spawn(float _coin, Vector3 _position)
     {
-        CoinUse i = PoolManager.Pools["BoardItems"].Spawn("prefab_coinuse", _position, Quaternion.identity).GetComponent<CoinUse>();
-        i.Animate(_coin);
+        PoolManager.Pools["BoardItems"].Spawn("prefab_coinuse", _position, Quaternion.identity).GetComponent<CoinUse>().Animate(_coin);
     }
 
     void Animate(float coins)

@@ -31,9 +31,8 @@ public class EditorLoadLevel : MonoBehaviour
         if (!System.IO.Directory.Exists(path))
             System.IO.Directory.CreateDirectory(path);
         Debug.Log(path);
-        var d = new System.IO.DirectoryInfo(path);
 
-        foreach (var file in d.GetFiles("*.txt"))
+        foreach (var file in new System.IO.DirectoryInfo(path).GetFiles("*.txt"))
         {
             var name = System.IO.Path.GetFileNameWithoutExtension(file.Name);
             // Any "e" marks expert and all of them are stripped, so 042e becomes 042. The button
