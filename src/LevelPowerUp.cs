@@ -579,7 +579,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         ToKill.AddRange(LevelPowerUpBar.instance.TokensAfetados);
         ItemSprite.transform.DOLocalMove(new Vector3(200, 70), .3f).SetRelative();
         yield return new WaitForSeconds(.3f);
-        var posic = ItemSprite.transform.position;
         foreach (var tokenToKill in ToKill)
         {
             var canKill = true;
@@ -634,7 +633,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         ItemSprite.transform.DOMove(Utils.Translate(ToKill[0].transform.position, 0, 100), .3f);
 
         yield return new WaitForSeconds(.3f);
-        var posic = ItemSprite.transform.position;
         // Per target the sprite dips from 100 to 50 units above the token, and on arrival spawns
         // Blood, plays the sound and calls KillImp; each target takes 0.9 s.
         foreach (var tokenToKill in ToKill)
@@ -673,7 +671,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         ItemSprite.transform.DOMove(Utils.Translate(ToKill[0].transform.position, 0, 100), .3f);
 
         yield return new WaitForSeconds(.3f);
-        var posic = ItemSprite.transform.position;
         foreach (var tokenToKill in ToKill)
         {
             ItemSpriteRect.DOLocalRotate(new Vector3(0, 0, 140), 0.1f);
@@ -703,7 +700,6 @@ public class LevelPowerUp : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         ItemSprite.transform.DOMove(Utils.Translate(ToKill[0].transform.position, -200, 0), .3f);
 
         yield return new WaitForSeconds(.3f);
-        var posic = ItemSprite.transform.position;
         foreach (var tokenToKill in ToKill)
         {
             ItemSpriteRect.DOLocalRotate(new Vector3(0, 0, -130), 0.1f);
