@@ -511,11 +511,11 @@ public class LevelInterface : MonoBehaviour
                        // child put back on Board; only that child object changes, not its
                        // descendants.
                        var tabs = Board.board.Tabs;
-                       int upperBound = tabs.GetUpperBound(0);
-                       int upperBound2 = tabs.GetUpperBound(1);
-                       for (int i = tabs.GetLowerBound(0); i <= upperBound; i++)
+                       int lastColuna = tabs.GetUpperBound(0);
+                       int lastLinha = tabs.GetUpperBound(1);
+                       for (int i = tabs.GetLowerBound(0); i <= lastColuna; i++)
                        {
-                           for (int j = tabs.GetLowerBound(1); j <= upperBound2; j++)
+                           for (int j = tabs.GetLowerBound(1); j <= lastLinha; j++)
                            {
                                BoardTab boardTab = tabs[i, j];
                                if (boardTab.GoldTile >= 0)
@@ -531,11 +531,11 @@ public class LevelInterface : MonoBehaviour
                 // Mirror of the close callback: the same tabs' "SpriteGold" children move to
                 // UIGlobal while the step is open.
                 var tabs = Board.board.Tabs;
-                int upperBound = tabs.GetUpperBound(0);
-                int upperBound2 = tabs.GetUpperBound(1);
-                for (int i = tabs.GetLowerBound(0); i <= upperBound; i++)
+                int lastColuna = tabs.GetUpperBound(0);
+                int lastLinha = tabs.GetUpperBound(1);
+                for (int i = tabs.GetLowerBound(0); i <= lastColuna; i++)
                 {
-                    for (int j = tabs.GetLowerBound(1); j <= upperBound2; j++)
+                    for (int j = tabs.GetLowerBound(1); j <= lastLinha; j++)
                     {
                         BoardTab boardTab = tabs[i, j];
                         if (boardTab.GoldTile >= 0)
