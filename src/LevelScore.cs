@@ -78,9 +78,9 @@ public class LevelScore : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
             // SetText with a format and a number fills the label without building a new string
             // each frame. Once a threshold is passed the value goes negative, but that star's
             // label is hidden by then.
-            Moves3Star.SetText("{0}", (0 + (Board.board.Info.Star3Moves - Board.board.Statistics.Movements)));
-            Moves2Star.SetText("{0}", (0 + (Board.board.Info.Star2Moves - Board.board.Statistics.Movements)));
-            Moves1Star.SetText("{0}", (0 + (Board.board.Info.Star1Moves - Board.board.Statistics.Movements)));
+            Moves3Star.SetText("{0}", Board.board.Info.Star3Moves - Board.board.Statistics.Movements);
+            Moves2Star.SetText("{0}", Board.board.Info.Star2Moves - Board.board.Statistics.Movements);
+            Moves1Star.SetText("{0}", Board.board.Info.Star1Moves - Board.board.Statistics.Movements);
         }
 
         if (Main.main.Player.SaveData.GameMode == GameMode.gmTimed)
