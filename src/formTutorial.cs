@@ -21,7 +21,7 @@ public class formTutorial : MonoBehaviour
     public UnityEngine.UI.Button btNext;
 
     [Header("Runtime")]
-    public Tweener ArrowTwenner;
+    public Tweener ArrowTweener;
     /// <summary>
     /// Page now on show; equal to Menu when the top-level menu is open.
     /// </summary>
@@ -43,7 +43,7 @@ public class formTutorial : MonoBehaviour
     {
         // SetRelative moves the arrow by -30 from where it stands; with Yoyo and -1 loops it bobs
         // down and up without end.
-        ArrowTwenner = Arrow.transform.DOLocalMoveY(-30, 1f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo).SetRelative();
+        ArrowTweener = Arrow.transform.DOLocalMoveY(-30, 1f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo).SetRelative();
 
         // Each enable shows only the menu and hides the paging buttons, whatever page was open
         // last.
@@ -62,7 +62,7 @@ public class formTutorial : MonoBehaviour
     private void OnDisable()
     {
         // Without this, every enable would add another endless tween to the same arrow.
-        ArrowTwenner.Kill();
+        ArrowTweener.Kill();
     }
 
     public void OkBack()
@@ -85,7 +85,7 @@ public class formTutorial : MonoBehaviour
     public void ShowHowToPlay()
     {
         ActiveHelp = HowToPlay;
-        HideMenuAndSow(ActiveHelp);
+        HideMenuAndShow(ActiveHelp);
         btPrior.gameObject.SetActive(false);
         btNext.gameObject.SetActive(false);
     }
@@ -93,7 +93,7 @@ public class formTutorial : MonoBehaviour
     public void ShowObstacles()
     {
         ActiveHelp = Obstacles1;
-        HideMenuAndSow(ActiveHelp);
+        HideMenuAndShow(ActiveHelp);
         // Two-page section: Prior is shown but disabled on the first page and Next is enabled.
         btPrior.gameObject.SetActive(true);
         btPrior.interactable = false;
@@ -150,7 +150,7 @@ public class formTutorial : MonoBehaviour
         // Opens at the first power-up page; ShowPowerUps1 and ShowPowerUps2 change pages within
         // the section.
         ActiveHelp = Powerups1;
-        HideMenuAndSow(ActiveHelp);
+        HideMenuAndShow(ActiveHelp);
         btPrior.gameObject.SetActive(true);
         btPrior.interactable = false;
         btNext.gameObject.SetActive(true);
@@ -160,12 +160,12 @@ public class formTutorial : MonoBehaviour
     public void ShowBonusPowerUps()
     {
         ActiveHelp = BonusPowerUp;
-        HideMenuAndSow(ActiveHelp);
+        HideMenuAndShow(ActiveHelp);
         btPrior.gameObject.SetActive(false);
         btNext.gameObject.SetActive(false);
     }
 
-    private void HideMenuAndSow(CanvasGroup activeHelp)
+    private void HideMenuAndShow(CanvasGroup activeHelp)
     {
         // Clears the UI selection, which would otherwise stay on the menu button that is about to
         // be hidden.
