@@ -138,9 +138,9 @@ public class MapDialogs : MonoBehaviour
             case 13:
                 // Character 13 fades in from a distorted look: TurnToLiquid starts at 0.172 and
                 // tweens to 0 over one second.
-                _2dxFX_Liquify Show = RightDialog.GetComponentInChildren<_2dxFX_Liquify>();
-                Show.TurnToLiquid = 0.172f;//Espectro normal
-                DOTween.To(() => Show.TurnToLiquid, x => Show.TurnToLiquid = x, 0f, 1).SetEase(Ease.InOutSine);
+                _2dxFX_Liquify liquify = RightDialog.GetComponentInChildren<_2dxFX_Liquify>();
+                liquify.TurnToLiquid = 0.172f;//Espectro normal
+                DOTween.To(() => liquify.TurnToLiquid, x => liquify.TurnToLiquid = x, 0f, 1).SetEase(Ease.InOutSine);
                 
                 MasterAudio.PlaySound("death_show");
                 RightDialog.GetComponent<RectTransform>().anchoredPosition = new Vector2(RightDialog.GetComponent<RectTransform>().anchoredPosition.x, -184.35f);
@@ -214,11 +214,11 @@ public class MapDialogs : MonoBehaviour
         MasterAudio.PlaySound("death_show");
         StartCoroutine(ShowDialog(MapDialogsList[0]));
 
-        _2dxFX_Liquify Show = RightDialog.GetComponentInChildren<_2dxFX_Liquify>();
-        Show.TurnToLiquid = 0.172f;//Espectro normal
+        _2dxFX_Liquify liquify = RightDialog.GetComponentInChildren<_2dxFX_Liquify>();
+        liquify.TurnToLiquid = 0.172f;//Espectro normal
         // The right character then fades back to normal over 3 seconds. The click lock is released
         // only after the first line is on screen.
-        DOTween.To(() => Show.TurnToLiquid, x => Show.TurnToLiquid = x, 0f, 3).SetEase(Ease.InOutSine);
+        DOTween.To(() => liquify.TurnToLiquid, x => liquify.TurnToLiquid = x, 0f, 3).SetEase(Ease.InOutSine);
         GameEndingCannotSkip = false;
     }
 
@@ -287,9 +287,9 @@ public class MapDialogs : MonoBehaviour
         MasterAudio.PlaySound("death_show");
         // Reverses the entrance: the character distorts from 0 to 0.172 over 2 seconds while it
         // hides over 3.
-        _2dxFX_Liquify Show = RightDialog.GetComponentInChildren<_2dxFX_Liquify>();
-        Show.TurnToLiquid = 0;
-        DOTween.To(() => Show.TurnToLiquid, x => Show.TurnToLiquid = x, 0.172f, 2);
+        _2dxFX_Liquify liquify = RightDialog.GetComponentInChildren<_2dxFX_Liquify>();
+        liquify.TurnToLiquid = 0;
+        DOTween.To(() => liquify.TurnToLiquid, x => liquify.TurnToLiquid = x, 0.172f, 2);
 
         RightDialog.Hide(3);
 
