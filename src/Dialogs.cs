@@ -92,7 +92,7 @@ public static class Dialogs
 
             if (_dialog.Black2 != null)
             {
-                Tweener Blacktween = DOTween.ToAlpha(() => _dialog.Black2.color, x => _dialog.Black2.color = x, .7f, .2f).SetDelay(0.5f + Delay);
+                DOTween.ToAlpha(() => _dialog.Black2.color, x => _dialog.Black2.color = x, .7f, .2f).SetDelay(0.5f + Delay);
                 _dialog.Black2.color = new Color(_dialog.Black2.color.r, _dialog.Black2.color.g, _dialog.Black2.color.b, 0);
             }
 
