@@ -33,7 +33,7 @@ public class RuneStone : MonoBehaviour
 			// Progress is the runes found beyond the previous chapters' total, divided by this
 			// chapter's share and clamped to 0..1. For chapter 2 with 40 runes this is (40 - 23) /
 			// (59 - 23), about 0.47.
-			Fill.fillAmount = Main.main.Player.SaveData.RunesFound > 0 ? Mathf.Clamp((float)(Main.main.Player.SaveData.RunesFound - RunesUntilChapter(Chapter - 1)) / (RunesUntilChapter(Chapter) - RunesUntilChapter(Chapter - 1)), 0, 1) : 0;
+			Fill.fillAmount = Main.main.Player.SaveData.RunesFound > 0 ? Mathf.Clamp((Main.main.Player.SaveData.RunesFound - RunesUntilChapter(Chapter - 1)) / (RunesUntilChapter(Chapter) - RunesUntilChapter(Chapter - 1)), 0, 1) : 0;
 		}
 
 		if (Glow)

@@ -79,7 +79,7 @@ public class formGoals : MonoBehaviour
         float _Percentage = 0;
         if (Main.main.Player.SaveData.RunesFound > 0)
         {
-            _Percentage = Mathf.Clamp((float)(Main.main.Player.SaveData.RunesFound - RuneStone.RunesUntilChapter(ActiveChapter - 1)) / (float)(RuneStone.RunesUntilChapter(ActiveChapter) - RuneStone.RunesUntilChapter(ActiveChapter - 1)), 0f, 1f);
+            _Percentage = Mathf.Clamp((Main.main.Player.SaveData.RunesFound - RuneStone.RunesUntilChapter(ActiveChapter - 1)) / (RuneStone.RunesUntilChapter(ActiveChapter) - RuneStone.RunesUntilChapter(ActiveChapter - 1)), 0f, 1f);
         }
         RuneImageBase.sprite = RunesBaseList[ActiveChapter - 1];
         RuneImage.sprite = RunesList[ActiveChapter - 1];
